@@ -1,0 +1,8 @@
+using System.Collections.Generic;
+
+namespace ProPresenter
+{
+	public class PresentationList : List<PresentationItem>
+	{
+	}
+}
