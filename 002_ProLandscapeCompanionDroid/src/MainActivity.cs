@@ -12,12 +12,10 @@ using Android.Content.Res;
 
 using Android.Graphics;
 using Android.OS;
-using Android.Runtime;
 using Android.Views;
 using Android.Widget;
 
 using Java.Text;
-using Java.Util;
 
 using LegacyBar.Library.Bar;
 using LegacyBar.Library.BarActions;
@@ -27,7 +25,6 @@ using MonoCross;
 using MonoCross.Navigation;
 
 using AndroidX.Core.App;
-using AndroidX.Core.Content;
 
 using PortableStorage;
 using PortableStorage.Droid;
@@ -367,7 +364,6 @@ namespace ProLandscapeCompanion.Droid
         public override void OnRequestPermissionsResult(int requestCode, string[] permissions, Permission[] grantResults)
         {
             bool bDenied = false;
-            App.bFirstRun = false;
 
             if (grantResults == null || grantResults.Length < 1)
             {
@@ -520,6 +516,12 @@ namespace ProLandscapeCompanion.Droid
             Window.AddFlags(WindowManagerFlags.KeepScreenOn);
 
             MonoCross.Droid.MXDroidContainer.NavigationHandler = FragmentHandler;
+            MXContainer.Initialize(new App());
+            MXContainer.AddView<HomeInfo>(typeof(HomeViewFragment));
+            MXContainer.AddView<PresentationList>(typeof(PresentationListFragement));
+            MXContainer.AddView<InteractiveDesignList>(typeof(InteractiveDesignListActivity));
+            MXContainer.AddView<InteractiveDesign>(typeof(InteractiveDesignActivity));
+            MXContainer.AddView<InteractivePlan>(typeof(PlanViewFragment));
 
             SetContentView(Resource.Layout.legacy_bar_view);
 
@@ -3150,7 +3152,7 @@ namespace ProLandscapeCompanion.Droid
                 {
                     if (!File.Exists(sPath))
                     {
-                        using (Stream input = App._lastcontext.Assets.Open(App.helpFile))
+                        using (Stream input = App._lastcontext.Assets.Open("Favorites.plcf"))
                         {
                             using (FileStream output = File.Create(sPath))
                             {

@@ -3,15 +3,12 @@ using System.Collections.Generic;
 using Android.App;
 using Android.Content;
 using Android.OS;
-using Android.Runtime;
 using Android.Util;
 using Android.Views;
 using Android.Widget;
 using Android.Graphics;
-using SkiaSharp.Views.Android;
 using SkiaSharp;
 using ProPresenter;
-using ProPresenter.Geometry;
 
 namespace ProLandscapeCompanion.Droid
 {
@@ -287,7 +284,7 @@ namespace ProLandscapeCompanion.Droid
 					{
 						// In closed mode the labels come from the polygons that BuildPropertyArray
 						// puts in Ppa, rebuilt on every redraw, not from this view's Points list.
-						_pvf.BuildPropertyArray(showMessage: false);
+						_pvf.BuildPropertyArray(false);
 						if (_pvf.Ppa != null && _pvf.Ppa.Count > 0)
 						{
 							for(int pa = 0; pa < _pvf.Ppa.Count; pa++)
@@ -596,7 +593,7 @@ namespace ProLandscapeCompanion.Droid
 					{
 						// In closed mode the labels come from the polygons BuildHouseArray puts in
 						// Hpa, rebuilt on every redraw.
-						_pvf.BuildHouseArray(showMessage: false);
+						_pvf.BuildHouseArray(false);
 						if (_pvf.Hpa != null && _pvf.Hpa.Count > 0)
 						{
 							for (int pa = 0; pa < _pvf.Hpa.Count; pa++)
@@ -849,7 +846,7 @@ namespace ProLandscapeCompanion.Droid
 
 					// Paver labels always use the closed form, from the polygons BuildPaverArray
 					// puts in Vpa on every redraw.
-					_pvf.BuildPaverArray(showMessage: false);
+					_pvf.BuildPaverArray(false);
 					if (_pvf.Vpa != null && _pvf.Vpa.Count > 0)
 					{
 						for (int pa = 0; pa < _pvf.Vpa.Count; pa++)

@@ -8,12 +8,8 @@ using Android.Widget;
 using Android.Graphics;
 using Android.Graphics.Drawables;
 using Android.Content;
-using Android.Graphics.Pdf;
-using Android.Database;
-using Android.Database.Sqlite;
 using Android.Provider;
 using Android.OS;
-using Android.Runtime;
 using MonoCross;
 
 using ProPresenter;
@@ -273,7 +269,7 @@ namespace ProLandscapeCompanion.Droid
 										// run.
 										File.Delete(thePDFFile);
 									}
-									iTextSharp.text.Document document = new iTextSharp.text.Document(iTextSharp.text.PageSize.LETTER);
+									iTextSharp.text.Document document = new iTextSharp.text.Document(iTextSharp.text.PageSize.Letter);
 									if (document != null)
 									{
 										FileStream fs = new FileStream(thePDFFile, FileMode.Create);
@@ -313,7 +309,7 @@ namespace ProLandscapeCompanion.Droid
 												// pt, whatever the plan's aspect ratio.
 												gif.ScaleToFit(document.PageSize.Width - (document.LeftMargin + document.RightMargin), document.PageSize.Width - (document.LeftMargin + document.RightMargin));
 												gif.Border = iTextSharp.text.Rectangle.BOX;
-												gif.BorderColor = iTextSharp.text.Color.BLACK;
+												gif.BorderColor = iTextSharp.text.BaseColor.Black;
 												gif.BorderWidth = 5f;
 												document.Add(para);
 												document.Add(gif);
@@ -412,7 +408,7 @@ namespace ProLandscapeCompanion.Droid
 									{
 										File.Delete(thePDFFile);
 									}
-									iTextSharp.text.Document document = new iTextSharp.text.Document(iTextSharp.text.PageSize.LETTER);
+									iTextSharp.text.Document document = new iTextSharp.text.Document(iTextSharp.text.PageSize.Letter);
 									if (document != null)
 									{
 										FileStream fs = new FileStream(thePDFFile, FileMode.Create);
@@ -438,7 +434,7 @@ namespace ProLandscapeCompanion.Droid
 												stream = null;
 												gif.ScaleToFit(document.PageSize.Width - (document.LeftMargin + document.RightMargin), document.PageSize.Width - (document.LeftMargin + document.RightMargin));
 												gif.Border = iTextSharp.text.Rectangle.BOX;
-												gif.BorderColor = iTextSharp.text.Color.BLACK;
+												gif.BorderColor = iTextSharp.text.BaseColor.Black;
 												gif.BorderWidth = 5f;
 												document.Add(para);
 												document.Add(gif);

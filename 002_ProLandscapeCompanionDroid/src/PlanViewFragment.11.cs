@@ -10,16 +10,13 @@ using Android.Content.Res;
 using Android.Views;
 using Android.OS;
 using Android.Util;
-using Android.Runtime;
 using Android.Graphics;
 using Android.Provider;
 using Android.Widget;
 using MonoCross.Droid;
 using Android.Dialog;
-using Android.Preferences;
 using IxsaLin;
 using ProPresenter;
-using ProPresenter.DataModel;
 using ProLandscapeCompanion.Droid;
 
 

@@ -5,7 +5,6 @@ using Android.Net;
 using Android.Widget;
 using Android.OS;
 using Android.Views;
-using Android.Webkit;
 using Android.Util;
 using Android.Dialog;
 using Android.Provider;
@@ -13,13 +12,12 @@ using Android.Graphics;
 using Android.Content;
 using Android.App;
 using Android.Content.PM;
+using MonoCross.Droid;
 using Algorithms.UrlImageViewHelper;
 using Mapping.cs;
 using ProPresenter;
-using ProgressHUD = AndHUD.AndHUD;
 using SelectDetailDialog = Android.App.Dialog;
 using File = System.IO.File;
-using DatabaseSymbolArray = ProPresenter.DatabaseSymbolArray;
 using Environment = System.Environment;
 using Section = Android.Dialog.Section;
 
@@ -45,6 +43,10 @@ namespace ProLandscapeCompanion.Droid
 {
 	public partial class PlanViewFragment : MXFragmentView<InteractivePlan>
     {
+        /// <summary>
+        /// Static, so all instances share these values. They are used both as the popup's size and
+        /// as its offset; the x offset is nPopWidth.
+        /// </summary>
         public static int nPopWidth = 1;
 		public static int nPopHeight = 1;
 		public static int nPopY = 1;
@@ -769,7 +771,7 @@ namespace ProLandscapeCompanion.Droid
 									File.Delete(sFile);
 								}
 
-								Document doc = new Document(iTextSharp.text.PageSize.LETTER);
+								Document doc = new Document(iTextSharp.text.PageSize.Letter);
 								FileStream fs = new FileStream(sFile, FileMode.Create);
 								PdfWriter writer = PdfWriter.GetInstance(doc, fs);
 								doc.Open();
@@ -926,7 +928,7 @@ namespace ProLandscapeCompanion.Droid
 									File.Delete(sFile);
 								}
 
-								Document doc = new Document(iTextSharp.text.PageSize.LETTER);
+								Document doc = new Document(iTextSharp.text.PageSize.Letter);
 								FileStream fs = new FileStream(sFile, FileMode.Create);
 								PdfWriter writer = PdfWriter.GetInstance(doc, fs);
 								doc.Open();

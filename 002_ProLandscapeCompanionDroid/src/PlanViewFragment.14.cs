@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Drawing.Drawing2D;
 using System.IO;
 using System.Linq;
 using System.Timers;
@@ -8,20 +7,14 @@ using System.Timers;
 using Android.App;
 using Android.Content;
 using Android.Content.Res;
-using Android.Database;
-using Android.Database.Sqlite;
 using Android.Graphics;
 using Android.Graphics.Drawables;
 using Android.OS;
-using Android.Runtime;
-using Android.Text;
-using Android.Text.Style;
 using Android.Util;
 using Android.Views;
 using Android.Widget;
 
 using MonoCross.Droid;
-using MonoCross.Droid.Views;
 using MonoCross.Utilities;
 
 using Android.Dialog;

@@ -12,10 +12,8 @@ using Android.Content;
 using Android.Util;
 
 using ProPresenter;
-using ImageEdit;
 using MonoCross.Droid;
 using SkiaSharp;
-using SkiaSharp.Views.Android;
 using XamSvg;
 using PortableStorage;
 

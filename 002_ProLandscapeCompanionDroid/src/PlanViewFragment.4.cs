@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Android.App;
 using Android.OS;
-using Android.Runtime;
 using Android.Views;
 using Android.Widget;
 using Android.Content;
@@ -17,7 +16,6 @@ using ProLandscapeCompanion;
 
 using Android.Dialog;
 using ProPresenter;
-using ProPresenter.Library;
 
 namespace ProLandscapeCompanion.Droid
 {

@@ -11,18 +11,12 @@ using Android.OS;
 using Android.Views;
 using Android.Widget;
 
-using Android.Runtime;
 using Android.Content;
-using Android.Text.Method;
-using Android.Text;
 using System.Linq;
 
 using ProPresenter;
-using ProPresenter.Source;
 using MonoCross.Droid;
 using MonoCross.Navigation;
-using Java.Util.Concurrent;
-using ProLandscapeCompanion.Droid.Source;
 
 namespace ProLandscapeCompanion.Droid
 {

@@ -10,19 +10,14 @@ using MonoCross.Droid;
 using Android.Widget;
 using Android.Views;
 using Android.Util;
-using Android.Hardware;
 using Android.Content.PM;
 using Android.App;
 using Android.Provider;
 using Android.Content;
-using IXNORIALicensing;
 using static Android.Graphics.Paint;
 using System.IO;
 using Rebex.Net;
 using System.Net.Sockets;
-using Rebex.Net.Tls;
-using Rebex.IO.FileSystem;
-using Rebex.IO.ZipHelper;
 using ICSharpCode.SharpZipLib.Tar;
 using ICSharpCode.SharpZipLib.Zip;
 using ICSharpCode.SharpZipLib.GZip;
@@ -38,13 +33,10 @@ using IxMilia.Dxf.Entities;
 using iTextSharp.text;
 using iTextSharp.text.pdf;
 
-using LegacyBar.Library.LegacyNavigationBar;
-using Android.Runtime;
 using ProLandscapeCompanion.Droid;
 
 using Point = Android.Graphics.Point;
 using View = Android.Views.View;
-using SkiaSharp.Views.Android;
 
 namespace ProLandscapeCompanion.Droid
 {

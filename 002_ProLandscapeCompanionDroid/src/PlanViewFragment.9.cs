@@ -12,10 +12,7 @@ using Android.Graphics;
 using Android.Graphics.Drawables;
 using Android.Widget;
 using Android.Views;
-using Android.Runtime;
 using Android.Dialog;
-using Android.Locations;
-using ProStructures;
 using ProPresenter;
 
 namespace ProLandscapeCompanion.Droid
@@ -24,37 +21,8 @@ namespace ProLandscapeCompanion.Droid
     /// Plan view fragment. Each outline keeps its points in a list where a (-1,-1) entry separates
     /// one drawn sub-shape from the next; the matching polygon view is given that list to draw.
     /// </summary>
-    [Activity(Label="PlanViewFragment")]				
-    public class PlanViewFragment : MXFragmentView<InteractivePlan>
+    public partial class PlanViewFragment : MXFragmentView<InteractivePlan>
     {
-        // one popup window shared amongst the Fragment
-        private PopupWindow popPlant;
-        
-        public PropertyLinePolygon propertyPolygon;
-        public List<Point> propertyPoints;
-        public List<Point> propertyMidPoints;
-        public HouseLinePolygon housePolygon;
-        public List<Point> housePoints;
-        public List<Point> houseMidPoints;
-        public PaverLinePolygon paverPolygon;
-        public List<Point> paverPoints;
-        public EdgingLinePolygon edgingPolygon;
-        public List<Point> edgingPoints;
-        
-        public int nDrawMode;
-        
-        private ImageElement ePlant;
-        private ImageElement ePaverLine;
-        private ImageElement eEdgingLine;
-        
-        /// <summary>
-        /// Static, so all instances share these values. They are used both as the popup's size and
-        /// as its offset; the x offset is nPopWidth.
-        /// </summary>
-        public static int nPopWidth;
-        public static int nPopHeight;
-        public static int nPopY;
-
         public void CloseShape(int mode)
         {
             // Holds the rebuilt list for whichever outline is closed. The mode pairs do not

@@ -7,7 +7,6 @@ using IxMilia.Dxf.Entities;
 using IxMilia.Dxf;
 using Android.Views;
 using XamSvg;
-using Android.Runtime;
 using Path = Android.Graphics.Path;
 
 

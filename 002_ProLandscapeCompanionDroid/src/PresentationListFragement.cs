@@ -5,7 +5,6 @@ using System.IO;
 using Android.App;
 using Android.Content;
 using Android.OS;
-using Android.Runtime;
 using Android.Views;
 using Android.Widget;
 using ICSharpCode.SharpZipLib.Zip;

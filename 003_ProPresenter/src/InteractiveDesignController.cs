@@ -637,7 +637,7 @@ namespace ProPresenter
 					Directory.Delete(libDir, true);
 				}
 
-				String defaultPassword = "COMPANION_ARCHIVE_PASSWORD";
+				string defaultPassword = "COMPANION_ARCHIVE_PASSWORD";
 				string endsExt = zipFile;
 
 				endsExt = endsExt.ToLower();

@@ -1,0 +1,71 @@
+// Stand-in for Android.Content.Res.Resources (Xamarin.Android): strings from the app's Resources/values/strings.xml
+// by the name the app's Resource class gives the id; display metrics from the host's fixed tablet metrics.
+using System.Collections.Generic;
+using System.IO;
+using System.Xml.Linq;
+using Android.Util;
+
+namespace Android.Content.Res
+{
+    public class Resources : Java.Lang.Object
+    {
+        static Dictionary<string, string> strings;
+
+        public DisplayMetrics DisplayMetrics
+        {
+            get { return new DisplayMetrics(); }
+        }
+
+        public Configuration Configuration
+        {
+            get { return new Configuration(); }
+        }
+
+        internal static string StringByName(string name)
+        {
+            if (strings == null)
+            {
+                Dictionary<string, string> d = new Dictionary<string, string>();
+                string file = Path.Combine(HostEnv.AppDir, "Resources", "values", "strings.xml");
+                if (File.Exists(file))
+                {
+                    foreach (XElement e in XDocument.Load(file).Root.Elements("string"))
+                    {
+                        d[(string)e.Attribute("name")] = e.Value.Replace("\\n", "\n").Replace("\\'", "'").Replace("\\\"", "\"");
+                    }
+                }
+                strings = d;
+            }
+            string s;
+            return strings.TryGetValue(name, out s) ? s : null;
+        }
+
+        public string GetString(int id)
+        {
+            string name = Host.ResourceName("String", id);
+            string s = name != null ? StringByName(name) : null;
+            if (s == null)
+            {
+                throw new NotFoundException("String resource ID #0x" + id.ToString("x"));
+            }
+            return s;
+        }
+
+        public int GetIdentifier(string name, string defType, string defPackage)
+        {
+            return 0;
+        }
+
+        public int GetDimensionPixelSize(int id)
+        {
+            return 0;
+        }
+
+        internal class NotFoundException : System.Exception
+        {
+            public NotFoundException(string message) : base(message)
+            {
+            }
+        }
+    }
+}

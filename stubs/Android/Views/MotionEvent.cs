@@ -1,0 +1,96 @@
+// Stand-in for Android.Views.MotionEvent, KeyEvent and their enums (Xamarin.Android): one pointer at x, y
+// as the host's touch command gives it.
+using System;
+
+namespace Android.Views
+{
+    public sealed class MotionEvent : Java.Lang.Object
+    {
+        readonly float x, y;
+
+        readonly MetaKeyStates meta;
+
+        internal MotionEvent(MotionEventActions action, float x, float y, long time)
+        {
+            Action = action;
+            this.x = x;
+            this.y = y;
+            EventTime = time;
+        }
+
+        public static MotionEvent Obtain(long downTime, long eventTime, MotionEventActions action, float x, float y, MetaKeyStates metaState)
+        {
+            return new MotionEvent(action, x, y, eventTime, metaState);
+        }
+
+        MotionEvent(MotionEventActions action, float x, float y, long time, MetaKeyStates metaState) : this(action, x, y, time)
+        {
+            meta = metaState;
+        }
+
+        public MotionEventActions Action { get; }
+
+        public MotionEventActions ActionMasked
+        {
+            get { return (MotionEventActions)((int)Action & 255); }
+        }
+
+        internal long EventTime { get; }
+
+        public int PointerCount
+        {
+            get { return 1; }
+        }
+
+        public float GetX()
+        {
+            return x;
+        }
+
+        public float GetY()
+        {
+            return y;
+        }
+
+        public float GetX(int pointerIndex)
+        {
+            return x;
+        }
+
+        public float GetY(int pointerIndex)
+        {
+            return y;
+        }
+    }
+
+    [Flags]
+    public enum MotionEventActions
+    {
+        Down = 0,
+        Up = 1,
+        Move = 2,
+        Cancel = 3,
+        Outside = 4,
+        PointerDown = 5,
+        PointerUp = 6,
+        Pointer2Down = 261,
+        Pointer2Up = 262
+    }
+
+    [Flags]
+    public enum MetaKeyStates
+    {
+        ShiftOn = 1,
+        ShiftLeftOn = 64,
+        ShiftRightOn = 128
+    }
+
+    public enum Keycode
+    {
+        Back = 4
+    }
+
+    public class KeyEvent : Java.Lang.Object
+    {
+    }
+}
