@@ -195,7 +195,7 @@ namespace Android.Views
 
             public int BottomMargin { get; set; }
 
-            public void SetMargins(int left, int top, int right, int bottom)
+            internal void SetMargins(int left, int top, int right, int bottom)
             {
                 LeftMargin = left;
                 TopMargin = top;

@@ -1,5 +1,5 @@
-// Stand-in for Android.Content.Res.Resources (Xamarin.Android): strings from the app's Resources/values/strings.xml
-// by the name the app's Resource class gives the id; display metrics from the host's fixed tablet metrics.
+// Stand-in for Android.Content.Res.Resources (Xamarin.Android): display metrics from the host's fixed tablet
+// metrics; the strings of the app's Resources/values/strings.xml for inflated layouts and menus.
 using System.Collections.Generic;
 using System.IO;
 using System.Xml.Linq;
@@ -38,17 +38,6 @@ namespace Android.Content.Res
             }
             string s;
             return strings.TryGetValue(name, out s) ? s : null;
-        }
-
-        public string GetString(int id)
-        {
-            string name = Host.ResourceName("String", id);
-            string s = name != null ? StringByName(name) : null;
-            if (s == null)
-            {
-                throw new NotFoundException("String resource ID #0x" + id.ToString("x"));
-            }
-            return s;
         }
 
         public int GetIdentifier(string name, string defType, string defPackage)
