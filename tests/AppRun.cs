@@ -26,6 +26,7 @@ namespace Tests
             Root = Path.Combine(Path.GetTempPath(), "plc-" + Guid.NewGuid().ToString("N"));
             App.bCanRun = false;
             App.bFirstRun = true;
+            App.bPermissionsRun = false;
             App.Settings = new AppSettings();
             MainActivity.designList = null;
             MainActivity.designView = null;

@@ -58,6 +58,11 @@ namespace ProLandscapeCompanion.Droid
             fLastMotionY = y;
         }
 
+        public override bool OnInterceptTouchEvent(MotionEvent ev)
+        {
+            return ev.PointerCount > 1;
+        }
+
         public override bool OnTouchEvent(MotionEvent ev)
         {
             if (ev.PointerCount < 2)

@@ -230,6 +230,15 @@ namespace ProLandscapeCompanion.Droid
             });
             sectAccount.Add(saveButton);
 
+            // Files of an older version: the user picks its folder, then they are copied over
+            // (MainActivity.OnActivityResult, MigrateOldFiles).
+            ButtonElement migrateButton = new ButtonElement("Migrate Old Files", (o, e) =>
+            {
+                dialog.Dismiss();
+                MainActivity.StartBrowser();
+            });
+            sectAccount.Add(migrateButton);
+
             Section sectLicence = new Section("License: " + sLicenceState + "   Device ID: " + MainActivity.sMacID);
 
             ButtonElement activateButton = new ButtonElement("Activate License", (o, e) =>

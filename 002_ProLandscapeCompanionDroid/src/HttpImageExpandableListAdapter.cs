@@ -6,7 +6,8 @@ using Android.Widget;
 namespace ProLandscapeCompanion.Droid
 {
     /// <summary>
-    /// The image library's categories as groups of an expandable list.
+    /// The image library's categories as groups of an expandable list, their subcategories as the
+    /// children; nGallerySize is the height of a subcategory row.
     /// </summary>
     public class HttpImageExpandableListAdapter : BaseExpandableListAdapter
     {
@@ -28,7 +29,7 @@ namespace ProLandscapeCompanion.Droid
 
         public override int GetChildrenCount(int groupPosition)
         {
-            return 0;
+            return _list[groupPosition].SubCategories.Count;
         }
 
         public override Java.Lang.Object GetGroup(int groupPosition)
@@ -71,7 +72,16 @@ namespace ProLandscapeCompanion.Droid
 
         public override View GetChildView(int groupPosition, int childPosition, bool isLastChild, View convertView, ViewGroup parent)
         {
-            return convertView;
+            TextView tv = convertView as TextView;
+            if (tv == null)
+            {
+                tv = new TextView(_inflater.Context);
+                tv.SetTextColor(Color.Gray);
+                tv.TextSize = 18.0f;
+                tv.SetHeight(_nGallerySize);
+            }
+            tv.Text = _list[groupPosition].SubCategories[childPosition];
+            return tv;
         }
 
         public override bool IsChildSelectable(int groupPosition, int childPosition)

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using Algorithms.UrlImageViewHelper;
 using Android.Graphics;
 using Android.Views;
 using Android.Widget;
@@ -6,8 +7,9 @@ using Android.Widget;
 namespace ProLandscapeCompanion.Droid
 {
     /// <summary>
-    /// The grid of image-library objects: one cell per object with its name. nPosition is the
-    /// last position drawn; while IsScrolling (a fling) pending picture loads are cancelled.
+    /// The grid of image-library objects: one cell per object with its name, its picture loaded
+    /// from the object's ImageURL. nPosition is the last position drawn; loads wait in a queue
+    /// until the UI thread is free, and while IsScrolling (a fling) no new loads are queued.
     /// </summary>
     public class HttpImageListAdapter : BaseAdapter
     {
@@ -16,6 +18,7 @@ namespace ProLandscapeCompanion.Droid
 
         private LayoutInflater _inflater;
         private List<LandscapeObject> _list;
+        private List<KeyValuePair<TextView, string>> _pending = new List<KeyValuePair<TextView, string>>();
 
         public HttpImageListAdapter(LayoutInflater inflater, List<LandscapeObject> list)
         {
@@ -50,7 +53,25 @@ namespace ProLandscapeCompanion.Droid
                 tv.Gravity = GravityFlags.Center;
             }
             tv.Text = _list[position].Name;
+
+            if (!IsScrolling && !string.IsNullOrEmpty(_list[position].ImageURL))
+            {
+                _pending.Add(new KeyValuePair<TextView, string>(tv, _list[position].ImageURL));
+                if (_pending.Count == 1)
+                {
+                    tv.Post(LoadPending);
+                }
+            }
             return tv;
+        }
+
+        private void LoadPending()
+        {
+            foreach (KeyValuePair<TextView, string> p in _pending)
+            {
+                UrlImageViewHelper.SetUrlDrawableAsync(p.Key, p.Value);
+            }
+            _pending.Clear();
         }
 
         /// <summary>
@@ -58,6 +79,7 @@ namespace ProLandscapeCompanion.Droid
         /// </summary>
         public void CancelPending()
         {
+            _pending.Clear();
         }
     }
 }

@@ -25,7 +25,7 @@ namespace ProLandscapeCompanion.Droid
     /// the background photograph with one view per design item. Items are selected and moved by
     /// touch; saving writes the design back as a .plcd archive the design controller reads.
     /// </summary>
-    public class InteractiveDesignActivity : MXFragmentView<InteractiveDesign>
+    public partial class InteractiveDesignActivity : MXFragmentView<InteractiveDesign>
     {
         public bool bIsDirty = false;
         public bool bCancelExit = false;
@@ -35,8 +35,6 @@ namespace ProLandscapeCompanion.Droid
         public bool bBackKey = false;
         public bool bBackKeyPressed = false;
         public bool bLockBackground = false;
-        public bool bLightingMode = false;
-        public bool bScissorMode = false;
         public bool bNewDesign = false;
 
         public DesignObjectView selectedView = null;
@@ -226,8 +224,11 @@ namespace ProLandscapeCompanion.Droid
         /// </summary>
         public void RotateBackground(int nDirection)
         {
-            // Turning the photograph needs Android.Graphics.Matrix from the host's graphics.
-            Toast.MakeText(View.Context, "Rotating the photo is not available yet", ToastLength.Short).Show();
+            Matrix matrix = new Matrix();
+            matrix.PostRotate(nDirection == 3 ? -90 : 90);
+            SetBackgroundBitmap(Bitmap.CreateBitmap(bmBackground, 0, 0, bmBackground.Width, bmBackground.Height, matrix, true));
+            bIsDirty = true;
+            InvalidateDesignView();
         }
 
         /// <summary>
@@ -848,117 +849,6 @@ namespace ProLandscapeCompanion.Droid
 
         #endregion
 
-        #region Objects: info, lock, hide, select
-
-        public void ShowToolsDialog()
-        {
-            // Object tools belong to the design-object work (issue 8); the bar's object actions
-            // serve meanwhile.
-        }
-
-        public void DismissToolsDialog()
-        {
-        }
-
-        public void ShowLockDialog()
-        {
-            if (selectedView == null)
-            {
-                Toast.MakeText(View.Context, "Please select an object first", ToastLength.Short).Show();
-                return;
-            }
-            DesignItem item = selectedView.Item;
-            item.IsLocked = item.IsLocked == 0 ? 1 : 0;
-            bIsDirty = true;
-            Toast.MakeText(View.Context, item.IsLocked != 0 ? "Object locked" : "Object unlocked", ToastLength.Short).Show();
-        }
-
-        public void ShowHideDialog()
-        {
-            if (selectedView == null)
-            {
-                Toast.MakeText(View.Context, "Please select an object first", ToastLength.Short).Show();
-                return;
-            }
-            DesignObjectView v = selectedView;
-            SelectView(null);
-            v.Item.IsHidden = 1;
-            objectViews.Remove(v);
-            designLayer.RemoveView(v);
-            bIsDirty = true;
-            InvalidateDesignView();
-        }
-
-        /// <summary>
-        /// Lists the design's objects; a tapped one is shown again if hidden, and selected.
-        /// </summary>
-        public void ShowSelectDialog()
-        {
-            List<DesignItem> items = Model.Items;
-            string[] names = items.Select(i => (string.IsNullOrEmpty(i.Common) ? i.Name : i.Common) + (i.IsHidden != 0 ? " (hidden)" : "")).ToArray();
-            ShowListDialog("Select Object", names, (n) =>
-            {
-                DesignItem item = items[n];
-                DesignObjectView v = objectViews.FirstOrDefault(o => o.Item == item);
-                if (v == null)
-                {
-                    item.IsHidden = 0;
-                    v = AddItemView(item);
-                    bIsDirty = true;
-                }
-                SelectView(v);
-            });
-        }
-
-        #endregion
-
-        #region Later work (issue 8): patterns, lighting, image library, proposal
-
-        public void PresentScissorOptions()
-        {
-        }
-
-        public void MakeBeforeObject(bool bPattern, bool bClose)
-        {
-        }
-
-        public void CancelPattern()
-        {
-            bScissorMode = false;
-        }
-
-        public void CancelLastPoint()
-        {
-        }
-
-        public void SetLightingMode(bool bSet)
-        {
-            bLightingMode = bSet;
-            InvalidateDesignView();
-        }
-
-        public void ShowLightDialog2()
-        {
-        }
-
-        public void ShowImageLibraryDialogWithProgress()
-        {
-            if (MainActivity.GetMobileDatabase(Activity, View, this, false))
-            {
-                ShowImageLibraryDialog(false);
-            }
-        }
-
-        public void ShowImageLibraryDialog(bool bDownloaded)
-        {
-        }
-
-        public void ShowInstantProposalWithProgress(InteractiveDesignActivity ida)
-        {
-        }
-
-        #endregion
-
         /// <summary>
         /// Bitmap and file-name helpers, shared with the plan view.
         /// </summary>
@@ -1075,6 +965,7 @@ namespace ProLandscapeCompanion.Droid
         {
             SetX(Item.Position.X);
             SetY(Item.Position.Y);
+            Rotation = Item.Angle;
         }
 
         public void MoveBy(float dx, float dy)

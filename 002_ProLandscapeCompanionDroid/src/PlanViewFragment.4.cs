@@ -335,6 +335,9 @@ namespace ProLandscapeCompanion.Droid
                 notes.KeyboardType = UIKeyboardType.Default;
                 summary.Add(notes);
 
+                // The quote the rows' editors share.
+                es akr = new es { akd = this, nDHeight = nDHeight, nDWidth = nDWidth, text2 = text2, quotefor = quotefor, proposalList = proposalList, aiObjectCount = aiObjectCount, aiObjectPrice = aiObjectPrice, aiObjectID = aiObjectID, asObjectSize = asObjectSize };
+
                 if (asObjectName.Count > 0)
                 {
                     for (int i = 0; i < asObjectName.Count; i++)
@@ -411,6 +414,14 @@ namespace ProLandscapeCompanion.Droid
                             e.sName = title;
                             e.Tapped += delegate
                             {
+                                // The row's edit chooser; eu.aku opens the chosen editor.
+                                eu edit = new eu { akt = new et { e = e, akr = akr }, editdialog = new Dialog(View.Context, Android.Resource.Style.Theme) };
+                                ListView lvEdit = new ListView(View.Context);
+                                lvEdit.Adapter = new ArrayAdapter<string>(View.Context, Android.Resource.Layout.SimpleListItem1, Android.Resource.Id.Text1, new[] { "Edit Quantity", "Edit Price", "Edit Size", "Cancel" });
+                                lvEdit.ItemClick += edit.aku;
+                                edit.editdialog.SetTitle("Edit " + title);
+                                edit.editdialog.SetContentView(lvEdit);
+                                edit.editdialog.Show();
                             };
                             summary.Add(e);
                         }
@@ -575,6 +586,16 @@ namespace ProLandscapeCompanion.Droid
 
                     e.Tapped += delegate
                     {
+                        // tvPrice_Click edits the edging row through the open quote's state.
+                        this.e = e;
+                        this.sPrice = e.sPrice;
+                        this.aiObjectCount = aiObjectCount;
+                        this.aiObjectPrice = aiObjectPrice;
+                        this.quotefor = quotefor;
+                        this.text2 = text2;
+                        this.nDHeight = nDHeight;
+                        this.nDWidth = nDWidth;
+                        tvPrice_Click(e, EventArgs.Empty);
                     };
                     summary.Add(e);
                 }
@@ -664,6 +685,7 @@ namespace ProLandscapeCompanion.Droid
 			ProPresenter.App.Settings.CurrentID = p.nObjectID;
 			ProPresenter.App.Settings.CurrentSymbolID = p.nSymbolID;
 			ProPresenter.App.Settings.Write();
+			ChangePlantObject();
         }
 
         public void SetShrubMode(PlanProduct p)
@@ -676,6 +698,7 @@ namespace ProLandscapeCompanion.Droid
 			ProPresenter.App.Settings.CurrentID = p.nObjectID;
 			ProPresenter.App.Settings.CurrentSymbolID = p.nSymbolID;
 			ProPresenter.App.Settings.Write();
+			ChangePlantObject();
         }
 
         public void SetFlowerMode(PlanProduct p)
@@ -688,6 +711,7 @@ namespace ProLandscapeCompanion.Droid
 			ProPresenter.App.Settings.CurrentID = p.nObjectID;
 			ProPresenter.App.Settings.CurrentSymbolID = p.nSymbolID;
 			ProPresenter.App.Settings.Write();
+			ChangePlantObject();
         }
 
 		/// <summary>Clears selected/active set id</summary>

@@ -21,8 +21,9 @@ namespace ProPresenter
 		public static string baseDir;
 		public static string regDir;
 
-		// Folder names under external storage, where older versions kept their files.
-		public static string sdcardFolder = "Companion";
+		// Folder names under external storage, where older versions kept their files (the folder
+		// MainActivity.StartBrowser starts in).
+		public static string sdcardFolder = "PRO Landscape Companion";
 		public static string thumbFolder = "Thumbnails";
 		public static string symbolFolder = "Symbols";
 

@@ -277,7 +277,7 @@ namespace ProPresenter
 			}
 			else if ( !App.bNewView && fileNames.Count() > 0)
 			{
-				UnzipArchive(fileNames.FirstOrDefault(i => i.EndsWith(design)));
+				UnzipArchive(fileNames.FirstOrDefault(i => Path.GetFileName(i) == Path.GetFileName(design)));
 			}
 			#endregion
 

@@ -2,6 +2,7 @@
 // activity launch, resource lookup by the app's Resource class, input delivery and a text dump of the screen.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -22,6 +23,10 @@ namespace Android
             public long Seq;
         }
 
+        // Which launch the posting code belongs to (flows into its tasks); 0 when unknown.
+        static readonly AsyncLocal<int> launchOf = new AsyncLocal<int>();
+        static int launches;
+
         static readonly object gate = new object();
         static readonly List<Item> queue = new List<Item>();
         static long seq;
@@ -33,6 +38,8 @@ namespace Android
         public static readonly List<PopupWindow> Popups = new List<PopupWindow>();
         public static long Now { get; private set; }
         public static string NextPickedFile;
+        // Permissions asked for and granted since the launch.
+        public static readonly HashSet<string> Granted = new HashSet<string>();
 
         public static Activity CurrentActivity
         {
@@ -71,6 +78,12 @@ namespace Android
         {
             lock (gate)
             {
+                int launch = launchOf.Value;
+                if (launch != 0 && launch != launches)
+                {
+                    // Left over from an earlier launch: that app is gone.
+                    return;
+                }
                 queue.Add(new Item { Action = action, Due = Now + Math.Max(0, delayMs), Seq = seq++ });
             }
         }
@@ -154,8 +167,21 @@ namespace Android
             Now = end;
         }
 
-        // Pumps, and lets work started on other threads (Task.Run, the thread pool) post back, for up to
-        // timeoutMs of real time, until nothing has arrived for quietMs.
+        // Thread-pool threads busy with work, not counting the caller; idleBusy is that count at the
+        // launch (threads the process around the host holds, e.g. a test runner's).
+        static int idleBusy;
+
+        static int Busy()
+        {
+            int max, available, io;
+            ThreadPool.GetMaxThreads(out max, out io);
+            ThreadPool.GetAvailableThreads(out available, out io);
+            return max - available - (Thread.CurrentThread.IsThreadPoolThread ? 1 : 0);
+        }
+
+        // Pumps, and lets work started on other threads (Task.Run, the thread pool) finish and post
+        // back, for up to timeoutMs of real time, until no such work runs and nothing has arrived
+        // for quietMs.
         public static void Settle(int timeoutMs = 3000, int quietMs = 150)
         {
             DateTime end = DateTime.UtcNow.AddMilliseconds(timeoutMs);
@@ -173,7 +199,11 @@ namespace Android
                     quietSince = DateTime.UtcNow;
                     continue;
                 }
-                if ((DateTime.UtcNow - quietSince).TotalMilliseconds >= quietMs)
+                if (Busy() > idleBusy)
+                {
+                    quietSince = DateTime.UtcNow;
+                }
+                else if ((DateTime.UtcNow - quietSince).TotalMilliseconds >= quietMs)
                 {
                     break;
                 }
@@ -207,7 +237,9 @@ namespace Android
             lock (gate)
             {
                 queue.Clear();
+                launchOf.Value = ++launches;
             }
+            idleBusy = Busy();
             lock (Output)
             {
                 Output.Clear();
@@ -216,6 +248,13 @@ namespace Android
             Dialogs.Clear();
             Popups.Clear();
             NextPickedFile = null;
+            lock (Granted)
+            {
+                Granted.Clear();
+            }
+            // The device's culture, as on a tablet sold in the US.
+            CultureInfo.DefaultThreadCurrentCulture = CultureInfo.DefaultThreadCurrentUICulture = new CultureInfo("en-US");
+            CultureInfo.CurrentCulture = CultureInfo.CurrentUICulture = new CultureInfo("en-US");
             uiThread = Thread.CurrentThread;
             SynchronizationContext.SetSynchronizationContext(new UiContext());
             Activity a = (Activity)Activator.CreateInstance(activityType);
@@ -373,7 +412,7 @@ namespace Android
             }
             foreach (PopupWindow p in Popups.ToArray().Reverse())
             {
-                if (p.IsShowing && p.ContentView != null)
+                if (p.IsShowing && !p.Shrunk && p.ContentView != null)
                 {
                     roots.Add(p.ContentView);
                 }
@@ -447,6 +486,7 @@ namespace Android
                     || string.Equals(x.GetType().FullName, key, StringComparison.OrdinalIgnoreCase),
                 x => x is TextView && string.Equals(((TextView)x).Text, key, StringComparison.Ordinal),
                 x => x is TextView && string.Equals((((TextView)x).Text ?? "").Trim(), key.Trim(), StringComparison.OrdinalIgnoreCase),
+                x => x is EditText && string.Equals(x.DumpText(), "(hint: " + key + ")", StringComparison.OrdinalIgnoreCase),
                 x => x is ImageView && (string.Equals(x.DumpText(), key, StringComparison.OrdinalIgnoreCase)
                     || string.Equals(x.DumpText(), "@drawable/" + key, StringComparison.OrdinalIgnoreCase))
             };
@@ -603,6 +643,13 @@ namespace Android
 
         public static bool Touch(string key, string action, float x, float y)
         {
+            return Touch(key, action, x, y, null, null);
+        }
+
+        // With x2, y2 a second finger touches too (a pinch): down, move and up then come as
+        // PointerDown, Move and PointerUp with two pointers.
+        public static bool Touch(string key, string action, float x, float y, float? x2, float? y2)
+        {
             View v = Need(key);
             if (v == null)
             {
@@ -617,15 +664,37 @@ namespace Android
                 case "cancel": a = MotionEventActions.Cancel; break;
                 default: Print("[host] touch action is down, move, up or cancel"); return false;
             }
+            if (x2.HasValue && y2.HasValue)
+            {
+                a = a == MotionEventActions.Down ? MotionEventActions.PointerDown : a == MotionEventActions.Up ? MotionEventActions.PointerUp : a;
+                MotionEvent two = new MotionEvent(a, x, y, x2.Value, y2.Value, Now);
+                RunOnUi(() => DeliverTouch(v, two));
+                Settle();
+                return true;
+            }
             RunOnUi(() => DeliverTouch(v, new MotionEvent(a, x, y, Now)));
             Settle();
             return true;
         }
 
-        // The view gets the touch, and what it leaves goes up to its parents (x, y are taken in the
-        // target view's coordinates throughout).
+        // The view gets the touch, unless a parent intercepts it, and what it leaves goes up to its
+        // parents (x, y are taken in the target view's coordinates throughout).
         static void DeliverTouch(View target, MotionEvent e)
         {
+            // As on a device, a parent that intercepts (asked from the root down) takes the touch.
+            List<ViewGroup> parents = new List<ViewGroup>();
+            for (ViewGroup g = target.Parent as ViewGroup; g != null; g = g.Parent as ViewGroup)
+            {
+                parents.Insert(0, g);
+            }
+            foreach (ViewGroup g in parents)
+            {
+                if (g.OnInterceptTouchEvent(e))
+                {
+                    target = g;
+                    break;
+                }
+            }
             for (View v = target; v != null; v = v.Parent as View)
             {
                 if (v.DispatchTouchEvent(e))
@@ -717,7 +786,7 @@ namespace Android
                     DumpView(sb, d.ContentRoot, 1);
                 }
             }
-            foreach (PopupWindow p in Popups.Where(x => x.IsShowing))
+            foreach (PopupWindow p in Popups.Where(x => x.IsShowing && !x.Shrunk))
             {
                 sb.AppendLine("popup:");
                 DumpView(sb, p.ContentView, 1);
@@ -756,12 +825,18 @@ namespace Android
             ViewGroup g = v as ViewGroup;
             if (g != null)
             {
+                int shown = 0;
                 if (g is AdapterView)
                 {
                     ((AdapterView)g).BuildRows();
                 }
                 foreach (View c in g.Children.ToArray())
                 {
+                    if (g is AdapterView && shown++ == 50)
+                    {
+                        sb.AppendLine(new string(' ', depth * 2 + 2) + "... " + (g.ChildCount - 50) + " more rows");
+                        break;
+                    }
                     DumpView(sb, c, depth + 1);
                 }
             }

@@ -204,6 +204,12 @@ namespace Android.App
             {
                 Host.NextPickedFile = null;
                 Intent data = new Intent(intent.Action, Android.Net.Uri.FromFile(new Java.IO.File(picked)));
+                if (intent.Action == Intent.ActionOpenDocumentTree)
+                {
+                    // A picked folder comes back as a tree URI of external storage ("primary:PATH").
+                    string id = "primary:" + System.IO.Path.GetRelativePath(Android.OS.Environment.ExternalStorageDirectory.Path, picked);
+                    data = new Intent(intent.Action, new Android.Net.Uri("content://com.android.externalstorage.documents/tree/" + System.Uri.EscapeDataString(id)));
+                }
                 data.Flags = ActivityFlags.GrantReadUriPermission | ActivityFlags.GrantWriteUriPermission;
                 Host.Post(() => OnActivityResult(requestCode, Result.Ok, data));
             }
@@ -216,6 +222,10 @@ namespace Android.App
         public void RequestPermissions(string[] permissions, int requestCode)
         {
             Permission[] granted = new Permission[permissions.Length];
+            lock (Host.Granted)
+            {
+                Host.Granted.UnionWith(permissions);
+            }
             Host.Post(() => OnRequestPermissionsResult(requestCode, permissions, granted));
         }
     }

@@ -33,7 +33,7 @@ namespace Android.App
 
         public Window Window
         {
-            get { return window ?? (window = new Window()); }
+            get { return window ?? (window = new Window { Owner = this }); }
         }
 
         public bool IsShowing { get; private set; }
@@ -213,7 +213,7 @@ namespace Android.App
             EventHandler<DialogClickEventArgs> h = Buttons[which].Value;
             if (h != null)
             {
-                h(this, new DialogClickEventArgs(which));
+                h(this, new DialogClickEventArgs());
             }
             Dismiss();
         }

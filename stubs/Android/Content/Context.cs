@@ -1,5 +1,5 @@
 // Stand-in for Android.Content.Context (Xamarin.Android): folders under the host's data root, the app's
-// assets and resources, permissions (always granted), broadcasts and activity starts printed by the host.
+// assets and resources, permissions (held once asked for: each launch starts with none), broadcasts and activity starts printed by the host.
 using System;
 using System.IO;
 using Android.Content.PM;
@@ -49,7 +49,10 @@ namespace Android.Content
 
         public Permission CheckSelfPermission(string permission)
         {
-            return Permission.Granted;
+            lock (Host.Granted)
+            {
+                return Host.Granted.Contains(permission) ? Permission.Granted : Permission.Denied;
+            }
         }
 
         public void SendBroadcast(Intent intent)

@@ -64,11 +64,8 @@ namespace Android.Content
 
     public class DialogClickEventArgs : EventArgs
     {
-        public DialogClickEventArgs(int which)
+        internal DialogClickEventArgs()
         {
-            Which = which;
         }
-
-        public int Which { get; }
     }
 }

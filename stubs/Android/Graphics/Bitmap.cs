@@ -16,8 +16,31 @@ namespace Android.Graphics
 
         public static Bitmap CreateBitmap(int width, int height, Config config)
         {
+            if (config == Config.Argb8888)
+            {
+                SKBitmap clear = new SKBitmap(width, height, SKColorType.Rgba8888, SKAlphaType.Premul);
+                clear.Erase(SKColors.Transparent);
+                return new Bitmap(clear);
+            }
             SKBitmap bitmap = new SKBitmap(width, height, SKColorType.Rgb565, SKAlphaType.Opaque);
             bitmap.Erase(SKColors.Black);
+            return new Bitmap(bitmap);
+        }
+
+        // The source's (x, y, width, height) part through the matrix, moved to the origin.
+        public static Bitmap CreateBitmap(Bitmap source, int x, int y, int width, int height, Matrix m, bool filter)
+        {
+            SKMatrix matrix = m != null ? m.Native : SKMatrix.Identity;
+            SKRect bounds = matrix.MapRect(new SKRect(0, 0, width, height));
+            SKBitmap bitmap = new SKBitmap((int)System.Math.Round(bounds.Width), (int)System.Math.Round(bounds.Height), source.Native.ColorType, source.Native.AlphaType);
+            bitmap.Erase(SKColors.Transparent);
+            using (SKCanvas canvas = new SKCanvas(bitmap))
+            {
+                canvas.Translate(-bounds.Left, -bounds.Top);
+                canvas.Concat(matrix);
+                canvas.ClipRect(new SKRect(0, 0, width, height));
+                canvas.DrawBitmap(source.Native, -x, -y);
+            }
             return new Bitmap(bitmap);
         }
 
@@ -51,7 +74,8 @@ namespace Android.Graphics
 
         public enum Config
         {
-            Rgb565
+            Rgb565,
+            Argb8888
         }
 
         public enum CompressFormat

@@ -1,5 +1,5 @@
 // Stand-in for Android.Views.MotionEvent, KeyEvent and their enums (Xamarin.Android): one pointer at x, y
-// as the host's touch command gives it.
+// as the host's touch command gives it, or two for a pinch.
 using System;
 
 namespace Android.Views
@@ -9,6 +9,17 @@ namespace Android.Views
         readonly float x, y;
 
         readonly MetaKeyStates meta;
+
+        // A second finger, for a pinch.
+        readonly float x2, y2;
+        readonly int pointers = 1;
+
+        internal MotionEvent(MotionEventActions action, float x, float y, float x2, float y2, long time) : this(action, x, y, time)
+        {
+            this.x2 = x2;
+            this.y2 = y2;
+            pointers = 2;
+        }
 
         internal MotionEvent(MotionEventActions action, float x, float y, long time)
         {
@@ -39,7 +50,7 @@ namespace Android.Views
 
         public int PointerCount
         {
-            get { return 1; }
+            get { return pointers; }
         }
 
         public float GetX()
@@ -54,12 +65,12 @@ namespace Android.Views
 
         public float GetX(int pointerIndex)
         {
-            return x;
+            return pointerIndex == 1 ? x2 : x;
         }
 
         public float GetY(int pointerIndex)
         {
-            return y;
+            return pointerIndex == 1 ? y2 : y;
         }
     }
 

@@ -49,6 +49,9 @@ namespace Android.Views
 
         public float ScaleY { get; set; } = 1f;
 
+        // Degrees clockwise about the view's centre, applied when the parent draws it.
+        public float Rotation { get; set; }
+
         public float Alpha { get; set; } = 1f;
 
         public float TranslationX { get; set; }

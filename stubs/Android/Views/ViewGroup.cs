@@ -17,6 +17,12 @@ namespace Android.Views
         {
         }
 
+        // Asked by the host's touch delivery, from the root down, before a child gets the touch.
+        public virtual bool OnInterceptTouchEvent(MotionEvent ev)
+        {
+            return false;
+        }
+
         public int ChildCount
         {
             get { return Children.Count; }
@@ -153,10 +159,11 @@ namespace Android.Views
                 }
                 canvas.Native.Save();
                 canvas.Native.Translate(c.GetX() - ScrollX, c.GetY() - ScrollY);
-                if (c.ScaleX != 1f || c.ScaleY != 1f)
+                if (c.ScaleX != 1f || c.ScaleY != 1f || c.Rotation != 0f)
                 {
                     float px = c.Width / 2f, py = c.Height / 2f;
                     canvas.Native.Translate(px, py);
+                    canvas.Native.RotateDegrees(c.Rotation);
                     canvas.Native.Scale(c.ScaleX, c.ScaleY);
                     canvas.Native.Translate(-px, -py);
                 }

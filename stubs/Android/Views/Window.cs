@@ -22,9 +22,12 @@ namespace Android.Views
             get { return false; }
         }
 
+        // The dialog this window belongs to (null for an activity's window, which is always active).
+        internal Android.App.Dialog Owner;
+
         public bool IsActive
         {
-            get { return true; }
+            get { return Owner == null || Owner.IsShowing; }
         }
 
         public void AddFlags(WindowManagerFlags flags)

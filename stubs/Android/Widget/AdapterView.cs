@@ -140,6 +140,7 @@ namespace Android.Widget
         internal virtual void LongClickPosition(int position)
         {
             BuildRows();
+            TouchRow(GetChildAt(position));
             if (ItemLongClick != null)
             {
                 ItemLongClick(this, new ItemLongClickEventArgs(position));
@@ -383,7 +384,7 @@ namespace Android.Widget
             }
             if (ChildClick != null)
             {
-                ChildClick(this, new ChildClickEventArgs(v));
+                ChildClick(this, new ChildClickEventArgs(v, r.Key, r.Value));
             }
         }
 
@@ -391,12 +392,18 @@ namespace Android.Widget
 
         public class ChildClickEventArgs : EventArgs
         {
-            internal ChildClickEventArgs(View clickedView)
+            internal ChildClickEventArgs(View clickedView, int groupPosition, int childPosition)
             {
                 ClickedView = clickedView;
+                GroupPosition = groupPosition;
+                ChildPosition = childPosition;
             }
 
             public View ClickedView { get; }
+
+            public int GroupPosition { get; }
+
+            public int ChildPosition { get; }
         }
     }
 }

@@ -20,6 +20,9 @@ namespace Android.Widget
 
         public bool IsShowing { get; private set; }
 
+        // Shown but shrunk to at most 1x1 by Update: on screen it is no column at all.
+        internal bool Shrunk { get; private set; }
+
         public bool OutsideTouchable { get; set; }
 
         public bool SplitTouchEnabled { get; set; }
@@ -41,10 +44,12 @@ namespace Android.Widget
 
         public void Update(int x, int y, int width, int height)
         {
+            Shrunk = width <= 1 && height <= 1;
         }
 
         public void Update(int x, int y, int width, int height, bool force)
         {
+            Update(x, y, width, height);
         }
 
         public void Dismiss()

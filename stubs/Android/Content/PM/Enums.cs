@@ -5,7 +5,8 @@ namespace Android.Content.PM
 {
     public enum Permission
     {
-        Granted = 0
+        Granted = 0,
+        Denied = -1
     }
 
     [Flags]
