@@ -1,5 +1,4 @@
 using System;
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -292,60 +291,19 @@ namespace Tests
             Assert.Equal(0, PixelOfDesign(view, 100, 80).Green);
         }
 
-        // An FTP root served on 127.0.0.1: FTP_SERVER and FTP_ROOT when .ci/run has set them,
-        // else a pyftpdlib server of this test's own.
+        // The FTP server's folder that .ci/run serves on 127.0.0.1 (FTP_SERVER, FTP_ROOT; README).
         sealed class FtpRoot : IDisposable
         {
             public readonly string Dir;
-            readonly Process server;
-            readonly string oldServer;
 
             public FtpRoot()
             {
-                oldServer = Environment.GetEnvironmentVariable("FTP_SERVER");
-                string root = Environment.GetEnvironmentVariable("FTP_ROOT");
-                if (!string.IsNullOrEmpty(oldServer) && !string.IsNullOrEmpty(root))
-                {
-                    Dir = root;
-                    return;
-                }
-                Dir = Path.Combine(Path.GetTempPath(), "objftp-" + Guid.NewGuid().ToString("N"));
-                Directory.CreateDirectory(Dir);
-                var l = new TcpListener(IPAddress.Loopback, 0);
-                l.Start();
-                int port = ((IPEndPoint)l.LocalEndpoint).Port;
-                l.Stop();
-                string python = File.Exists("/usr/bin/python3") ? "/usr/bin/python3" : "python3";
-                server = Process.Start(new ProcessStartInfo(python, "-m pyftpdlib -i 127.0.0.1 -p " + port + " -d " + Dir + " -u <FTP_USER> -P <FTP_PASSWORD>")
-                {
-                    RedirectStandardError = true,
-                    RedirectStandardOutput = true
-                });
-                for (int i = 0; i < 50; i++)
-                {
-                    try
-                    {
-                        using (var c = new TcpClient("127.0.0.1", port))
-                        {
-                            break;
-                        }
-                    }
-                    catch (SocketException)
-                    {
-                        System.Threading.Thread.Sleep(100);
-                    }
-                }
-                Environment.SetEnvironmentVariable("FTP_SERVER", "127.0.0.1:" + port);
+                Dir = Environment.GetEnvironmentVariable("FTP_ROOT");
+                Assert.False(string.IsNullOrEmpty(Dir) || string.IsNullOrEmpty(HostEnv.Setting("FTP_SERVER")), "start the FTP server as README says (FTP_SERVER, FTP_ROOT)");
             }
 
             public void Dispose()
             {
-                if (server != null)
-                {
-                    server.Kill();
-                    server.Dispose();
-                    Environment.SetEnvironmentVariable("FTP_SERVER", oldServer);
-                }
             }
         }
 

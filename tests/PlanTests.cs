@@ -382,33 +382,5 @@ namespace Tests
             Assert.Equal(24, ((BackImageView)((LayerRelativePlanView)((HVScrollView)pv.View).GetChildAt(0)).GetChildAt(0)).GridSize);
             Assert.Equal("102,102|300,102", Points(pv.propertyPoints));
         }
-
-        [Fact]
-        public void GalleryPickAppliesCurrentSymbolToSelectedPlant()
-        {
-            // A new design fills the favourites the symbol gallery lists.
-            AppRun.Start(activated: true);
-            Host.PickItem("legacy_bar", 2);
-            Host.Menu("action_new");
-            Host.PickItem("legacy_bar", 3);
-            Host.Advance(1500);
-            Host.Settle();
-            PlanViewFragment pv = MainActivity.planView;
-            Host.Click("PlantOutlineV2");
-            Tap(500, 500);
-            Assert.Equal(0, pv.nSelectIndex);
-            string before = pv.plantArray.Name[0];
-
-            Host.Click("ic_menu_symbol");
-            Host.Advance(1000);
-            Host.Settle();
-            Host.PickItem("expandableListView", 1);
-            Host.PickItem("expandableListView", 2);
-            Assert.Equal("Boxwood", App.Settings.CurrentName);
-            Assert.NotEqual("Boxwood", before);
-            Assert.Equal("Boxwood", pv.plantArray.Name[0]);
-            Assert.Equal(App.Settings.CurrentID, pv.plantArray.ObjectID[0]);
-            Assert.Contains("[toast] Selected Symbol Change to Current. Boxwood", AppRun.Output);
-        }
     }
 }

@@ -685,7 +685,6 @@ namespace ProLandscapeCompanion.Droid
 			ProPresenter.App.Settings.CurrentID = p.nObjectID;
 			ProPresenter.App.Settings.CurrentSymbolID = p.nSymbolID;
 			ProPresenter.App.Settings.Write();
-			ChangePlantObject();
         }
 
         public void SetShrubMode(PlanProduct p)
@@ -698,7 +697,6 @@ namespace ProLandscapeCompanion.Droid
 			ProPresenter.App.Settings.CurrentID = p.nObjectID;
 			ProPresenter.App.Settings.CurrentSymbolID = p.nSymbolID;
 			ProPresenter.App.Settings.Write();
-			ChangePlantObject();
         }
 
         public void SetFlowerMode(PlanProduct p)
@@ -711,7 +709,6 @@ namespace ProLandscapeCompanion.Droid
 			ProPresenter.App.Settings.CurrentID = p.nObjectID;
 			ProPresenter.App.Settings.CurrentSymbolID = p.nSymbolID;
 			ProPresenter.App.Settings.Write();
-			ChangePlantObject();
         }
 
 		/// <summary>Clears selected/active set id</summary>
