@@ -5,7 +5,6 @@ using Android.App;
 using Android.Content.PM;
 using Android.Dialog;
 using Android.Graphics;
-using Android.Graphics.Drawables;
 using Android.OS;
 using Android.Views;
 using Android.Widget;
@@ -38,26 +37,24 @@ namespace ProLandscapeCompanion.Droid
             layout.Orientation = Orientation.Vertical;
             layout.SetBackgroundColor(Color.White);
 
-            TextView tvTitle = new TextView(container.Context);
-            tvTitle.Text = "PRO Landscape Companion";
-            tvTitle.TextSize = 28.0f;
-            tvTitle.SetTextColor(Color.Black);
-            tvTitle.Gravity = GravityFlags.Center;
-            layout.AddView(tvTitle);
-
-            tvAccount = new TextView(container.Context);
-            tvAccount.TextSize = 18.0f;
-            tvAccount.SetTextColor(Color.Black);
-            tvAccount.Gravity = GravityFlags.Center;
-            layout.AddView(tvAccount);
-
-            tvLicence = new TextView(container.Context);
-            tvLicence.TextSize = 18.0f;
-            tvLicence.SetTextColor(Color.Black);
-            tvLicence.Gravity = GravityFlags.Center;
-            layout.AddView(tvLicence);
+            AddLine(layout, 28.0f).Text = "PRO Landscape Companion";
+            tvAccount = AddLine(layout, 18.0f);
+            tvLicence = AddLine(layout, 18.0f);
 
             return layout;
+        }
+
+        /// <summary>
+        /// A centred black text line added to the page.
+        /// </summary>
+        private static TextView AddLine(LinearLayout layout, float fSize)
+        {
+            TextView tv = new TextView(layout.Context);
+            tv.TextSize = fSize;
+            tv.SetTextColor(Color.Black);
+            tv.Gravity = GravityFlags.Center;
+            layout.AddView(tv);
+            return tv;
         }
 
         public override void OnStart()
@@ -271,21 +268,7 @@ namespace ProLandscapeCompanion.Droid
             });
             sectLicence.Add(closeButton);
 
-            RootElement root = new RootElement("Account") { sectAccount, sectLicence };
-
-            DialogAdapter adapter = new DialogAdapter(this.View.Context, root, null);
-            ListView lv = new ListView(this.View.Context);
-            lv.Adapter = adapter;
-            lv.SetBackgroundColor(Color.Argb(235, 200, 200, 200));
-
-            dialog.SetTitle("Account");
-            dialog.Window.SetBackgroundDrawable(new ColorDrawable(Color.Transparent));
-            dialog.Window.SetLayout(Resources.DisplayMetrics.WidthPixels / 2, Resources.DisplayMetrics.HeightPixels);
-            dialog.SetContentView(lv);
-            dialog.Window.SetGravity(GravityFlags.Left | GravityFlags.Top);
-            dialog.SetCanceledOnTouchOutside(true);
-            dialog.SetCancelable(true);
-            dialog.Show();
+            InteractiveDesignActivity.ShowPanelDialog(dialog, "Account", new RootElement("Account") { sectAccount, sectLicence }, Resources);
         }
 
         /// <summary>
@@ -295,19 +278,14 @@ namespace ProLandscapeCompanion.Droid
         {
             Dialog dialog = new Dialog(this.View.Context, Resource.Style.AlertDialogTheme);
 
-            string sKey = "";
             Section sect = new Section("License: " + sLicenceState);
             EntryElement eKey = new EntryElement("License Key:", "", 17);
             eKey.Hint = "License Key";
-            eKey.Changed += (sender, e) =>
-            {
-                sKey = eKey.Value;
-            };
             sect.Add(eKey);
 
             sect.Add(new ButtonElement("Activate", (o, e) =>
             {
-                string sResult = licence.ActivateLicense(sKey);
+                string sResult = licence.ActivateLicense(eKey.Value);
                 CheckLicence();
                 dialog.Dismiss();
                 App.ShowAlertDialog("License Activation", sResult, false);
@@ -335,27 +313,19 @@ namespace ProLandscapeCompanion.Droid
         /// </summary>
         public void PresentHelpOptions()
         {
-            Dialog helpdialog = new Dialog(this.View.Context, Android.Resource.Style.Theme);
-            ListView listView = new ListView(this.View.Context);
             string[] items = { "User Guide", "Contractor Zones Guide", "About Contractor", "Cancel" };
             string[] files = { App.helpFile, App.helpFileContractorZones, App.helpFileContractorAbout };
-            ArrayAdapter<string> adapter =
-                new ArrayAdapter<string>(
-                    this.View.Context,
-                    Android.Resource.Layout.SimpleListItem1, Android.Resource.Id.Text1, items);
-            listView.Adapter = adapter;
-            listView.ItemClick += (object sender, AdapterView.ItemClickEventArgs e) =>
+            InteractiveDesignActivity.ShowListDialog(this.View.Context, "Help", items, (n) =>
             {
-                helpdialog.Dismiss();
-                if (e.Position >= files.Length)
+                if (n >= files.Length)
                     return;
 
-                string sPath = Path.Combine(App.documentDir, files[e.Position]);
+                string sPath = Path.Combine(App.documentDir, files[n]);
                 try
                 {
                     if (!File.Exists(sPath))
                     {
-                        using (Stream input = this.Activity.Assets.Open(files[e.Position]))
+                        using (Stream input = this.Activity.Assets.Open(files[n]))
                         {
                             using (FileStream output = File.Create(sPath))
                             {
@@ -367,13 +337,8 @@ namespace ProLandscapeCompanion.Droid
                 catch
                 {
                 }
-                MainActivity.ShowHelpFile(e.Position + 1);
-            };
-
-            helpdialog.SetTitle("Help");
-            helpdialog.SetContentView(listView);
-            helpdialog.SetCancelable(true);
-            helpdialog.Show();
+                MainActivity.ShowHelpFile(n + 1);
+            });
         }
     }
 }

@@ -125,7 +125,7 @@ namespace ProLandscapeCompanion.Droid
         {
             List<DesignItem> items = Model.Items;
             string[] names = items.Select(i => (string.IsNullOrEmpty(i.Common) ? i.Name : i.Common) + (i.IsHidden != 0 ? " (hidden)" : "")).ToArray();
-            ShowListDialog("Select Object", names, (n) =>
+            ShowListDialog(View.Context, "Select Object", names, (n) =>
             {
                 DesignItem item = items[n];
                 DesignObjectView v = objectViews.FirstOrDefault(o => o.Item == item);
@@ -155,7 +155,7 @@ namespace ProLandscapeCompanion.Droid
         public void PresentScissorOptions()
         {
             string[] items = { "Create Pattern From Selected Object", "Cut Out Object From Photo", "Cancel" };
-            ShowListDialog("Pattern / Cut-out", items, (n) =>
+            ShowListDialog(View.Context, "Pattern / Cut-out", items, (n) =>
             {
                 if (n == 0)
                 {
@@ -290,13 +290,7 @@ namespace ProLandscapeCompanion.Droid
             };
 
             CancelPattern();
-            Model.Items.Add(item);
-            SelectView(AddItemView(item));
-            bIsDirty = true;
-            if (bLightingMode)
-            {
-                SetLightingMode(true);
-            }
+            AddNewItem(item);
             Toast.MakeText(View.Context, (bPattern ? "Pattern" : "Cut-out object") + " added" + (bClose ? "; outline closed" : ""), ToastLength.Short).Show();
         }
 
@@ -445,15 +439,7 @@ namespace ProLandscapeCompanion.Droid
                 dialog.Dismiss();
             }));
 
-            RootElement root = new RootElement("Lights") { sect };
-            DialogAdapter adapter = new DialogAdapter(this.View.Context, root, null);
-            ListView lv = new ListView(this.View.Context);
-            lv.Adapter = adapter;
-
-            dialog.SetTitle("Lights");
-            dialog.SetContentView(lv);
-            dialog.SetCancelable(true);
-            dialog.Show();
+            ShowElementDialog(dialog, "Lights", new RootElement("Lights") { sect });
         }
 
         /// <summary>
@@ -573,13 +559,7 @@ namespace ProLandscapeCompanion.Droid
             }));
             sect.Add(new ButtonElement("Cancel", (o, e) => dialog.Dismiss()));
 
-            RootElement root = new RootElement("Search") { sect };
-            ListView lv = new ListView(this.View.Context);
-            lv.Adapter = new DialogAdapter(this.View.Context, root, null);
-            dialog.SetTitle("Name Search");
-            dialog.SetContentView(lv);
-            dialog.SetCancelable(true);
-            dialog.Show();
+            ShowElementDialog(dialog, "Name Search", new RootElement("Search") { sect });
         }
 
         /// <summary>
@@ -695,7 +675,7 @@ namespace ProLandscapeCompanion.Droid
                 Toast.MakeText(View.Context, "The picture of " + obj.Name + " couldn't be loaded", ToastLength.Short).Show();
             }
 
-            DesignItem item = new DesignItem
+            AddNewItem(new DesignItem
             {
                 Name = sName,
                 ImageFileName = sFile,
@@ -705,7 +685,14 @@ namespace ProLandscapeCompanion.Droid
                 Size = size,
                 ObjectID = obj.ObjectID,
                 Common = obj.Name
-            };
+            });
+        }
+
+        /// <summary>
+        /// Adds a new item to the design and selects it; in lighting mode its light is lit too.
+        /// </summary>
+        private void AddNewItem(DesignItem item)
+        {
             Model.Items.Add(item);
             SelectView(AddItemView(item));
             bIsDirty = true;

@@ -110,7 +110,7 @@ namespace ProLandscapeCompanion.Droid
 
         private DesignObjectView AddItemView(DesignItem item)
         {
-            DesignObjectView v = new DesignObjectView(designLayer.Context, this, item);
+            DesignObjectView v = new DesignObjectView(designLayer.Context, item);
             designLayer.AddView(v);
             v.Place();
             objectViews.Add(v);
@@ -306,7 +306,7 @@ namespace ProLandscapeCompanion.Droid
 
             List<DesignItem> favorites = App.ModelFavorites.Items;
             string[] items = favorites.Select(f => string.IsNullOrEmpty(f.Common) ? f.Name : f.Common).ToArray();
-            ShowListDialog("Favorites", items, (n) =>
+            ShowListDialog(View.Context, "Favorites", items, (n) =>
             {
                 DesignItem fav = favorites[n];
                 DesignItem item = new DesignItem
@@ -352,27 +352,33 @@ namespace ProLandscapeCompanion.Droid
                 dialog.Dismiss();
             }));
 
-            RootElement root = new RootElement("Settings") { sect };
-            DialogAdapter adapter = new DialogAdapter(this.View.Context, root, null);
-            ListView lv = new ListView(this.View.Context);
-            lv.Adapter = adapter;
+            ShowElementDialog(dialog, "Settings", new RootElement("Settings") { sect });
+        }
 
-            dialog.SetTitle("Settings");
+        /// <summary>
+        /// Shows the elements as the dialog's list, under the title.
+        /// </summary>
+        private void ShowElementDialog(Dialog dialog, string sTitle, RootElement root)
+        {
+            ListView lv = new ListView(this.View.Context);
+            lv.Adapter = new DialogAdapter(this.View.Context, root, null);
+
+            dialog.SetTitle(sTitle);
             dialog.SetContentView(lv);
             dialog.SetCancelable(true);
             dialog.Show();
         }
 
         /// <summary>
-        /// A full-screen list of choices; a tap closes it and runs the choice.
+        /// A full-screen list of choices; a tap closes it and runs the choice. Also the help menu's.
         /// </summary>
-        private void ShowListDialog(string sTitle, string[] items, Action<int> choice)
+        public static void ShowListDialog(Context context, string sTitle, string[] items, Action<int> choice)
         {
-            Dialog dialog = new Dialog(this.View.Context, Android.Resource.Style.Theme);
-            ListView listView = new ListView(this.View.Context);
+            Dialog dialog = new Dialog(context, Android.Resource.Style.Theme);
+            ListView listView = new ListView(context);
             ArrayAdapter<string> adapter =
                 new ArrayAdapter<string>(
-                    this.View.Context,
+                    context,
                     Android.Resource.Layout.SimpleListItem1, Android.Resource.Id.Text1, items);
             listView.Adapter = adapter;
             listView.ItemClick += (object sender, AdapterView.ItemClickEventArgs e) =>
@@ -410,17 +416,12 @@ namespace ProLandscapeCompanion.Droid
 
             string sTitle = Model != null ? Model.Title : "";
             bool bExisting = !bNewDesign && File.Exists(Path.Combine(App.documentDir, sTitle + ".plcd"));
-            string fName = bNewDesign ? "" : sTitle;
 
             Dialog dialog = new Dialog(this.View.Context, Resource.Style.AlertDialogTheme);
 
             Section sectHeader = new Section();
-            EntryElement fileName = new EntryElement("Design Name:", fName, 17);
+            EntryElement fileName = new EntryElement("Design Name:", bNewDesign ? "" : sTitle, 17);
             fileName.Hint = "Design Name";
-            fileName.Changed += (sender, e) =>
-            {
-                fName = fileName.Value;
-            };
             sectHeader.Add(fileName);
 
             Section sectSave = new Section();
@@ -435,12 +436,12 @@ namespace ProLandscapeCompanion.Droid
 
             ButtonElement saveAsButton = new ButtonElement("Save Design As", (o, e) =>
             {
-                if (string.IsNullOrEmpty(fName))
+                var design_name = fileName.Value;
+                if (string.IsNullOrEmpty(design_name))
                 {
                     App.ShowAlertDialog("No Design Name Entered.", "Please enter a Design name to save the design.", false);
                     return;
                 }
-                var design_name = fName;
                 var inds = design_name.IndexOfAny(GraphicsUtility.GetInvalidFileNameCharacters());
                 if (inds >= 0)
                 {
@@ -498,15 +499,23 @@ namespace ProLandscapeCompanion.Droid
                 sectSave.Add(noButton);
             sectSave.Add(cancelButton);
 
-            RootElement root = new RootElement("Save Design") { sectHeader, sectSave };
-            DialogAdapter adapter = new DialogAdapter(this.View.Context, root, null);
-            ListView lv = new ListView(this.View.Context);
-            lv.Adapter = adapter;
+            ShowPanelDialog(dialog, bOnExit ? "Before Leaving Save? \" " + sTitle + " \"" : "Save \" " + sTitle + " \"",
+                new RootElement("Save Design") { sectHeader, sectSave }, Resources);
+        }
+
+        /// <summary>
+        /// Shows the elements as a grey list on the left half of the screen, as the save and the
+        /// account dialogs are.
+        /// </summary>
+        public static void ShowPanelDialog(Dialog dialog, string sTitle, RootElement root, Android.Content.Res.Resources resources)
+        {
+            ListView lv = new ListView(dialog.Context);
+            lv.Adapter = new DialogAdapter(dialog.Context, root, null);
             lv.SetBackgroundColor(Color.Argb(235, 200, 200, 200));
 
-            dialog.SetTitle(bOnExit ? "Before Leaving Save? \" " + sTitle + " \"" : "Save \" " + sTitle + " \"");
+            dialog.SetTitle(sTitle);
             dialog.Window.SetBackgroundDrawable(new ColorDrawable(Color.Transparent));
-            dialog.Window.SetLayout(Resources.DisplayMetrics.WidthPixels / 2, Resources.DisplayMetrics.HeightPixels);
+            dialog.Window.SetLayout(resources.DisplayMetrics.WidthPixels / 2, resources.DisplayMetrics.HeightPixels);
             dialog.SetContentView(lv);
             dialog.Window.SetGravity(GravityFlags.Left | GravityFlags.Top);
             dialog.SetCanceledOnTouchOutside(true);
@@ -557,11 +566,6 @@ namespace ProLandscapeCompanion.Droid
         {
             try
             {
-                if (!Directory.Exists(App.documentDir))
-                {
-                    Directory.CreateDirectory(App.documentDir);
-                }
-
                 string sFile = Path.Combine(App.documentDir, sName + ".plcd");
                 string sTemp = sFile + ".tmp";
                 string sBackgroundName = "Layer1.png";
@@ -717,20 +721,24 @@ namespace ProLandscapeCompanion.Droid
         {
             try
             {
-                if (!Directory.Exists(App.thumbnailDir))
-                {
-                    Directory.CreateDirectory(App.thumbnailDir);
-                }
-                Bitmap image = BuildDesignImage();
-                using (FileStream stream = new FileStream(Path.Combine(App.thumbnailDir, sName + ".jpg"), FileMode.Create, FileAccess.Write))
-                {
-                    image.Compress(Bitmap.CompressFormat.Jpeg, 60, stream);
-                }
-                image.Recycle();
+                WriteDesignImage(Path.Combine(App.thumbnailDir, sName + ".jpg"), Bitmap.CompressFormat.Jpeg, 60);
             }
             catch
             {
             }
+        }
+
+        /// <summary>
+        /// Writes the design picture (BuildDesignImage) to the file.
+        /// </summary>
+        private void WriteDesignImage(string sPath, Bitmap.CompressFormat format, int nQuality)
+        {
+            Bitmap image = BuildDesignImage();
+            using (FileStream stream = new FileStream(sPath, FileMode.Create, FileAccess.Write))
+            {
+                image.Compress(format, nQuality, stream);
+            }
+            image.Recycle();
         }
 
         #endregion
@@ -748,7 +756,7 @@ namespace ProLandscapeCompanion.Droid
         public void ShowSendDesignDialog()
         {
             string[] items = { "Email Image of Design", "Email Companion Design File", "Save Image of Design to Gallery", "Cancel" };
-            ShowListDialog("Send Design", items, (n) =>
+            ShowListDialog(View.Context, "Send Design", items, (n) =>
             {
                 string sTitle = Model.Title;
                 switch (n)
@@ -758,13 +766,7 @@ namespace ProLandscapeCompanion.Droid
                             string thePath = SaveDesignImage(Android.OS.Environment.DirectoryDcim, sTitle + ".jpg", Bitmap.CompressFormat.Jpeg, 60);
                             if (thePath != null)
                             {
-                                var message = new EmailMessage
-                                {
-                                    Subject = sTitle,
-                                    Body = sTitle + " Design",
-                                };
-                                message.Attachments.Add(new EmailAttachment(thePath));
-                                Email.ComposeAsync(message);
+                                EmailFile(sTitle, sTitle + " Design", thePath);
                             }
                             break;
                         }
@@ -776,13 +778,7 @@ namespace ProLandscapeCompanion.Droid
                                 Toast.MakeText(View.Context, "Please Save Companion Design File Before Emailing", ToastLength.Long).Show();
                                 break;
                             }
-                            var message = new EmailMessage
-                            {
-                                Subject = sTitle,
-                                Body = sTitle + " Companion Design File",
-                            };
-                            message.Attachments.Add(new EmailAttachment(theFile));
-                            Email.ComposeAsync(message);
+                            EmailFile(sTitle, sTitle + " Companion Design File", theFile);
                             break;
                         }
                     case 2:
@@ -800,6 +796,17 @@ namespace ProLandscapeCompanion.Droid
             });
         }
 
+        private static void EmailFile(string sSubject, string sBody, string sPath)
+        {
+            var message = new EmailMessage
+            {
+                Subject = sSubject,
+                Body = sBody,
+            };
+            message.Attachments.Add(new EmailAttachment(sPath));
+            Email.ComposeAsync(message);
+        }
+
         /// <summary>
         /// Writes the design picture into the public folder's Designs subfolder; returns its path.
         /// </summary>
@@ -813,12 +820,7 @@ namespace ProLandscapeCompanion.Droid
                     dir.Mkdirs();
                 }
                 string thePath = Path.Combine(dir.AbsolutePath, sFileName);
-                Bitmap image = BuildDesignImage();
-                using (FileStream stream = new FileStream(thePath, FileMode.Create, FileAccess.Write))
-                {
-                    image.Compress(format, nQuality, stream);
-                }
-                image.Recycle();
+                WriteDesignImage(thePath, format, nQuality);
                 return thePath;
             }
             catch (Exception ex)
@@ -940,11 +942,9 @@ namespace ProLandscapeCompanion.Droid
     {
         public DesignItem Item;
         public Bitmap Image = null;
-        private InteractiveDesignActivity _ida;
 
-        public DesignObjectView(Context context, InteractiveDesignActivity ida, DesignItem item) : base(context)
+        public DesignObjectView(Context context, DesignItem item) : base(context)
         {
-            _ida = ida;
             Item = item;
 
             string sImage = Path.Combine(item.ImageDirectory ?? "", item.ImageFileName ?? "");

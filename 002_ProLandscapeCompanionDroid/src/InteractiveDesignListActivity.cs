@@ -1,7 +1,5 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
-using System.Linq;
 using Android.App;
 using Android.Content;
 using Android.Graphics;
@@ -10,7 +8,6 @@ using Android.Views;
 using Android.Widget;
 using MonoCross.Droid;
 using MonoCross.Navigation;
-using MonoCross.Utilities;
 using ProPresenter;
 using Xamarin.Essentials;
 using Path = System.IO.Path;
@@ -117,17 +114,11 @@ namespace ProLandscapeCompanion.Droid
 
         private class DesignListAdapter : ArrayAdapter<InteractiveDesignList>
         {
-            private InteractiveDesignList _items;
-
-            public InteractiveDesignList Items
-            {
-                get { return _items; }
-                set { _items = value; }
-            }
+            public InteractiveDesignList Items { get; set; }
 
             public DesignListAdapter(Context context, int textViewResourceId, InteractiveDesignList items) : base(context, textViewResourceId, items.Count)
             {
-                _items = items;
+                Items = items;
             }
 
             public override View GetView(int position, View convertView, ViewGroup parent)
@@ -220,13 +211,6 @@ namespace ProLandscapeCompanion.Droid
             };
         }
 
-        public override void OnDestroy()
-        {
-            if (MainActivity.designList == this)
-                MainActivity.designList = null;
-            base.OnDestroy();
-        }
-
         public override void OnStop()
         {
             if (MainActivity.designList == this)
@@ -246,22 +230,16 @@ namespace ProLandscapeCompanion.Droid
         }
 
         /// <summary>
-        /// Lists the .plcd files of documentDir the way the design list controller does.
+        /// Lists the .plcd files of documentDir again, as the design list controller reads them.
         /// </summary>
         public void RebuildFileList()
         {
             if (Model == null) Model = new InteractiveDesignList();
 
+            InteractiveDesignListController controller = new InteractiveDesignListController();
+            controller.Load(null);
             Model.Clear();
-            string[] files = MXDevice.File.GetFileNames(App.documentDir);
-            foreach (var f in files.Where(i => i.ToLower().EndsWith(".plcd")))
-            {
-                Model.Add(new InteractiveDesign()
-                {
-                    BasePhotograph = new Background { Image = f },
-                    Title = Path.GetFileName(f.Remove(f.Length - 5))
-                });
-            }
+            Model.AddRange(controller.Model);
             _adapter.Items = Model;
             _adapter.NotifyDataSetChanged();
         }

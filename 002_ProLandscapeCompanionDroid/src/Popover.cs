@@ -8,16 +8,9 @@ namespace ProLandscapeCompanion.Droid
     /// </summary>
     public abstract class Popover : Dialog
     {
-        public IPopoverListener listener { get; set; }
-
-        private InteractiveDesignActivity _ida = null;
-        private Context _context = null;
-
-        public Popover(Context context, InteractiveDesignActivity ida)
+        public Popover(Context context)
             : base(context, Resource.Style.ThemePopup)
         {
-            _ida = ida;
-            _context = context;
         }
     }
 }

@@ -1,6 +1,5 @@
 // Stand-in for Android.Dialog.Element, Section and RootElement (MonoDroid.Dialog, with the members this app
 // adds): a root holds sections, a section holds elements, and each element builds the real view of its row.
-using System;
 using System.Collections;
 using System.Collections.Generic;
 using Android.Content;

@@ -1,6 +1,6 @@
 // Stand-in for LegacyBar.Library.Bar.LegacyBar (LegacyBar for Xamarin.Android, customised copy): the action bar
-// view with title, home action, a drop-down of screens, action buttons and an overflow. An action calls the
-// activity's OnOptionsItemSelected with its menu id; the drop-down handler runs when the selection changes.
+// view with title, home action, a drop-down of screens, action buttons and an overflow (the host's menu command
+// calls the activity's OnOptionsItemSelected); the drop-down handler runs when the selection changes.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -26,10 +26,6 @@ namespace LegacyBar.Library.Bar
         private EventHandler<AdapterView.ItemSelectedEventArgs> _dropDownHandler;
         private int _dropDownPosition;
         private int _firedPosition;
-        private int _homeLogo;
-        private GravityFlags _horizontalGravity;
-        private GravityFlags _verticalGravity;
-        private bool _overflowIconLight;
 
         public LegacyBar(Context context, IAttributeSet attrs)
             : base(context)
@@ -46,22 +42,18 @@ namespace LegacyBar.Library.Bar
 
         public void SetHomeLogo(int resId)
         {
-            _homeLogo = resId;
         }
 
         public void SetHorizontalGravity(GravityFlags gravity)
         {
-            _horizontalGravity = gravity;
         }
 
         public void SetVerticalGravity(GravityFlags gravity)
         {
-            _verticalGravity = gravity;
         }
 
         public void SetOverflowIconColor(bool light)
         {
-            _overflowIconLight = light;
         }
 
         // ---- home action ----
@@ -104,13 +96,8 @@ namespace LegacyBar.Library.Bar
             _hiddenIds.Remove(menuId);
         }
 
-        // Ids that were never added are ignored.
         public void SetActionAtMenuIdIcon(int menuId, int drawableId)
         {
-            foreach (MenuItemLegacyBarAction a in _actions.Concat(_overflowActions).Where(a => a.MenuId == menuId))
-            {
-                a.DrawableId = drawableId;
-            }
         }
 
         public void HideOverflow()
@@ -176,30 +163,6 @@ namespace LegacyBar.Library.Bar
                     yield return a;
                 }
             }
-        }
-
-        // A user taps the shown action with this menu id (or picks it from the open overflow).
-        public bool PerformAction(int menuId)
-        {
-            MenuItemLegacyBarAction action = VisibleActions().FirstOrDefault(a => a.MenuId == menuId);
-            if (action == null)
-            {
-                return false;
-            }
-            action.PerformAction();
-            return true;
-        }
-
-        // The same by id name ("action_save", or "home").
-        public bool PerformAction(string idName)
-        {
-            MenuItemLegacyBarAction action = VisibleActions().FirstOrDefault(a => string.Equals(ActionName(a), idName, StringComparison.OrdinalIgnoreCase));
-            if (action == null)
-            {
-                return false;
-            }
-            action.PerformAction();
-            return true;
         }
 
         // A user picks an entry of the drop-down.

@@ -2,7 +2,6 @@
 // A document id "primary:PATH" is PATH under the external storage folder; a file URI is its own path.
 using System;
 using Android.Content;
-using PortableStorage;
 
 namespace PortableStorage.Droid
 {

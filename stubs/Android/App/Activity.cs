@@ -2,7 +2,6 @@
 // view tree, the fragment manager, the options menu and the window; results and permission answers come
 // back through the host's UI queue.
 using System;
-using System.Collections.Generic;
 using Android.Content;
 using Android.Content.PM;
 using Android.Content.Res;

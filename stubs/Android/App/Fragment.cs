@@ -1,6 +1,5 @@
 // Stand-in for Android.App.Fragment and ListFragment (Xamarin.Android): the fragment manager moves them
 // through their lifecycle and puts the view from OnCreateView into the container view.
-using System;
 using Android.Content.Res;
 using Android.OS;
 using Android.Views;
@@ -25,11 +24,6 @@ namespace Android.App
         public Resources Resources
         {
             get { return Activity.Resources; }
-        }
-
-        public FragmentManager FragmentManager
-        {
-            get { return Activity != null ? Activity.FragmentManager : null; }
         }
 
         public void SetHasOptionsMenu(bool hasMenu)

@@ -1,6 +1,5 @@
 // Stand-in for Android.Content.Context (Xamarin.Android): folders under the host's data root, the app's
 // assets and resources, permissions (held once asked for: each launch starts with none), broadcasts and activity starts printed by the host.
-using System;
 using System.IO;
 using Android.Content.PM;
 using Android.Content.Res;

@@ -12,11 +12,6 @@ namespace Android.Graphics
             Native = new SKCanvas(bitmap.Native);
         }
 
-        internal Canvas(SKCanvas canvas)
-        {
-            Native = canvas;
-        }
-
         public void DrawPath(Path path, Paint paint)
         {
             Native.DrawPath(path.Native, paint.Native);

@@ -128,7 +128,7 @@ namespace Android.Views
             ConstructorInfo c = type.GetConstructor(new[] { typeof(Context), typeof(IAttributeSet) });
             if (c != null)
             {
-                return (View)c.Invoke(new object[] { Context, new XmlAttributeSet(e) });
+                return (View)c.Invoke(new object[] { Context, new XmlAttributeSet() });
             }
             return (View)Activator.CreateInstance(type, Context);
         }
@@ -232,11 +232,8 @@ namespace Android.Views
     // The XML attributes of an inflated view.
     class XmlAttributeSet : Java.Lang.Object, IAttributeSet
     {
-        internal readonly XElement Element;
-
-        internal XmlAttributeSet(XElement element)
+        internal XmlAttributeSet()
         {
-            Element = element;
         }
     }
 }

@@ -28,8 +28,6 @@ namespace Android.Views
     [Flags]
     public enum ShowAsAction
     {
-        Never = 0,
-        IfRoom = 1,
         Always = 2,
         WithText = 4
     }
@@ -37,11 +35,9 @@ namespace Android.Views
     class Menu : Java.Lang.Object, IMenu
     {
         internal readonly List<MenuItem> Items = new List<MenuItem>();
-        readonly Context context;
 
         internal Menu(Context context)
         {
-            this.context = context;
         }
 
         public bool HasVisibleItems
@@ -65,24 +61,15 @@ namespace Android.Views
         internal MenuItem(Context context, int id, int icon, string title)
         {
             ItemId = id;
-            Icon = icon;
-            Title = title;
             Visible = true;
         }
 
         public int ItemId { get; }
 
-        internal int Icon { get; }
-
-        internal string Title { get; }
-
         internal bool Visible;
-
-        internal ShowAsAction ShowAs;
 
         public void SetShowAsAction(ShowAsAction actionEnum)
         {
-            ShowAs = actionEnum;
         }
 
         public IMenuItem SetVisible(bool visible)

@@ -8,8 +8,6 @@ namespace Android.Views
     {
         readonly float x, y;
 
-        readonly MetaKeyStates meta;
-
         // A second finger, for a pinch.
         readonly float x2, y2;
         readonly int pointers = 1;
@@ -26,17 +24,11 @@ namespace Android.Views
             Action = action;
             this.x = x;
             this.y = y;
-            EventTime = time;
         }
 
         public static MotionEvent Obtain(long downTime, long eventTime, MotionEventActions action, float x, float y, MetaKeyStates metaState)
         {
-            return new MotionEvent(action, x, y, eventTime, metaState);
-        }
-
-        MotionEvent(MotionEventActions action, float x, float y, long time, MetaKeyStates metaState) : this(action, x, y, time)
-        {
-            meta = metaState;
+            return new MotionEvent(action, x, y, eventTime);
         }
 
         public MotionEventActions Action { get; }
@@ -45,8 +37,6 @@ namespace Android.Views
         {
             get { return (MotionEventActions)((int)Action & 255); }
         }
-
-        internal long EventTime { get; }
 
         public int PointerCount
         {
@@ -98,7 +88,6 @@ namespace Android.Views
 
     public enum Keycode
     {
-        Back = 4
     }
 
     public class KeyEvent : Java.Lang.Object

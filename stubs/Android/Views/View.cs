@@ -3,10 +3,8 @@
 // from the host; Post and PostDelayed go to the host's UI queue.
 using System;
 using Android.Content;
-using Android.Content.Res;
 using Android.Graphics;
 using Android.Graphics.Drawables;
-using Android.Util;
 
 namespace Android.Views
 {
@@ -25,19 +23,9 @@ namespace Android.Views
             Context = context;
         }
 
-        public View(Context context, IAttributeSet attrs) : this(context)
-        {
-        }
-
-        public View(Context context, IAttributeSet attrs, int defStyleAttr) : this(context)
-        {
-        }
-
         public Context Context { get; }
 
         public int Id { get; set; }
-
-        public object Tag { get; set; }
 
         internal ViewStates Visibility { get; set; }
 
@@ -63,11 +51,6 @@ namespace Android.Views
         public bool FocusableInTouchMode { get; set; }
 
         public IViewParent Parent { get; internal set; }
-
-        public Resources Resources
-        {
-            get { return Context.Resources; }
-        }
 
         public ViewGroup.LayoutParams LayoutParameters { get; set; }
 
@@ -274,11 +257,6 @@ namespace Android.Views
             return FindViewTraversal(id);
         }
 
-        public T FindViewById<T>(int id) where T : View
-        {
-            return (T)FindViewTraversal(id);
-        }
-
         internal virtual View FindViewTraversal(int id)
         {
             return Id == id ? this : null;
@@ -352,12 +330,9 @@ namespace Android.Views
             public TouchEventArgs(bool handled, MotionEvent e)
             {
                 Handled = handled;
-                Event = e;
             }
 
             public bool Handled { get; set; }
-
-            internal MotionEvent Event { get; }
         }
 
         public class DragShadowBuilder : Java.Lang.Object

@@ -13,10 +13,6 @@ namespace Android.Views
         {
         }
 
-        protected ViewGroup(Android.Content.Context context, Android.Util.IAttributeSet attrs) : base(context)
-        {
-        }
-
         // Asked by the host's touch delivery, from the root down, before a child gets the touch.
         public virtual bool OnInterceptTouchEvent(MotionEvent ev)
         {

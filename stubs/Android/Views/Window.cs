@@ -94,7 +94,6 @@ namespace Android.Views
         Right = 5,
         CenterVertical = 16,
         Top = 48,
-        Bottom = 80,
         Center = 17
     }
 }

@@ -244,12 +244,6 @@ namespace Android.Widget
 
         public class ScrollStateChangedEventArgs : EventArgs
         {
-            public ScrollStateChangedEventArgs(AbsListView view, ScrollState scrollState)
-            {
-                View = view;
-                ScrollState = scrollState;
-            }
-
             public AbsListView View { get; }
 
             public ScrollState ScrollState { get; }
@@ -284,10 +278,6 @@ namespace Android.Widget
 
     public class GridView : AbsListView
     {
-        public GridView(Context context) : base(context)
-        {
-        }
-
         public GridView(Context context, IAttributeSet attrs) : base(context)
         {
         }
@@ -299,25 +289,13 @@ namespace Android.Widget
         readonly HashSet<int> expanded = new HashSet<int>();
         readonly List<KeyValuePair<int, int>> rows = new List<KeyValuePair<int, int>>();
 
-        public ExpandableListView(Context context) : base(context)
-        {
-        }
-
         public ExpandableListView(Context context, IAttributeSet attrs) : base(context)
         {
         }
 
         public void SetAdapter(IExpandableListAdapter adapter)
         {
-            if (expandable is BaseExpandableListAdapter)
-            {
-                ((BaseExpandableListAdapter)expandable).Changed -= Changed;
-            }
             expandable = adapter;
-            if (expandable is BaseExpandableListAdapter)
-            {
-                ((BaseExpandableListAdapter)expandable).Changed += Changed;
-            }
             expanded.Clear();
             Dirty = true;
         }

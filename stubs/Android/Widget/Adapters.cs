@@ -1,5 +1,5 @@
 // Stand-in for Android.Widget.IListAdapter, BaseAdapter, ArrayAdapter<T>, IExpandableListAdapter and
-// BaseExpandableListAdapter (Xamarin.Android): NotifyDataSetChanged makes the list rebuild its rows.
+// BaseExpandableListAdapter (Xamarin.Android): BaseAdapter.NotifyDataSetChanged makes the list rebuild its rows.
 using System;
 using System.Collections.Generic;
 using Android.Content;
@@ -10,8 +10,6 @@ namespace Android.Widget
     public interface IListAdapter
     {
         int Count { get; }
-
-        Java.Lang.Object GetItem(int position);
 
         long GetItemId(int position);
 
@@ -106,8 +104,6 @@ namespace Android.Widget
 
     public abstract class BaseExpandableListAdapter : Java.Lang.Object, IExpandableListAdapter
     {
-        internal event Action Changed;
-
         public abstract int GroupCount { get; }
 
         public abstract bool HasStableIds { get; }
@@ -127,13 +123,5 @@ namespace Android.Widget
         public abstract View GetGroupView(int groupPosition, bool isExpanded, View convertView, ViewGroup parent);
 
         public abstract bool IsChildSelectable(int groupPosition, int childPosition);
-
-        public void NotifyDataSetChanged()
-        {
-            if (Changed != null)
-            {
-                Changed();
-            }
-        }
     }
 }

@@ -1,6 +1,5 @@
 // Stand-in for Android.Widget.PopupWindow (Xamarin.Android): a shown popup's content joins the host's
 // screen (found by clicks, listed by the dump) until dismissed.
-using System;
 using Android.Views;
 
 namespace Android.Widget

@@ -100,10 +100,6 @@ namespace Android.Widget
         public EditText(Context context) : base(context)
         {
         }
-
-        public EditText(Context context, IAttributeSet attrs) : base(context)
-        {
-        }
     }
 
     public class Button : TextView
@@ -121,10 +117,6 @@ namespace Android.Widget
     {
         string query = "";
         string hint;
-
-        public SearchView(Context context) : base(context)
-        {
-        }
 
         public SearchView(Context context, IAttributeSet attrs) : base(context)
         {

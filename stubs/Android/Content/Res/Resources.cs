@@ -16,11 +16,6 @@ namespace Android.Content.Res
             get { return new DisplayMetrics(); }
         }
 
-        public Configuration Configuration
-        {
-            get { return new Configuration(); }
-        }
-
         internal static string StringByName(string name)
         {
             if (strings == null)

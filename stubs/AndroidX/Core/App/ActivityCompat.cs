@@ -11,7 +11,6 @@ namespace AndroidX.Core.App
 
         public interface IOnRequestPermissionsResultCallback
         {
-            void OnRequestPermissionsResult(int requestCode, string[] permissions, Android.Content.PM.Permission[] grantResults);
         }
     }
 }
