@@ -54,5 +54,10 @@ namespace Algorithms.UrlImageViewHelper
         {
             Bitmap = bitmap;
         }
+
+        internal override void Draw(SKCanvas canvas, float width, float height)
+        {
+            canvas.DrawBitmap(Bitmap.Native, new SKRect(0, 0, width, height));
+        }
     }
 }

@@ -214,13 +214,9 @@ namespace Android.Views
 
         public virtual void Draw(Canvas canvas)
         {
-            ColorDrawable cd = background as ColorDrawable;
-            if (cd != null)
+            if (background != null)
             {
-                using (SkiaSharp.SKPaint p = new SkiaSharp.SKPaint { Color = cd.Color.ToSK() })
-                {
-                    canvas.Native.DrawRect(0, 0, Width, Height, p);
-                }
+                background.Draw(canvas.Native, Width, Height);
             }
             OnDraw(canvas);
             DrawChildren(canvas);

@@ -9,5 +9,13 @@ namespace Android.Graphics.Drawables
         {
             Color = color;
         }
+
+        internal override void Draw(SkiaSharp.SKCanvas canvas, float width, float height)
+        {
+            using (SkiaSharp.SKPaint p = new SkiaSharp.SKPaint { Color = Color.ToSK() })
+            {
+                canvas.DrawRect(0, 0, width, height, p);
+            }
+        }
     }
 }
