@@ -329,9 +329,7 @@ namespace ProLandscapeCompanion.Droid
                     Botanical = fav.Botanical,
                     Spanish = fav.Spanish
                 };
-                Model.Items.Add(item);
-                SelectView(AddItemView(item));
-                bIsDirty = true;
+                AddNewItem(item);
             });
         }
 
