@@ -291,6 +291,24 @@ namespace Tests
             Assert.Equal(0, PixelOfDesign(view, 100, 80).Green);
         }
 
+        [Fact]
+        public void LightGlowFollowsDragAndGoesWithHide()
+        {
+            var view = OpenGarden();
+            App.Settings.IsValidPlus = true;
+            Host.Menu("action_lighting");
+            Host.DialogButton("OK");
+
+            Host.Touch("DesignLayerView", "down", 160, 30);
+            Host.Touch("DesignLayerView", "move", 120, 30);
+            Host.Touch("DesignLayerView", "up", 120, 30);
+            Assert.True(PixelOfDesign(view, 185, 40).Red < 50);
+            Assert.True(PixelOfDesign(view, 105, 40).Red > 100);
+
+            Host.Menu("action_hide");
+            Assert.True(PixelOfDesign(view, 105, 40).Red < 50);
+        }
+
         // The FTP server's folder that .ci/run serves on 127.0.0.1 (FTP_SERVER, FTP_ROOT; README).
         sealed class FtpRoot : IDisposable
         {
@@ -398,6 +416,40 @@ namespace Tests
                 Host.Menu("action_present");
                 Assert.True(Printed("[dialog] Image Library Not Available"));
             }
+        }
+
+        [Fact]
+        public void DownloadedLibraryStaysWhenDesignOpens()
+        {
+            AppRun.Start(activated: true);
+            string local = Path.Combine(App.appdataDir, App.DBFile);
+            byte[] library = LibraryDb();
+            File.WriteAllBytes(local, library);
+
+            Host.RunOnUi(() => MainActivity._legacybar.SelectDropDown(2));
+            Host.Settle();
+            Host.Menu("action_new");
+
+            Assert.NotNull(MainActivity.designView);
+            Assert.Equal(library, File.ReadAllBytes(local));
+        }
+
+        [Fact]
+        public void ProposalWithPriceNotANumberAlerts()
+        {
+            var view = OpenGarden();
+            using (var c = new SqliteConnection("Data Source=" + Path.Combine(App.appdataDir, "FavoriteObjects.db") + ";Pooling=False"))
+            {
+                c.Open();
+                var cmd = c.CreateCommand();
+                cmd.CommandText = "UPDATE Objects SET Price = 'N/A' WHERE ObjectID = 9";
+                cmd.ExecuteNonQuery();
+            }
+
+            Host.Menu("action_append");
+
+            Assert.True(Printed("[dialog] Problem Building Price Quote"));
+            Assert.DoesNotContain("Total:", Host.Dump());
         }
 
         [Fact]

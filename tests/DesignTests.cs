@@ -268,6 +268,42 @@ namespace Tests
         }
 
         [Fact]
+        public void ImportEmptyFileOverDesignKeepsIt()
+        {
+            Start(true, "Front Yard");
+            string saved = Path.Combine(App.documentDir, "Front Yard.plcd");
+            long length = new FileInfo(saved).Length;
+            string picked = Path.Combine(AppRun.Root, "Front Yard.plcd");
+            File.WriteAllBytes(picked, new byte[0]);
+            App.Settings.TipDropbox = false;
+            DropDown(2);
+
+            Host.PickFile(picked);
+            Host.Menu("action_ftp2");
+            Host.DialogButton("Yes");
+
+            Assert.Equal(length, new FileInfo(saved).Length);
+            Assert.Equal("Front Yard", Open("Front Yard").Model.Title);
+        }
+
+        [Fact]
+        public void ImportedFavoritesUnderOtherCaseAreUsed()
+        {
+            Start(false);
+            Archive("FAVORITES.PLCF", "Favorites");
+            string picked = Path.Combine(AppRun.Root, "FAVORITES.PLCF");
+            File.Move(Path.Combine(App.documentDir, "FAVORITES.PLCF"), picked);
+            App.Settings.TipDropbox = false;
+            DropDown(2);
+
+            Host.PickFile(picked);
+            Host.Menu("action_ftp2");
+            Host.Menu("action_new");
+
+            Assert.Equal("New Design", MainActivity.designView.Model.Title);
+        }
+
+        [Fact]
         public void ImportRefusesOtherFiles()
         {
             Start(true);
@@ -352,6 +388,31 @@ namespace Tests
             Host.Click("No");
             Assert.Null(MainActivity.designView);
             Assert.Equal(10f, Assert.Single(Open("Garden").Model.Items).Position.X);
+        }
+
+        [Fact]
+        public void CancelledSavePromptForgetsThePageAskedFor()
+        {
+            OpenChanged();
+            Archive("Patio.plcd", "Patio");
+
+            DropDown(3);
+            Host.Back();
+            DropDown(0);
+            Host.Click("No");
+            Assert.Null(MainActivity.planView);
+            Assert.Equal(0, MainActivity._legacybar.DropDownSelectedItemPosition);
+
+            OpenChanged();
+            Archive("Patio.plcd", "Patio");
+            DropDown(3);
+            Host.Type("Design Name:", "Patio");
+            Host.Click("Save Design As");
+            Host.DialogButton("Cancel");
+            DropDown(0);
+            Host.Click("No");
+            Assert.Null(MainActivity.planView);
+            Assert.Equal(0, MainActivity._legacybar.DropDownSelectedItemPosition);
         }
 
         [Fact]
@@ -453,6 +514,7 @@ namespace Tests
             Host.Menu("action_gallery");
             Host.Click("Rose");
             Assert.Equal(2, view.Model.Items.Count);
+            Assert.Equal(new System.Drawing.PointF(85, 30), view.Model.Items[1].Position);
             Assert.Equal(2, view.objectViews.Count);
             Assert.True(view.bIsDirty);
 
@@ -485,6 +547,18 @@ namespace Tests
 
             Host.Menu("action_ftp");
             Assert.Contains("[share] title=Share File file=" + Path.Combine(App.documentDir, "Garden.plcd"), AppRun.Output);
+        }
+
+        [Fact]
+        public void ChangedDesignFileIsNotEmailed()
+        {
+            OpenChanged();
+
+            Host.Menu("action_dxf");
+            Host.Click("Email Companion Design File");
+
+            Assert.Contains("[toast] Please Save Companion Design File Before Emailing", AppRun.Output);
+            Assert.DoesNotContain("[email]", AppRun.Output);
         }
 
         [Fact]

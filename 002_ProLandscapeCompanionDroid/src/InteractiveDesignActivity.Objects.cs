@@ -115,6 +115,10 @@ namespace ProLandscapeCompanion.Droid
             objectViews.Remove(v);
             designLayer.RemoveView(v);
             bIsDirty = true;
+            if (bLightingMode)
+            {
+                SetLightingMode(true);
+            }
             InvalidateDesignView();
         }
 
@@ -681,7 +685,7 @@ namespace ProLandscapeCompanion.Droid
                 ImageFileName = sFile,
                 ImageDirectory = sDir,
                 Type = sType,
-                Position = new System.Drawing.PointF(HostWidth() / 2 - size.Width / 2, HostHeight() / 2 - size.Height / 2),
+                Position = new System.Drawing.PointF(backgroundView.GetX() + bmBackground.Width / 2 - size.Width / 2, backgroundView.GetY() + bmBackground.Height / 2 - size.Height / 2),
                 Size = size,
                 ObjectID = obj.ObjectID,
                 Common = obj.Name
@@ -722,17 +726,26 @@ namespace ProLandscapeCompanion.Droid
 
             List<string> lines = new List<string>();
             double fQuoteTotal = 0;
-            foreach (var group in items.GroupBy(i => i.Name))
+            try
             {
-                DesignItem first = group.First();
-                ObjectsDataItem o = new ObjectsDataItem();
-                ObjectFinder.Instance.GetObjectData(o, (int)first.ObjectID, first.Name);
-                int nCount = group.Count();
-                double fPrice = string.IsNullOrEmpty(o.Price) ? 0 : System.Convert.ToDouble(o.Price);
-                double fTotal = nCount * fPrice;
-                fQuoteTotal += fTotal;
-                string sName = string.IsNullOrEmpty(first.Common) ? first.Name : first.Common;
-                lines.Add(sName + ": " + nCount + " - " + string.Format("{0:C}", fPrice) + " " + o.Size + " = " + string.Format("{0:C}", fTotal));
+                foreach (var group in items.GroupBy(i => i.Name))
+                {
+                    DesignItem first = group.First();
+                    ObjectsDataItem o = new ObjectsDataItem();
+                    ObjectFinder.Instance.GetObjectData(o, (int)first.ObjectID, first.Name);
+                    int nCount = group.Count();
+                    double fPrice = string.IsNullOrEmpty(o.Price) ? 0 : System.Convert.ToDouble(o.Price);
+                    double fTotal = nCount * fPrice;
+                    fQuoteTotal += fTotal;
+                    string sName = string.IsNullOrEmpty(first.Common) ? first.Name : first.Common;
+                    lines.Add(sName + ": " + nCount + " - " + string.Format("{0:C}", fPrice) + " " + o.Size + " = " + string.Format("{0:C}", fTotal));
+                }
+            }
+            catch
+            {
+                App.DisposeLoadingView();
+                App.ShowAlertDialog("Problem Building Price Quote", "Please restart and try again or try a different design file.", false);
+                return;
             }
 
             Dialog dlg = new Dialog(ida.View.Context, Android.Resource.Style.Theme);

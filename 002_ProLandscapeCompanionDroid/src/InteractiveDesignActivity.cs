@@ -315,7 +315,7 @@ namespace ProLandscapeCompanion.Droid
                     ImageFileName = fav.ImageFileName,
                     ImageDirectory = fav.ImageDirectory,
                     Type = fav.Type,
-                    Position = new System.Drawing.PointF(HostWidth() / 2 - fav.Size.Width / 2, HostHeight() / 2 - fav.Size.Height / 2),
+                    Position = new System.Drawing.PointF(backgroundView.GetX() + bmBackground.Width / 2 - fav.Size.Width / 2, backgroundView.GetY() + bmBackground.Height / 2 - fav.Size.Height / 2),
                     Size = fav.Size,
                     Angle = fav.Angle,
                     IsPattern = fav.IsPattern,
@@ -416,6 +416,15 @@ namespace ProLandscapeCompanion.Droid
             bool bExisting = !bNewDesign && File.Exists(Path.Combine(App.documentDir, sTitle + ".plcd"));
 
             Dialog dialog = new Dialog(this.View.Context, Resource.Style.AlertDialogTheme);
+            // Cancel, back or a touch outside stays on the design and forgets where the user was heading.
+            Action cancelExit = () =>
+            {
+                bCancelExit = true;
+                bHomePressed = false;
+                bShowPressed = false;
+                bPlanPressed = false;
+                bBackKeyPressed = false;
+            };
 
             Section sectHeader = new Section();
             EntryElement fileName = new EntryElement("Design Name:", bNewDesign ? "" : sTitle, 17);
@@ -460,7 +469,7 @@ namespace ProLandscapeCompanion.Droid
                     });
                     builder.SetNegativeButton("Cancel", (a, b) =>
                     {
-                        bCancelExit = true;
+                        cancelExit();
                     });
                     builder.SetTitle("Design Name '" + design_name + "' Already Exists");
                     builder.SetMessage("Overwrite Design '" + design_name + "'?");
@@ -482,13 +491,10 @@ namespace ProLandscapeCompanion.Droid
 
             ButtonElement cancelButton = new ButtonElement("Cancel", (o, e) =>
             {
-                bCancelExit = true;
-                bHomePressed = false;
-                bShowPressed = false;
-                bPlanPressed = false;
-                bBackKeyPressed = false;
+                cancelExit();
                 dialog.Dismiss();
             });
+            dialog.CancelEvent += (o, e) => cancelExit();
 
             if (bExisting)
                 sectSave.Add(saveButton);
@@ -771,7 +777,7 @@ namespace ProLandscapeCompanion.Droid
                     case 1:
                         {
                             string theFile = Path.Combine(App.documentDir, sTitle + ".plcd");
-                            if (bNewDesign || !File.Exists(theFile))
+                            if (bNewDesign || bIsDirty || !File.Exists(theFile))
                             {
                                 Toast.MakeText(View.Context, "Please Save Companion Design File Before Emailing", ToastLength.Long).Show();
                                 break;
@@ -915,6 +921,10 @@ namespace ProLandscapeCompanion.Droid
                         {
                             dragView.MoveBy(dx, dy);
                             _ida.bIsDirty = true;
+                            if (_ida.bLightingMode)
+                            {
+                                _ida.SetLightingMode(true);
+                            }
                         }
                     }
                     else

@@ -305,7 +305,7 @@ namespace ProLandscapeCompanion.Droid
                 {
                     sDir = App.regDir;
                 }
-                var sFilePath = Path.Combine(sDir, result.FileName);
+                var sFilePath = Path.Combine(sDir, bFavorites ? "Favorites" + Path.GetExtension(sName) : result.FileName);
 
                 if (File.Exists(sFilePath))
                 {
@@ -337,7 +337,7 @@ namespace ProLandscapeCompanion.Droid
         {
             using (var resultstream = await result.OpenReadAsync())
             {
-                if (File.Exists(sFilePath))
+                if (resultstream.Length > 0 && File.Exists(sFilePath))
                 {
                     File.Delete(sFilePath);
                 }

@@ -40,6 +40,8 @@ namespace Android.App
 
         public event EventHandler DismissEvent;
 
+        public event EventHandler CancelEvent;
+
         public void SetTitle(string title)
         {
             TitleText = title;
@@ -134,6 +136,10 @@ namespace Android.App
         {
             if (cancelable)
             {
+                if (CancelEvent != null)
+                {
+                    CancelEvent(this, EventArgs.Empty);
+                }
                 Dismiss();
             }
         }
