@@ -382,5 +382,42 @@ namespace Tests
             Assert.Equal(24, ((BackImageView)((LayerRelativePlanView)((HVScrollView)pv.View).GetChildAt(0)).GetChildAt(0)).GridSize);
             Assert.Equal("102,102|300,102", Points(pv.propertyPoints));
         }
+
+        [Fact]
+        public void FreshInstallSavesAtTheScaleItDrawsAt()
+        {
+            OpenPlan();
+            Host.Click("PropertyLineV2");
+            Tap(102, 102);
+            Host.Click("PropertyLineV2");
+            SaveAs("fresh");
+            Assert.Contains("Scale=\"1/16\"", File.ReadAllText(System.IO.Path.Combine(App.documentDir, "fresh.plcx")));
+        }
+
+        [Fact]
+        public void OverwriteQuestionSavesOnlyOnYes()
+        {
+            OpenPlan();
+            Host.Click("PropertyLineV2");
+            Tap(102, 102);
+            Host.Click("PropertyLineV2");
+            SaveAs("a");
+            string file = System.IO.Path.Combine(App.documentDir, "a.plcx");
+            string before = File.ReadAllText(file);
+            Host.Click("HouseLineV2");
+            Tap(150, 150);
+            Host.Click("HouseLineV2");
+            SaveAs("b");
+            SaveAs("a");
+            Assert.Contains("[dialog] Plan Name 'a' Already Exists / Overwrite Plan 'a'?", LastLine());
+            Host.DialogButton("Cancel");
+            Assert.Equal(before, File.ReadAllText(file));
+            Assert.Contains("\"b | drop-down", Bar());
+
+            Host.Click("Save Plan As");
+            Host.DialogButton("Yes");
+            Assert.Contains("buildingPoints=\"150,150\"", File.ReadAllText(file));
+            Assert.Contains("\"a | drop-down", Bar());
+        }
     }
 }

@@ -276,5 +276,55 @@ namespace Tests
             saved.Read();
             Assert.Equal("2", saved.EdgingPrice);
         }
+
+        [Fact]
+        public void QuoteEditors_CancelPutsBackTheRowText()
+        {
+            OpenPlan();
+            Place(800, 500);
+            Place(900, 500);
+            Tap("PriceDollar");
+            Host.Click("Apple Serviceberry");
+            Host.Click("Edit Quantity");
+            Host.Type("Quantity:", "9");
+            Host.Click("Cancel");
+            Assert.Contains("2 - $89.99 6 ft", Host.Dump());
+            Assert.DoesNotContain("$809.91", Host.Dump());
+            Host.Click("Apple Serviceberry");
+            Host.Click("Edit Price");
+            Host.Type("Price:", "1");
+            Host.Click("Cancel");
+            Assert.Contains("2 - $89.99 6 ft", Host.Dump());
+            Assert.DoesNotContain("$2.00", Host.Dump());
+        }
+
+        [Fact]
+        public void PriceQuote_EmailSharePdfCarryTheQuoteAsShown()
+        {
+            OpenPlan();
+            Place(800, 500);
+            Place(900, 500);
+            Deselect();
+            Pick(1, 2);
+            Place(1000, 500);
+            Tap("PriceDollar");
+            Host.Click("Apple Serviceberry");
+            Host.Click("Edit Price");
+            Host.Type("Price:", "100");
+            Host.Click("Change");
+
+            Host.Click("Email");
+            Assert.Contains("subject=Quote For untitled body=", AppRun.Output);
+            Assert.Contains("2 - Apple Serviceberry  $100.00 6 ft", AppRun.Output);
+            Assert.Contains("1 - Boxwood  $24.50 #3 container", AppRun.Output);
+            Assert.Contains("Quote Total $224.50", AppRun.Output);
+            Tap("Share");
+            string pdf = Path.Combine(App.documentDir, "untitled.pdf");
+            Assert.Contains("[share] title=Share file=" + pdf, AppRun.Output);
+            Tap("PDF");
+            Assert.Contains("[open] " + pdf + " application/pdf", AppRun.Output);
+            string text = System.Text.Encoding.ASCII.GetString(new iTextSharp.text.pdf.PdfReader(pdf).GetPageContent(1));
+            Assert.Contains("2 - Apple Serviceberry  $100.00 6 ft", text);
+        }
     }
 }

@@ -524,459 +524,12 @@ namespace ProLandscapeCompanion.Droid
 				DialogAdapter adapter2 = new DialogAdapter(this.View.Context, proposal);
 				proposalList.Adapter = adapter2;
 
-				string sBody = string.Empty;
-
 				lv1.ItemClick += (sender, e) =>
 				{
-					try
+					if (e != null)
 					{
-						if (e != null)
-						{
-							if (e.Position == 0)
-							{
-								// Code here to email message
-								if (string.IsNullOrEmpty(sQuoteTitle))
-								{
-									sQuoteTitle = this.Title;
-								}
-
-								if (!string.IsNullOrEmpty(sQuoteTitle))
-								{
-									string title = "Quote For " + sQuoteTitle;
-
-									sBody = string.Empty;
-									InfoDataItem infoData = new InfoDataItem();
-                                    ProPresenter.ObjectFinder.Instance.GetInfoData(infoData);
-
-                                    if (!string.IsNullOrEmpty(infoData.Company))
-                                    {
-                                        sBody += infoData.Company + Environment.NewLine;
-                                    }
-
-                                    if (!string.IsNullOrEmpty(infoData.Address1))
-                                    {
-                                        sBody += infoData.Address1 + Environment.NewLine;
-                                    }
-
-                                    if (!string.IsNullOrEmpty(infoData.Address2))
-                                    {
-                                        sBody += infoData.Address2 + Environment.NewLine;
-                                    }
-
-                                    if (!string.IsNullOrEmpty(infoData.City))
-                                    {
-                                        sBody += infoData.City + " ";
-                                    }
-
-                                    if (!string.IsNullOrEmpty(infoData.State))
-                                    {
-                                        sBody += infoData.State + ", ";
-                                    }
-
-                                    if (!string.IsNullOrEmpty(infoData.Zip))
-                                    {
-                                        sBody += infoData.Zip;
-                                    }
-
-                                    if (!string.IsNullOrEmpty(infoData.Phone))
-                                    {
-                                        sBody += Environment.NewLine + infoData.Phone;
-                                    }
-
-                                    if (!string.IsNullOrEmpty(infoData.Salesperson))
-                                    {
-                                        sBody += ", Salesperson: " + infoData.Salesperson;
-                                    }
-                                    
-                                    sBody += Environment.NewLine +
-                                        Environment.NewLine;
-
-									sBody += "Quote For " + sQuoteTitle +
-										Environment.NewLine +
-										Environment.NewLine;
-
-									fQuoteTotal = 0.00;
-                                    for (int ii = 0; ii < aiObjectCount.Count; ii++)
-									{
-										if (aiObjectPrice != null)
-										{
-											if (ii < aiObjectPrice.Count)
-											{
-												string sLine = "";
-												
-                                                string sCount = string.Format("{0}", aiObjectCount[ii]);
-												string sSize = asObjectSize[ii];
-												string sPrice = string.Format("{0}", aiObjectPrice[ii]);
-
-												sLine = sCount + " - " + asObjectName[ii] + "  ";
-												double nCurrency = Convert.ToDouble(sPrice);
-												string sCurrency = string.Format("{0:C}", nCurrency);
-												string sLine2 = sCurrency + " " + sSize;
-												sLine += sLine2;
-
-												double fTotal = aiObjectCount[ii] * aiObjectPrice[ii];
-												string sTotal = string.Format("{0:C}", fTotal);
-
-												int spaces = 80 - (sLine.Length + sTotal.Length);
-												for (int jj = 0; jj < spaces; jj++)
-												{
-													sLine += " ";
-												}
-												sLine += sTotal;
-
-												sBody += sLine + Environment.NewLine;
-
-												fQuoteTotal += fTotal;
-											}
-										}
-									}
-
-                                    string sNotes = ((EntryElement)notes).Value;
-                                    if (!string.IsNullOrEmpty(sNotes))
-                                    {
-                                        sBody += Environment.NewLine + sNotes + Environment.NewLine;
-                                    }
-
-                                    string sQuoteTotal = string.Format("{0:C}", fQuoteTotal);
-									sBody += Environment.NewLine +
-										"Quote Total " + sQuoteTotal;
-
-									var email = new Xamarin.Essentials.EmailMessage
-									{
-										Subject = title,
-										Body = sBody
-									};
-
-									Xamarin.Essentials.Email.ComposeAsync(email);
-								}
-                            }
-
-							if (e.Position == 1)
-							{
-								// Code here to share PDF
-								Toast.MakeText(this.View.Context, "Creating sharing content, please wait...", ToastLength.Long).Show();
-
-								if (string.IsNullOrEmpty(sQuoteTitle))
-								{
-									sQuoteTitle = this.Title;
-								}
-
-								if (!string.IsNullOrEmpty(sQuoteTitle))
-								{
-									string title = "Quote For " + sQuoteTitle;
-
-									sBody = string.Empty;
-									InfoDataItem infoData = new InfoDataItem();
-									ProPresenter.ObjectFinder.Instance.GetInfoData(infoData);
-
-									if (!string.IsNullOrEmpty(infoData.Company))
-									{
-										sBody += infoData.Company + Environment.NewLine;
-									}
-
-									if (!string.IsNullOrEmpty(infoData.Address1))
-									{
-										sBody += infoData.Address1 + Environment.NewLine;
-									}
-
-									if (!string.IsNullOrEmpty(infoData.Address2))
-									{
-										sBody += infoData.Address2 + Environment.NewLine;
-									}
-
-									if (!string.IsNullOrEmpty(infoData.City))
-									{
-										sBody += infoData.City + " ";
-									}
-
-									if (!string.IsNullOrEmpty(infoData.State))
-									{
-										sBody += infoData.State + ", ";
-									}
-
-									if (!string.IsNullOrEmpty(infoData.Zip))
-									{
-										sBody += infoData.Zip;
-									}
-
-                                    if (!string.IsNullOrEmpty(infoData.Phone))
-                                    {
-                                        sBody += Environment.NewLine + infoData.Phone;
-                                    }
-
-                                    if (!string.IsNullOrEmpty(infoData.Salesperson))
-                                    {
-                                        sBody += ", Salesperson: " + infoData.Salesperson;
-                                    }
-                                    
-                                    sBody += Environment.NewLine +
-										Environment.NewLine;
-
-									sBody += "Quote For " + sQuoteTitle +
-										Environment.NewLine +
-										Environment.NewLine;
-
-									fQuoteTotal = 0.00;
-                                    for (int ii = 0; ii < aiObjectCount.Count; ii++)
-									{
-										if (aiObjectPrice != null)
-										{
-											if (ii < aiObjectPrice.Count)
-											{
-                                                string sLine = "";
-
-												string sCount = string.Format("{0}", aiObjectCount[ii]);
-												string sSize = asObjectSize[ii];
-												string sPrice = string.Format("{0}", aiObjectPrice[ii]);
-
-												sLine = sCount + " - " + asObjectName[ii] + "  ";
-												double nCurrency = Convert.ToDouble(sPrice);
-												string sCurrency = string.Format("{0:C}", nCurrency);
-												string sLine2 = sCurrency + " " + sSize;
-												sLine += sLine2;
-
-												double fTotal = aiObjectCount[ii] * aiObjectPrice[ii];
-												string sTotal = string.Format("{0:C}", fTotal);
-
-												int spaces = 80 - (sLine.Length + sTotal.Length);
-												for (int jj = 0; jj < spaces; jj++)
-												{
-													sLine += " ";
-												}
-												sLine += sTotal;
-												
-												sBody += sLine + Environment.NewLine;
-
-												fQuoteTotal += fTotal;
-												
-											}
-										}
-									}
-
-                                    string sNotes = ((EntryElement)notes).Value;
-                                    if(!string.IsNullOrEmpty(sNotes))
-                                    {
-                                        sBody += Environment.NewLine + sNotes + Environment.NewLine;
-                                    }
-
-                                    string sQuoteTotal = string.Format("{0:C}", fQuoteTotal);
-									sBody += Environment.NewLine +
-										"Quote Total " + sQuoteTotal;
-								}
-
-								string sFile = System.IO.Path.Combine(ProPresenter.App.documentDir, this.Title + ".pdf");
-
-								if (File.Exists(sFile))
-								{
-									File.Delete(sFile);
-								}
-
-								Document doc = new Document(iTextSharp.text.PageSize.Letter);
-								FileStream fs = new FileStream(sFile, FileMode.Create);
-								PdfWriter writer = PdfWriter.GetInstance(doc, fs);
-								doc.Open();
-
-								BaseFont bf = BaseFont.CreateFont(BaseFont.COURIER, BaseFont.CP1252, BaseFont.NOT_EMBEDDED);
-								iTextSharp.text.Font font = new iTextSharp.text.Font(bf, 10, iTextSharp.text.Font.NORMAL);
-								Paragraph p = new Paragraph(sBody, font);
-
-								doc.Add(p);
-								doc.Close();
-								writer.Close();
-
-								if (fs != null)
-								{
-									fs.Close();
-									fs.Dispose();
-									fs = null;
-								}
-
-								if (File.Exists(sFile))
-								{
-									Android.Net.Uri uri = Android.Net.Uri.FromFile(new Java.IO.File(sFile));
-									Intent mediaScanIntent = new Intent(Intent.ActionMediaScannerScanFile, uri);
-									this.View.Context.SendBroadcast(mediaScanIntent);
-
-									Xamarin.Essentials.MainThread.BeginInvokeOnMainThread(async () =>
-									{
-										await Xamarin.Essentials.Share.RequestAsync(new ShareFileRequest
-                                        {
-                                            Title = "Share",
-                                            File = new ShareFile(sFile)
-                                        });
-									});
-								}
-							}
-
-							if (e.Position == 2)
-							{
-								// Code here to edit pdf file
-								Toast.MakeText(this.View.Context, "Creating PDF, please wait...", ToastLength.Long).Show();
-
-								if (string.IsNullOrEmpty(sQuoteTitle))
-								{
-									sQuoteTitle = this.Title;
-								}
-
-								if(!string.IsNullOrEmpty(sQuoteTitle))
-								{
-									string title = "Quote For " + sQuoteTitle;
-
-									sBody = string.Empty;
-                                    InfoDataItem infoData = new InfoDataItem();
-                                    ProPresenter.ObjectFinder.Instance.GetInfoData(infoData);
-
-                                    if (!string.IsNullOrEmpty(infoData.Company))
-                                    {
-                                        sBody += infoData.Company + Environment.NewLine;
-                                    }
-
-                                    if (!string.IsNullOrEmpty(infoData.Address1))
-                                    {
-                                        sBody += infoData.Address1 + Environment.NewLine;
-                                    }
-
-									if (!string.IsNullOrEmpty(infoData.Address2))
-									{
-										sBody += infoData.Address2 + Environment.NewLine;
-									}
-
-									if (!string.IsNullOrEmpty(infoData.City))
-									{
-										sBody += infoData.City + " ";
-									}
-
-									if (!string.IsNullOrEmpty(infoData.State))
-									{
-										sBody += infoData.State + ", ";
-									}
-
-									if (!string.IsNullOrEmpty(infoData.Zip))
-									{
-										sBody += infoData.Zip;
-									}
-
-                                    if (!string.IsNullOrEmpty(infoData.Phone))
-                                    {
-                                        sBody += Environment.NewLine + infoData.Phone;
-                                    }
-
-                                    if (!string.IsNullOrEmpty(infoData.Salesperson))
-                                    {
-                                        sBody += ", Salesperson: " + infoData.Salesperson;
-                                    }
-                                    
-                                    sBody += Environment.NewLine +
-										Environment.NewLine;
-
-									sBody += "Quote For " + sQuoteTitle +
-										Environment.NewLine +
-										Environment.NewLine;
-
-									
-                                    fQuoteTotal = 0.00;
-                                    for (int ii = 0; ii < aiObjectCount.Count; ii++)
-									{
-										if (aiObjectPrice != null)
-										{
-											if (ii < aiObjectPrice.Count)
-											{
-												string sLine = "";
-
-                                                string sCount = string.Format("{0}", aiObjectCount[ii]);
-												string sSize = asObjectSize[ii];
-												string sPrice = string.Format("{0}", aiObjectPrice[ii]);
-
-												sLine = sCount + " - " + asObjectName[ii] + "  ";
-												double nCurrency = Convert.ToDouble(sPrice);
-												string sCurrency = string.Format("{0:C}", nCurrency);
-												string sLine2 = sCurrency + " " + sSize;
-												sLine += sLine2;
-
-												double fTotal = aiObjectCount[ii] * aiObjectPrice[ii];
-												string sTotal = string.Format("{0:C}", fTotal);
-
-												int spaces = 80 - (sLine.Length + sTotal.Length);
-												for (int jj = 0; jj < spaces; jj++)
-												{
-													sLine += " ";
-												}
-												sLine += sTotal;
-
-												sBody += sLine + Environment.NewLine;
-
-												fQuoteTotal += fTotal;
-											}
-										}
-									}
-
-                                    string sNotes = ((EntryElement)notes).Value;
-                                    if (!string.IsNullOrEmpty(sNotes))
-                                    {
-                                        sBody += Environment.NewLine + sNotes + Environment.NewLine;
-                                    }
-
-                                    string sQuoteTotal = string.Format("{0:C}", fQuoteTotal);
-									sBody += Environment.NewLine +
-										"Quote Total " + sQuoteTotal;
-								}
-
-								string sFile = System.IO.Path.Combine(ProPresenter.App.documentDir, this.Title + ".pdf");
-
-								if (File.Exists(sFile))
-								{
-									File.Delete(sFile);
-								}
-
-								Document doc = new Document(iTextSharp.text.PageSize.Letter);
-								FileStream fs = new FileStream(sFile, FileMode.Create);
-								PdfWriter writer = PdfWriter.GetInstance(doc, fs);
-								doc.Open();
-
-								BaseFont bf = BaseFont.CreateFont(BaseFont.COURIER, BaseFont.CP1252, BaseFont.NOT_EMBEDDED);
-								iTextSharp.text.Font font = new iTextSharp.text.Font(bf, 10, iTextSharp.text.Font.NORMAL);
-								Paragraph p = new Paragraph(sBody, font);
-
-								doc.Add(p);
-								doc.Close();
-								writer.Close();
-
-								if (fs != null)
-								{
-									fs.Close();
-									fs.Dispose();
-									fs = null;
-								}
-
-								ProPresenter.App.DisposeLoadingView();
-
-								if (File.Exists(sFile))
-								{
-									Android.Net.Uri uri = Android.Net.Uri.FromFile(new Java.IO.File(sFile));
-									Intent mediaScanIntent = new Intent(Intent.ActionMediaScannerScanFile, uri);
-									this.View.Context.SendBroadcast(mediaScanIntent);
-
-									try
-									{
-										Xamarin.Essentials.Launcher.OpenAsync(
-											new Xamarin.Essentials.OpenFileRequest
-											{
-												File = new Xamarin.Essentials.ReadOnlyFile(sFile)
-											});
-									}
-									catch
-									{
-										Toast.MakeText(this.View.Context, "Could not start PDF viewer.", ToastLength.Long).Show();
-									}
-								}
-								else
-								{
-									Toast.MakeText(this.View.Context, "Could not create PDF.", ToastLength.Long).Show();
-								}
-							}
-						}
+						SendQuoteAs(e.Position, asObjectName, aiObjectCount, aiObjectPrice, asObjectSize, sQuoteTitle, notes);
 					}
-					catch { }
 				};
 
 				this.View.Post(() =>
@@ -995,6 +548,462 @@ namespace ProLandscapeCompanion.Droid
 						Save();
 					};
 				});
+			}
+			catch { }
+		}
+
+		/// <summary>
+		/// Sends the quote made of these lists, title and notes: nPosition 0 e-mails it, 1 shares it
+		/// as a PDF and 2 opens it as a PDF.
+		/// </summary>
+		public void SendQuoteAs(int nPosition, List<string> asObjectName, List<double> aiObjectCount, List<double> aiObjectPrice, List<string> asObjectSize, string sQuoteTitle, MultilineEntryElement notes)
+		{
+			string sBody = string.Empty;
+			double fQuoteTotal = 0.00;
+			try
+			{
+				if (nPosition == 0)
+				{
+					// Code here to email message
+					if (string.IsNullOrEmpty(sQuoteTitle))
+					{
+						sQuoteTitle = this.Title;
+					}
+
+					if (!string.IsNullOrEmpty(sQuoteTitle))
+					{
+						string title = "Quote For " + sQuoteTitle;
+
+						sBody = string.Empty;
+						InfoDataItem infoData = new InfoDataItem();
+                        ProPresenter.ObjectFinder.Instance.GetInfoData(infoData);
+
+                        if (!string.IsNullOrEmpty(infoData.Company))
+                        {
+                            sBody += infoData.Company + Environment.NewLine;
+                        }
+
+                        if (!string.IsNullOrEmpty(infoData.Address1))
+                        {
+                            sBody += infoData.Address1 + Environment.NewLine;
+                        }
+
+                        if (!string.IsNullOrEmpty(infoData.Address2))
+                        {
+                            sBody += infoData.Address2 + Environment.NewLine;
+                        }
+
+                        if (!string.IsNullOrEmpty(infoData.City))
+                        {
+                            sBody += infoData.City + " ";
+                        }
+
+                        if (!string.IsNullOrEmpty(infoData.State))
+                        {
+                            sBody += infoData.State + ", ";
+                        }
+
+                        if (!string.IsNullOrEmpty(infoData.Zip))
+                        {
+                            sBody += infoData.Zip;
+                        }
+
+                        if (!string.IsNullOrEmpty(infoData.Phone))
+                        {
+                            sBody += Environment.NewLine + infoData.Phone;
+                        }
+
+                        if (!string.IsNullOrEmpty(infoData.Salesperson))
+                        {
+                            sBody += ", Salesperson: " + infoData.Salesperson;
+                        }
+                        
+                        sBody += Environment.NewLine +
+                            Environment.NewLine;
+
+						sBody += "Quote For " + sQuoteTitle +
+							Environment.NewLine +
+							Environment.NewLine;
+
+						fQuoteTotal = 0.00;
+                        for (int ii = 0; ii < aiObjectCount.Count; ii++)
+						{
+							if (aiObjectPrice != null)
+							{
+								if (ii < aiObjectPrice.Count)
+								{
+									string sLine = "";
+									
+                                    string sCount = string.Format("{0}", aiObjectCount[ii]);
+									string sSize = asObjectSize[ii];
+									string sPrice = string.Format("{0}", aiObjectPrice[ii]);
+
+									sLine = sCount + " - " + asObjectName[ii] + "  ";
+									double nCurrency = Convert.ToDouble(sPrice);
+									string sCurrency = string.Format("{0:C}", nCurrency);
+									string sLine2 = sCurrency + " " + sSize;
+									sLine += sLine2;
+
+									double fTotal = aiObjectCount[ii] * aiObjectPrice[ii];
+									string sTotal = string.Format("{0:C}", fTotal);
+
+									int spaces = 80 - (sLine.Length + sTotal.Length);
+									for (int jj = 0; jj < spaces; jj++)
+									{
+										sLine += " ";
+									}
+									sLine += sTotal;
+
+									sBody += sLine + Environment.NewLine;
+
+									fQuoteTotal += fTotal;
+								}
+							}
+						}
+
+                        string sNotes = ((EntryElement)notes).Value;
+                        if (!string.IsNullOrEmpty(sNotes))
+                        {
+                            sBody += Environment.NewLine + sNotes + Environment.NewLine;
+                        }
+
+                        string sQuoteTotal = string.Format("{0:C}", fQuoteTotal);
+						sBody += Environment.NewLine +
+							"Quote Total " + sQuoteTotal;
+
+						var email = new Xamarin.Essentials.EmailMessage
+						{
+							Subject = title,
+							Body = sBody
+						};
+
+						Xamarin.Essentials.Email.ComposeAsync(email);
+					}
+                }
+
+				if (nPosition == 1)
+				{
+					// Code here to share PDF
+					Toast.MakeText(this.View.Context, "Creating sharing content, please wait...", ToastLength.Long).Show();
+
+					if (string.IsNullOrEmpty(sQuoteTitle))
+					{
+						sQuoteTitle = this.Title;
+					}
+
+					if (!string.IsNullOrEmpty(sQuoteTitle))
+					{
+						string title = "Quote For " + sQuoteTitle;
+
+						sBody = string.Empty;
+						InfoDataItem infoData = new InfoDataItem();
+						ProPresenter.ObjectFinder.Instance.GetInfoData(infoData);
+
+						if (!string.IsNullOrEmpty(infoData.Company))
+						{
+							sBody += infoData.Company + Environment.NewLine;
+						}
+
+						if (!string.IsNullOrEmpty(infoData.Address1))
+						{
+							sBody += infoData.Address1 + Environment.NewLine;
+						}
+
+						if (!string.IsNullOrEmpty(infoData.Address2))
+						{
+							sBody += infoData.Address2 + Environment.NewLine;
+						}
+
+						if (!string.IsNullOrEmpty(infoData.City))
+						{
+							sBody += infoData.City + " ";
+						}
+
+						if (!string.IsNullOrEmpty(infoData.State))
+						{
+							sBody += infoData.State + ", ";
+						}
+
+						if (!string.IsNullOrEmpty(infoData.Zip))
+						{
+							sBody += infoData.Zip;
+						}
+
+                        if (!string.IsNullOrEmpty(infoData.Phone))
+                        {
+                            sBody += Environment.NewLine + infoData.Phone;
+                        }
+
+                        if (!string.IsNullOrEmpty(infoData.Salesperson))
+                        {
+                            sBody += ", Salesperson: " + infoData.Salesperson;
+                        }
+                        
+                        sBody += Environment.NewLine +
+							Environment.NewLine;
+
+						sBody += "Quote For " + sQuoteTitle +
+							Environment.NewLine +
+							Environment.NewLine;
+
+						fQuoteTotal = 0.00;
+                        for (int ii = 0; ii < aiObjectCount.Count; ii++)
+						{
+							if (aiObjectPrice != null)
+							{
+								if (ii < aiObjectPrice.Count)
+								{
+                                    string sLine = "";
+
+									string sCount = string.Format("{0}", aiObjectCount[ii]);
+									string sSize = asObjectSize[ii];
+									string sPrice = string.Format("{0}", aiObjectPrice[ii]);
+
+									sLine = sCount + " - " + asObjectName[ii] + "  ";
+									double nCurrency = Convert.ToDouble(sPrice);
+									string sCurrency = string.Format("{0:C}", nCurrency);
+									string sLine2 = sCurrency + " " + sSize;
+									sLine += sLine2;
+
+									double fTotal = aiObjectCount[ii] * aiObjectPrice[ii];
+									string sTotal = string.Format("{0:C}", fTotal);
+
+									int spaces = 80 - (sLine.Length + sTotal.Length);
+									for (int jj = 0; jj < spaces; jj++)
+									{
+										sLine += " ";
+									}
+									sLine += sTotal;
+									
+									sBody += sLine + Environment.NewLine;
+
+									fQuoteTotal += fTotal;
+									
+								}
+							}
+						}
+
+                        string sNotes = ((EntryElement)notes).Value;
+                        if(!string.IsNullOrEmpty(sNotes))
+                        {
+                            sBody += Environment.NewLine + sNotes + Environment.NewLine;
+                        }
+
+                        string sQuoteTotal = string.Format("{0:C}", fQuoteTotal);
+						sBody += Environment.NewLine +
+							"Quote Total " + sQuoteTotal;
+					}
+
+					string sFile = System.IO.Path.Combine(ProPresenter.App.documentDir, this.Title + ".pdf");
+
+					if (File.Exists(sFile))
+					{
+						File.Delete(sFile);
+					}
+
+					Document doc = new Document(iTextSharp.text.PageSize.Letter);
+					FileStream fs = new FileStream(sFile, FileMode.Create);
+					PdfWriter writer = PdfWriter.GetInstance(doc, fs);
+					doc.Open();
+
+					BaseFont bf = BaseFont.CreateFont(BaseFont.COURIER, BaseFont.CP1252, BaseFont.NOT_EMBEDDED);
+					iTextSharp.text.Font font = new iTextSharp.text.Font(bf, 10, iTextSharp.text.Font.NORMAL);
+					Paragraph p = new Paragraph(sBody, font);
+
+					doc.Add(p);
+					doc.Close();
+					writer.Close();
+
+					if (fs != null)
+					{
+						fs.Close();
+						fs.Dispose();
+						fs = null;
+					}
+
+					if (File.Exists(sFile))
+					{
+						Android.Net.Uri uri = Android.Net.Uri.FromFile(new Java.IO.File(sFile));
+						Intent mediaScanIntent = new Intent(Intent.ActionMediaScannerScanFile, uri);
+						this.View.Context.SendBroadcast(mediaScanIntent);
+
+						Xamarin.Essentials.MainThread.BeginInvokeOnMainThread(async () =>
+						{
+							await Xamarin.Essentials.Share.RequestAsync(new ShareFileRequest
+                            {
+                                Title = "Share",
+                                File = new ShareFile(sFile)
+                            });
+						});
+					}
+				}
+
+				if (nPosition == 2)
+				{
+					// Code here to edit pdf file
+					Toast.MakeText(this.View.Context, "Creating PDF, please wait...", ToastLength.Long).Show();
+
+					if (string.IsNullOrEmpty(sQuoteTitle))
+					{
+						sQuoteTitle = this.Title;
+					}
+
+					if(!string.IsNullOrEmpty(sQuoteTitle))
+					{
+						string title = "Quote For " + sQuoteTitle;
+
+						sBody = string.Empty;
+                        InfoDataItem infoData = new InfoDataItem();
+                        ProPresenter.ObjectFinder.Instance.GetInfoData(infoData);
+
+                        if (!string.IsNullOrEmpty(infoData.Company))
+                        {
+                            sBody += infoData.Company + Environment.NewLine;
+                        }
+
+                        if (!string.IsNullOrEmpty(infoData.Address1))
+                        {
+                            sBody += infoData.Address1 + Environment.NewLine;
+                        }
+
+						if (!string.IsNullOrEmpty(infoData.Address2))
+						{
+							sBody += infoData.Address2 + Environment.NewLine;
+						}
+
+						if (!string.IsNullOrEmpty(infoData.City))
+						{
+							sBody += infoData.City + " ";
+						}
+
+						if (!string.IsNullOrEmpty(infoData.State))
+						{
+							sBody += infoData.State + ", ";
+						}
+
+						if (!string.IsNullOrEmpty(infoData.Zip))
+						{
+							sBody += infoData.Zip;
+						}
+
+                        if (!string.IsNullOrEmpty(infoData.Phone))
+                        {
+                            sBody += Environment.NewLine + infoData.Phone;
+                        }
+
+                        if (!string.IsNullOrEmpty(infoData.Salesperson))
+                        {
+                            sBody += ", Salesperson: " + infoData.Salesperson;
+                        }
+                        
+                        sBody += Environment.NewLine +
+							Environment.NewLine;
+
+						sBody += "Quote For " + sQuoteTitle +
+							Environment.NewLine +
+							Environment.NewLine;
+
+						
+                        fQuoteTotal = 0.00;
+                        for (int ii = 0; ii < aiObjectCount.Count; ii++)
+						{
+							if (aiObjectPrice != null)
+							{
+								if (ii < aiObjectPrice.Count)
+								{
+									string sLine = "";
+
+                                    string sCount = string.Format("{0}", aiObjectCount[ii]);
+									string sSize = asObjectSize[ii];
+									string sPrice = string.Format("{0}", aiObjectPrice[ii]);
+
+									sLine = sCount + " - " + asObjectName[ii] + "  ";
+									double nCurrency = Convert.ToDouble(sPrice);
+									string sCurrency = string.Format("{0:C}", nCurrency);
+									string sLine2 = sCurrency + " " + sSize;
+									sLine += sLine2;
+
+									double fTotal = aiObjectCount[ii] * aiObjectPrice[ii];
+									string sTotal = string.Format("{0:C}", fTotal);
+
+									int spaces = 80 - (sLine.Length + sTotal.Length);
+									for (int jj = 0; jj < spaces; jj++)
+									{
+										sLine += " ";
+									}
+									sLine += sTotal;
+
+									sBody += sLine + Environment.NewLine;
+
+									fQuoteTotal += fTotal;
+								}
+							}
+						}
+
+                        string sNotes = ((EntryElement)notes).Value;
+                        if (!string.IsNullOrEmpty(sNotes))
+                        {
+                            sBody += Environment.NewLine + sNotes + Environment.NewLine;
+                        }
+
+                        string sQuoteTotal = string.Format("{0:C}", fQuoteTotal);
+						sBody += Environment.NewLine +
+							"Quote Total " + sQuoteTotal;
+					}
+
+					string sFile = System.IO.Path.Combine(ProPresenter.App.documentDir, this.Title + ".pdf");
+
+					if (File.Exists(sFile))
+					{
+						File.Delete(sFile);
+					}
+
+					Document doc = new Document(iTextSharp.text.PageSize.Letter);
+					FileStream fs = new FileStream(sFile, FileMode.Create);
+					PdfWriter writer = PdfWriter.GetInstance(doc, fs);
+					doc.Open();
+
+					BaseFont bf = BaseFont.CreateFont(BaseFont.COURIER, BaseFont.CP1252, BaseFont.NOT_EMBEDDED);
+					iTextSharp.text.Font font = new iTextSharp.text.Font(bf, 10, iTextSharp.text.Font.NORMAL);
+					Paragraph p = new Paragraph(sBody, font);
+
+					doc.Add(p);
+					doc.Close();
+					writer.Close();
+
+					if (fs != null)
+					{
+						fs.Close();
+						fs.Dispose();
+						fs = null;
+					}
+
+					ProPresenter.App.DisposeLoadingView();
+
+					if (File.Exists(sFile))
+					{
+						Android.Net.Uri uri = Android.Net.Uri.FromFile(new Java.IO.File(sFile));
+						Intent mediaScanIntent = new Intent(Intent.ActionMediaScannerScanFile, uri);
+						this.View.Context.SendBroadcast(mediaScanIntent);
+
+						try
+						{
+							Xamarin.Essentials.Launcher.OpenAsync(
+								new Xamarin.Essentials.OpenFileRequest
+								{
+									File = new Xamarin.Essentials.ReadOnlyFile(sFile)
+								});
+						}
+						catch
+						{
+							Toast.MakeText(this.View.Context, "Could not start PDF viewer.", ToastLength.Long).Show();
+						}
+					}
+					else
+					{
+						Toast.MakeText(this.View.Context, "Could not create PDF.", ToastLength.Long).Show();
+					}
+				}
 			}
 			catch { }
 		}

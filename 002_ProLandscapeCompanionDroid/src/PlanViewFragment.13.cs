@@ -302,9 +302,9 @@ namespace ProLandscapeCompanion.Droid
             }
 
             /// <summary>
-            /// Restores the count held when the dialog opened into the item, the entry and
-            /// aiObjectCount, then rebuilds the quote total. An empty sSaveQuantity leaves the
-            /// current count in place.
+            /// Restores the count held when the dialog opened into the item, the entry, the row's
+            /// text and aiObjectCount, then rebuilds the quote total. An empty sSaveQuantity leaves
+            /// the current count in place.
             /// </summary>
             internal void OnQuantityCancel(object o, global::System.EventArgs evt)
             {
@@ -315,6 +315,9 @@ namespace ProLandscapeCompanion.Droid
                         this.owner.akt.e.nCount = global::System.Convert.ToDouble(this.sSaveQuantity);
                     }
                     this.quant.Value = string.Format("{0}", this.owner.akt.e.nCount);
+                    this.owner.akt.sLine1 = string.Format("{0}", this.owner.akt.e.nCount) + " - " + string.Format("{0:C}", global::System.Convert.ToDouble(this.owner.akt.e.sPrice)) + " " + this.owner.akt.e.sSize;
+                    this.owner.akt.e.TextBottom = this.owner.akt.sLine1;
+                    this.owner.akt.e.TextRight = string.Format("{0:C}", this.owner.akt.e.nCount * global::System.Convert.ToDouble(this.owner.akt.e.sPrice));
                     // The list and total are left alone when e.nIndex is outside aiObjectCount.
                     if (this.owner.akt.akr.aiObjectCount != null && this.owner.akt.akr.aiObjectCount.Count > 0 && this.owner.akt.e.nIndex < this.owner.akt.akr.aiObjectCount.Count)
                     {
@@ -546,8 +549,9 @@ namespace ProLandscapeCompanion.Droid
             }
 
             /// <summary>
-            /// Puts back the price from when the dialog opened, then rebuilds aiObjectPrice and the
-            /// total. Nothing reaches ObjectFinder, since only OnPriceChange writes there.
+            /// Puts back the price from when the dialog opened, then rebuilds the row's text,
+            /// aiObjectPrice and the total. Nothing reaches ObjectFinder, since only OnPriceChange
+            /// writes there.
             /// </summary>
             internal void OnPriceCancel(object o, global::System.EventArgs evt)
             {
@@ -559,6 +563,9 @@ namespace ProLandscapeCompanion.Droid
                         if (this.owner.akt.e.sPrice != null)
                         {
                             this.price.Value = this.owner.akt.e.sPrice;
+                            this.owner.akt.sLine1 = string.Format("{0}", this.owner.akt.e.nCount) + " - " + string.Format("{0:C}", global::System.Convert.ToDouble(this.owner.akt.e.sPrice)) + " " + this.owner.akt.e.sSize;
+                            this.owner.akt.e.TextBottom = this.owner.akt.sLine1;
+                            this.owner.akt.e.TextRight = string.Format("{0:C}", this.owner.akt.e.nCount * global::System.Convert.ToDouble(this.owner.akt.e.sPrice));
                             if (!string.IsNullOrEmpty(this.owner.akt.e.sPrice))
                             {
                                 this.owner.akt.akr.aiObjectPrice[this.owner.akt.e.nIndex] = global::System.Convert.ToDouble(this.owner.akt.e.sPrice);

@@ -612,14 +612,17 @@ namespace ProLandscapeCompanion.Droid
                 var root = eSummary;
                 btnEmail.Click += delegate
                 {
+                    SendQuoteAs(0, asObjectName, aiObjectCount, aiObjectPrice, asObjectSize, sQuoteTitle, notes);
 		        };
 
                 btnShare.Click += delegate
                 {
+                    SendQuoteAs(1, asObjectName, aiObjectCount, aiObjectPrice, asObjectSize, sQuoteTitle, notes);
                 };
 
                 btnPDF.Click += delegate
                 {
+                    SendQuoteAs(2, asObjectName, aiObjectCount, aiObjectPrice, asObjectSize, sQuoteTitle, notes);
                 };
 
                 DialogAdapter adapter = new DialogAdapter(this.View.Context, root, null);

@@ -92,6 +92,7 @@ namespace ProLandscapeCompanion.Droid
 						builder.SetPositiveButton("Yes", delegate(object a, DialogClickEventArgs b) 
 						{ 
 							builder.Dispose(); 
+							SaveNamed();
 						});
 						builder.SetNegativeButton("Cancel", delegate(object a, DialogClickEventArgs b) { builder.Dispose(); });
 						String sPlanFilename = "Plan Name '" + plan_name + "' Already Exists";
@@ -100,23 +101,28 @@ namespace ProLandscapeCompanion.Droid
 						builder.SetMessage(sOverWriteFilename);
 						builder.SetCancelable(true);
 						builder.Create().Show();
+						return;
 					}
 				}
 
-				bSave = true;
-				dialog.Dismiss();
+				SaveNamed();
+				void SaveNamed()
+				{
+					bSave = true;
+					dialog.Dismiss();
 
-				this.View.Invalidate();
-				// Posted so the bar and the title update from the view's message queue, after the
-				// dialog has been dismissed.
-				this.View.Post(() =>
-					{
-						MainActivity._legacybar.Title = plan_name;
-						Title = plan_name;
-					});
+					this.View.Invalidate();
+					// Posted so the bar and the title update from the view's message queue, after the
+					// dialog has been dismissed.
+					this.View.Post(() =>
+						{
+							MainActivity._legacybar.Title = plan_name;
+							Title = plan_name;
+						});
 
-				String fixname = System.IO.Path.Combine(App.documentDir, plan_name + ".plcx");
-				SavePlanXml(fixname);
+					String fixname = System.IO.Path.Combine(App.documentDir, plan_name + ".plcx");
+					SavePlanXml(fixname);
+				}
 			});
 
 			ButtonElement saveAsButton = new ButtonElement("Save Plan As", (o, e) => 
@@ -151,6 +157,7 @@ namespace ProLandscapeCompanion.Droid
 					builder.SetPositiveButton("Yes", delegate(object a, DialogClickEventArgs b) 
 					{ 
 						builder.Dispose(); 
+						SaveNamed();
 					});
 					builder.SetNegativeButton("Cancel", delegate(object a, DialogClickEventArgs b) { builder.Dispose(); });
 					String sPlanFilename = "Plan Name '" + plan_name + "' Already Exists";
@@ -159,20 +166,25 @@ namespace ProLandscapeCompanion.Droid
 					builder.SetMessage(sOverWriteFilename);
 					builder.SetCancelable(true);
 					builder.Create().Show();
+					return;
 				}
 
-				bSave = true;
-				dialog.Dismiss();
+				SaveNamed();
+				void SaveNamed()
+				{
+					bSave = true;
+					dialog.Dismiss();
 
-				this.View.Invalidate();
-				this.View.Post(() =>
-					{
-						MainActivity._legacybar.Title = plan_name;
-						Title = plan_name;
-					});
+					this.View.Invalidate();
+					this.View.Post(() =>
+						{
+							MainActivity._legacybar.Title = plan_name;
+							Title = plan_name;
+						});
 
-				String fixname = System.IO.Path.Combine(App.documentDir, plan_name + ".plcx");
-				SavePlanXml(fixname);
+					String fixname = System.IO.Path.Combine(App.documentDir, plan_name + ".plcx");
+					SavePlanXml(fixname);
+				}
 			});
 
 			// Discards unsaved changes. The back key is handled first. Then the pressed navigation

@@ -35,7 +35,7 @@ namespace ProPresenter
 		public int ColorID { get; set; }
 
 		public bool Scale1 { get; set; }
-		public bool Scale2 { get; set; }
+		public bool Scale2 { get; set; } = true;
 		public bool Scale3 { get; set; }
 		public bool Scale4 { get; set; }
 		public bool Snap1 { get; set; }
