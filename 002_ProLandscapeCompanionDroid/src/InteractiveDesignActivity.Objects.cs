@@ -115,10 +115,7 @@ namespace ProLandscapeCompanion.Droid
             objectViews.Remove(v);
             designLayer.RemoveView(v);
             bIsDirty = true;
-            if (bLightingMode)
-            {
-                SetLightingMode(true);
-            }
+            Relight();
             InvalidateDesignView();
         }
 
@@ -138,10 +135,7 @@ namespace ProLandscapeCompanion.Droid
                     item.IsHidden = 0;
                     v = AddItemView(item);
                     bIsDirty = true;
-                    if (bLightingMode)
-                    {
-                        SetLightingMode(true);
-                    }
+                    Relight();
                 }
                 SelectView(v);
             });
@@ -411,6 +405,17 @@ namespace ProLandscapeCompanion.Droid
                 }
             }
             InvalidateDesignView();
+        }
+
+        /// <summary>
+        /// Lights the lights again where they now are, when lighting mode is on.
+        /// </summary>
+        public void Relight()
+        {
+            if (bLightingMode)
+            {
+                SetLightingMode(true);
+            }
         }
 
         /// <summary>
@@ -685,7 +690,7 @@ namespace ProLandscapeCompanion.Droid
                 ImageFileName = sFile,
                 ImageDirectory = sDir,
                 Type = sType,
-                Position = new System.Drawing.PointF(backgroundView.GetX() + bmBackground.Width / 2 - size.Width / 2, backgroundView.GetY() + bmBackground.Height / 2 - size.Height / 2),
+                Position = NewItemPosition(size),
                 Size = size,
                 ObjectID = obj.ObjectID,
                 Common = obj.Name
@@ -700,10 +705,7 @@ namespace ProLandscapeCompanion.Droid
             Model.Items.Add(item);
             SelectView(AddItemView(item));
             bIsDirty = true;
-            if (bLightingMode)
-            {
-                SetLightingMode(true);
-            }
+            Relight();
         }
 
         #endregion

@@ -108,6 +108,14 @@ namespace ProLandscapeCompanion.Droid
             backgroundView.SetImageBitmap(bm);
         }
 
+        /// <summary>
+        /// Where a new object of this size goes: centred on the background photograph as shown.
+        /// </summary>
+        private System.Drawing.PointF NewItemPosition(System.Drawing.SizeF size)
+        {
+            return new System.Drawing.PointF(backgroundView.GetX() + bmBackground.Width / 2 - size.Width / 2, backgroundView.GetY() + bmBackground.Height / 2 - size.Height / 2);
+        }
+
         private DesignObjectView AddItemView(DesignItem item)
         {
             DesignObjectView v = new DesignObjectView(designLayer.Context, item);
@@ -315,7 +323,7 @@ namespace ProLandscapeCompanion.Droid
                     ImageFileName = fav.ImageFileName,
                     ImageDirectory = fav.ImageDirectory,
                     Type = fav.Type,
-                    Position = new System.Drawing.PointF(backgroundView.GetX() + bmBackground.Width / 2 - fav.Size.Width / 2, backgroundView.GetY() + bmBackground.Height / 2 - fav.Size.Height / 2),
+                    Position = NewItemPosition(fav.Size),
                     Size = fav.Size,
                     Angle = fav.Angle,
                     IsPattern = fav.IsPattern,
@@ -921,10 +929,7 @@ namespace ProLandscapeCompanion.Droid
                         {
                             dragView.MoveBy(dx, dy);
                             _ida.bIsDirty = true;
-                            if (_ida.bLightingMode)
-                            {
-                                _ida.SetLightingMode(true);
-                            }
+                            _ida.Relight();
                         }
                     }
                     else

@@ -302,6 +302,16 @@ namespace ProLandscapeCompanion.Droid
             }
 
             /// <summary>
+            /// Rebuilds the row's text and line total from the item's count, price and size.
+            /// </summary>
+            private void ShowRowText()
+            {
+                this.owner.akt.sLine1 = string.Format("{0}", this.owner.akt.e.nCount) + " - " + string.Format("{0:C}", global::System.Convert.ToDouble(this.owner.akt.e.sPrice)) + " " + this.owner.akt.e.sSize;
+                this.owner.akt.e.TextBottom = this.owner.akt.sLine1;
+                this.owner.akt.e.TextRight = string.Format("{0:C}", this.owner.akt.e.nCount * global::System.Convert.ToDouble(this.owner.akt.e.sPrice));
+            }
+
+            /// <summary>
             /// Restores the count held when the dialog opened into the item, the entry, the row's
             /// text and aiObjectCount, then rebuilds the quote total. An empty sSaveQuantity leaves
             /// the current count in place.
@@ -315,9 +325,7 @@ namespace ProLandscapeCompanion.Droid
                         this.owner.akt.e.nCount = global::System.Convert.ToDouble(this.sSaveQuantity);
                     }
                     this.quant.Value = string.Format("{0}", this.owner.akt.e.nCount);
-                    this.owner.akt.sLine1 = string.Format("{0}", this.owner.akt.e.nCount) + " - " + string.Format("{0:C}", global::System.Convert.ToDouble(this.owner.akt.e.sPrice)) + " " + this.owner.akt.e.sSize;
-                    this.owner.akt.e.TextBottom = this.owner.akt.sLine1;
-                    this.owner.akt.e.TextRight = string.Format("{0:C}", this.owner.akt.e.nCount * global::System.Convert.ToDouble(this.owner.akt.e.sPrice));
+                    this.ShowRowText();
                     // The list and total are left alone when e.nIndex is outside aiObjectCount.
                     if (this.owner.akt.akr.aiObjectCount != null && this.owner.akt.akr.aiObjectCount.Count > 0 && this.owner.akt.e.nIndex < this.owner.akt.akr.aiObjectCount.Count)
                     {
@@ -563,9 +571,7 @@ namespace ProLandscapeCompanion.Droid
                         if (this.owner.akt.e.sPrice != null)
                         {
                             this.price.Value = this.owner.akt.e.sPrice;
-                            this.owner.akt.sLine1 = string.Format("{0}", this.owner.akt.e.nCount) + " - " + string.Format("{0:C}", global::System.Convert.ToDouble(this.owner.akt.e.sPrice)) + " " + this.owner.akt.e.sSize;
-                            this.owner.akt.e.TextBottom = this.owner.akt.sLine1;
-                            this.owner.akt.e.TextRight = string.Format("{0:C}", this.owner.akt.e.nCount * global::System.Convert.ToDouble(this.owner.akt.e.sPrice));
+                            this.ShowRowText();
                             if (!string.IsNullOrEmpty(this.owner.akt.e.sPrice))
                             {
                                 this.owner.akt.akr.aiObjectPrice[this.owner.akt.e.nIndex] = global::System.Convert.ToDouble(this.owner.akt.e.sPrice);
