@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text;
@@ -341,6 +342,27 @@ namespace Tests
             Assert.Equal(60f, item.Position.X);
             Assert.Equal(70f, item.Position.Y);
             Assert.Equal("Rose", item.Common);
+        }
+
+        [Fact]
+        public void CommaCultureKeepsFractionalPositions()
+        {
+            Start(true);
+            Archive("Garden.plcd", "Garden", Layout().Replace("x=\"10\"", "x=\"10.5\""));
+            CultureInfo.DefaultThreadCurrentCulture = CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                var view = Open("Garden");
+                Assert.Equal(10.5f, Assert.Single(view.Model.Items).Position.X);
+                Host.Menu("action_save");
+                Host.Click("Save Design");
+                DropDown(0);
+                Assert.Equal(10.5f, Assert.Single(Open("Garden").Model.Items).Position.X);
+            }
+            finally
+            {
+                CultureInfo.DefaultThreadCurrentCulture = CultureInfo.CurrentCulture = new CultureInfo("en-US");
+            }
         }
 
         [Fact]

@@ -152,6 +152,8 @@ namespace Tests
             Doc("tour.mp4");
             MXContainer.Navigate("Presentation/tour.mp4");
             Assert.Equal(PresentionType.Movie, Shown<PresentationItem>("VIDEO").TypeOfPresentation);
+            // a name that matches no file gives the empty view key
+            Assert.Equal("", new PresentationItemController().Load(new Dictionary<string, string> { { "PresentationName", "gone.pdf" } }));
         }
 
         [Fact]

@@ -157,6 +157,20 @@ namespace Tests
         }
 
         [Fact]
+        public void Job3_Rules_ListStoppedAndStartedAgainAsksOnce()
+        {
+            AppRun.Start(activated: true);
+            Doc("tour.pdf");
+            OpenList();
+            var list = MainActivity.presentationList;
+            Host.RunOnUi(() => { list.OnStop(); list.OnStart(); });
+
+            Host.LongPickItem("0", Position("tour.pdf"));
+
+            Assert.Single(AppRun.Output.Split('\n'), l => l.StartsWith("[dialog] Delete: tour.pdf?"));
+        }
+
+        [Fact]
         public void Job4_ImportFromCloudCopiesPickedFileAndTurnOffTipPersists()
         {
             AppRun.Start(activated: true);
@@ -226,6 +240,16 @@ namespace Tests
             Host.Settle();
             Assert.Contains("[toast] Unable to download file, please try again", AppRun.Output);
             Assert.Equal(new[] { "tour.pdf" }, Names());
+
+            // the same under the name of a file on the device: Yes, then the read fails
+            Host.PickFile(Path.Combine(AppRun.Root, "gone", "tour.pdf"));
+            Host.Menu("action_ftp3");
+            Host.Settle();
+            Host.DialogButton("Yes");
+            Host.Settle();
+            Assert.DoesNotContain("[error]", AppRun.Output);
+            Assert.Equal(2, AppRun.Output.Split('\n').Count(l => l == "[toast] Unable to download file, please try again"));
+            Assert.Equal("new", File.ReadAllText(old));
         }
     }
 }

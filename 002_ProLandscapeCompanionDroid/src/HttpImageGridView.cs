@@ -171,7 +171,7 @@ namespace ProLandscapeCompanion.Droid
                     itemsfound = " results for search '" + search + "'";
                 }
 
-                textView.Text = string.Format("{0}" + itemsfound, list.Count);
+                textView.Text = string.Format("{0}{1}", list.Count, itemsfound);
 
                 // A single item named "No results found" stands for an empty result, so the count
                 // is dropped from the header.

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text;
@@ -673,18 +674,18 @@ namespace ProLandscapeCompanion.Droid
                     {
                         w.WriteStartElement("Item");
                         w.WriteAttributeString("image", item.ImageFileName);
-                        w.WriteAttributeString("x", (item.Position.X - bx).ToString());
-                        w.WriteAttributeString("y", (item.Position.Y - by).ToString());
-                        w.WriteAttributeString("width", item.Size.Width.ToString());
-                        w.WriteAttributeString("height", item.Size.Height.ToString());
-                        w.WriteAttributeString("angle", item.Angle.ToString());
-                        w.WriteAttributeString("ispattern", item.IsPattern.ToString());
-                        w.WriteAttributeString("ishidden", item.IsHidden.ToString());
-                        w.WriteAttributeString("islocked", item.IsLocked.ToString());
-                        w.WriteAttributeString("pictureindex", item.PictureIndex.ToString());
-                        w.WriteAttributeString("var1", item.Var1.ToString());
+                        w.WriteAttributeString("x", (item.Position.X - bx).ToString(CultureInfo.InvariantCulture));
+                        w.WriteAttributeString("y", (item.Position.Y - by).ToString(CultureInfo.InvariantCulture));
+                        w.WriteAttributeString("width", item.Size.Width.ToString(CultureInfo.InvariantCulture));
+                        w.WriteAttributeString("height", item.Size.Height.ToString(CultureInfo.InvariantCulture));
+                        w.WriteAttributeString("angle", item.Angle.ToString(CultureInfo.InvariantCulture));
+                        w.WriteAttributeString("ispattern", item.IsPattern.ToString(CultureInfo.InvariantCulture));
+                        w.WriteAttributeString("ishidden", item.IsHidden.ToString(CultureInfo.InvariantCulture));
+                        w.WriteAttributeString("islocked", item.IsLocked.ToString(CultureInfo.InvariantCulture));
+                        w.WriteAttributeString("pictureindex", item.PictureIndex.ToString(CultureInfo.InvariantCulture));
+                        w.WriteAttributeString("var1", item.Var1.ToString(CultureInfo.InvariantCulture));
                         w.WriteAttributeString("var2", item.Var2 ?? "");
-                        w.WriteAttributeString("objectid", item.ObjectID.ToString());
+                        w.WriteAttributeString("objectid", item.ObjectID.ToString(CultureInfo.InvariantCulture));
                         w.WriteAttributeString("common", item.Common ?? "");
                         w.WriteAttributeString("botanical", item.Botanical ?? "");
                         w.WriteAttributeString("spanish", item.Spanish ?? "");

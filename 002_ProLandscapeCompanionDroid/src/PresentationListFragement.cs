@@ -32,6 +32,7 @@ namespace ProLandscapeCompanion.Droid
         public static bool bDeleteMode; // used to change single click to "open file"
 
         private DesignListAdapter _adapter;
+        private EventHandler<AdapterView.ItemLongClickEventArgs> _itemLongClick; // added in OnStart, removed in OnStop
 
         public override void OnActivityCreated(Bundle savedInstanceState)
         {
@@ -199,7 +200,9 @@ namespace ProLandscapeCompanion.Droid
 
         public override void OnViewModelChanged(object model)
         {
+            if (_adapter == null) return; // OnActivityCreated builds it with Model
             _adapter.Items = (PresentationList)model;
+            _adapter.NotifyDataSetChanged();
         }
 
         #region button events
@@ -218,7 +221,7 @@ namespace ProLandscapeCompanion.Droid
             MainActivity._legacybar.Invalidate();
 
             ListView.LongClickable = true;
-            ListView.ItemLongClick += (o, e) =>
+            ListView.ItemLongClick += _itemLongClick = (o, e) =>
             {
                 // delete the item clicked
                 try
@@ -282,6 +285,7 @@ namespace ProLandscapeCompanion.Droid
 
         public override void OnStop()
         {
+            ListView.ItemLongClick -= _itemLongClick;
             MainActivity.presentationList = null;
             bDeleteMode = false;
             base.OnStop();
@@ -350,34 +354,43 @@ namespace ProLandscapeCompanion.Droid
                         {
                             dlg.SetPositiveButton("Yes", async (sender, e) =>
                             {
-                                Activity.RunOnUiThread(() =>
+                                try
                                 {
-                                    App.ShowLoadingView("Downloading file\nPlease wait...", View.Context);
-                                });
-                                Toast.MakeText(View.Context, "Downloading file, please wait...", ToastLength.Long).Show();
-
-                                using (var resultstream = await result.OpenReadAsync())
-                                {
-                                    // File.OpenWrite does not truncate, so the old copy is deleted
-                                    // first. Otherwise a shorter new file would keep the tail
-                                    // bytes of the longer old one. When the picked stream is
-                                    // empty, the existing file is kept.
-                                    if (resultstream != null && resultstream.Length > 0 &&
-                                        File.Exists(sFilePath))
+                                    Activity.RunOnUiThread(() =>
                                     {
-                                        File.Delete(sFilePath);
+                                        App.ShowLoadingView("Downloading file\nPlease wait...", View.Context);
+                                    });
+                                    Toast.MakeText(View.Context, "Downloading file, please wait...", ToastLength.Long).Show();
+
+                                    using (var resultstream = await result.OpenReadAsync())
+                                    {
+                                        // File.OpenWrite does not truncate, so the old copy is deleted
+                                        // first. Otherwise a shorter new file would keep the tail
+                                        // bytes of the longer old one. When the picked stream is
+                                        // empty, the existing file is kept.
+                                        if (resultstream != null && resultstream.Length > 0 &&
+                                            File.Exists(sFilePath))
+                                        {
+                                            File.Delete(sFilePath);
+                                        }
+
+                                        using (var newStream = File.OpenWrite(sFilePath))
+                                            await resultstream.CopyToAsync(newStream);
                                     }
 
-                                    using (var newStream = File.OpenWrite(sFilePath))
-                                        await resultstream.CopyToAsync(newStream);
+                                    // The list is rebuilt only after the copy has finished, so the new
+                                    // file is already on disk when the directory is read.
+                                    RebuildFileList();
+
+                                    App.DisposeLoadingView();
+                                    Toast.MakeText(View.Context, result.FileName + " downloaded...", ToastLength.Long).Show();
                                 }
-
-                                // The list is rebuilt only after the copy has finished, so the new
-                                // file is already on disk when the directory is read.
-                                RebuildFileList();
-
-                                App.DisposeLoadingView();
-                                Toast.MakeText(View.Context, result.FileName + " downloaded...", ToastLength.Long).Show();
+                                catch (Exception)
+                                {
+                                    // Reading or writing failed after the question was answered
+                                    App.DisposeLoadingView();
+                                    Toast.MakeText(View.Context, "Unable to download file, please try again", ToastLength.Long).Show();
+                                }
                             });
                             dlg.SetNegativeButton("No", (sender, e) =>
                             {

@@ -20,8 +20,8 @@ namespace ProPresenter
 			string presentation = parameters["PresentationName"];
 			var files = MonoCross.Utilities.MXDevice.File.GetFileNames(MonoCross.Utilities.MXDevice.DataPath);
 			// Matches by suffix, so the first data file ending in the name wins; no match leaves
-			// null and the extension check throws.
-			string fullFilename = System.Linq.Enumerable.FirstOrDefault<string>(files, i => i.EndsWith(presentation));
+			// an empty name, which no extension check takes, so the view key is empty.
+			string fullFilename = System.Linq.Enumerable.FirstOrDefault<string>(files, i => i.EndsWith(presentation)) ?? "";
 			if (fullFilename.ToLower().EndsWith(".plcp"))
 			{
 				try
@@ -29,13 +29,11 @@ namespace ProPresenter
 					// Strips the five characters of ".plcp" to get the default gallery folder.
 					string folder = fullFilename.Remove(fullFilename.Length - 5);
 					string designFolder = "";
-					//This will be the zip stream
-					ICSharpCode.SharpZipLib.Zip.ZipInputStream zipInStream;
-					
 					// Entry names are decoded with the device code page so non-ASCII names come
 					// out as they were written.
 					ICSharpCode.SharpZipLib.Zip.ZipConstants.DefaultCodePage = Encoding.Default.CodePage;
-					zipInStream = new ICSharpCode.SharpZipLib.Zip.ZipInputStream(File.OpenRead(fullFilename));
+					//This will be the zip stream, closed also when reading it throws
+					using ICSharpCode.SharpZipLib.Zip.ZipInputStream zipInStream = new ICSharpCode.SharpZipLib.Zip.ZipInputStream(File.OpenRead(fullFilename));
 					if (zipInStream == null)
 					{
 						App.DisposeLoadingView();
@@ -101,7 +99,7 @@ namespace ProPresenter
 									MonoCross.Utilities.MXDevice.File.CreateDirectory(destDir);
 								}
 								//Write the bytes to the file stream
-								FileStream fileStreamWriter = File.Create(destPath);
+								using FileStream fileStreamWriter = File.Create(destPath);
 								if (fileStreamWriter != null && fileStreamWriter.CanRead)
 								{
 									// Reading stops when the stream returns zero, which marks the
