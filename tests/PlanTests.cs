@@ -185,6 +185,31 @@ namespace Tests
         }
 
         [Fact]
+        public void ClosingTwoShapesAgainKeepsBothClosed()
+        {
+            PlanViewFragment pv = OpenPlan();
+            foreach (string layer in new[] { "PropertyLineV2", "HouseLineV2" })
+            {
+                Host.Click(layer);
+                Tap(102, 102);
+                Tap(300, 102);
+                Tap(300, 300);
+                Host.Menu("action_add");
+                Host.Menu("action_append2");
+                Tap(600, 600);
+                Tap(702, 600);
+                Tap(702, 702);
+                // The second close finds the last shape already closed.
+                Host.Menu("action_add");
+                Host.Menu("action_add");
+                Host.Click(layer);
+            }
+            string closed = "102,102|300,102|300,300|102,102|-1,-1|600,600|702,600|702,702|600,600";
+            Assert.Equal(closed, Points(pv.propertyPoints));
+            Assert.Equal(closed, Points(pv.housePoints));
+        }
+
+        [Fact]
         public void PinchZoomsAndCenterResets()
         {
             PlanViewFragment pv = OpenPlan();

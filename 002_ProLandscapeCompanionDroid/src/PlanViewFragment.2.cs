@@ -1088,10 +1088,11 @@ namespace ProLandscapeCompanion.Droid
                     // display Current Symbol
                     string msg = "Current Drawing Symbol:\n" + ProPresenter.App.Settings.CurrentName;
 
-                    // A toast names the current symbol only when one is set.
+                    // A toast names the current symbol, or says that none is set.
                     if (String.IsNullOrEmpty(ProPresenter.App.Settings.CurrentName))
                     {
                         msg = "No Current Symbol Selected to Draw\nSelect an object from the Favorites symbol gallery";
+                        Toast.MakeText(View.Context, msg, ToastLength.Long).Show();
                     }
                     else
                     {
@@ -1193,6 +1194,16 @@ namespace ProLandscapeCompanion.Droid
                 nPopHeight = nViewHeight;
             }        // if (popPlant == null)
 
+            // When both popups were reused, nY is still 0, so the status bar height is looked up
+            // here as well.
+            if (nY <= 0)
+            {
+                int resourceId4 = Resources.GetIdentifier("status_bar_height", "dimen", "android");
+                if (resourceId4 > 0)
+                {
+                    nY = Resources.GetDimensionPixelSize(resourceId4);
+                }
+            }
 
 
             try
@@ -1210,9 +1221,7 @@ namespace ProLandscapeCompanion.Droid
                         if (pop != null && View != null)
                         {
                             // The toolbar sits at the left edge, below the status bar and
-                            // LegacyBar. nY starts at 0 on every start and is set only inside a
-                            // block that builds a popup, so when both popups are reused the y
-                            // offset is the bar height alone.
+                            // LegacyBar.
                             pop.ShowAtLocation(View, GravityFlags.NoGravity, nX, MainActivity._legacybar.Height + nY);
                         }
 

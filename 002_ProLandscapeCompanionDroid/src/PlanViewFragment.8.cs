@@ -407,9 +407,9 @@ namespace ProLandscapeCompanion.Droid
                                                     }
                                                 }
                                             }
-                                            // break leaves only the inner loop. The outer loop
-                                            // carries on over the shortened Ppa from the next
-                                            // index.
+                                            // g is moved past the end, so break ends both
+                                            // loops and only this shape is removed.
+                                            g = Ppa.Count;
                                             break;
                                         }
                                     }
@@ -537,8 +537,8 @@ namespace ProLandscapeCompanion.Droid
                                                     }
                                                 }
                                             }
-                                            // Leaves only the inner loop; the outer loop goes on
-                                            // over the shortened Hpa.
+                                            // Ends both loops, so only this shape is removed.
+                                            g = Hpa.Count;
                                             break;
                                         }
                                     }

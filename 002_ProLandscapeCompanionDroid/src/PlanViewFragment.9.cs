@@ -58,15 +58,15 @@ namespace ProLandscapeCompanion.Droid
                             Point lastShapePoint = propertyPoints[0];
                             for (int i = 0; i < propertyPoints.Count; i++)
                             {
-                                if (propertyPoints[i].X != -1 && propertyPoints[i].Y != -1)
+                                if (propertyPoints[i].X != -1 || propertyPoints[i].Y != -1)
                                 {
-                                    // The final point is followed by the start of its sub-shape,
-                                    // which closes the last one.
+                                    // The final point is kept and, unless it already is the start
+                                    // of its sub-shape, followed by that start to close the last one.
                                     if (i == (propertyPoints.Count - 1))
                                     {
+                                        aNewShapPoints.Add(propertyPoints[i]);
                                         if (propertyPoints[i] != lastShapePoint)
                                         {
-                                            aNewShapPoints.Add(propertyPoints[i]);
                                             aNewShapPoints.Add(lastShapePoint);
                                         }
                                     }
@@ -177,13 +177,13 @@ namespace ProLandscapeCompanion.Droid
                             Point lastShapePoint = housePoints[0];
                             for (int i = 0; i < housePoints.Count; i++)
                             {
-                                if (housePoints[i].X != -1 && housePoints[i].Y != -1)
+                                if (housePoints[i].X != -1 || housePoints[i].Y != -1)
                                 {
                                     if (i == (housePoints.Count - 1))
                                     {
+                                        aNewShapPoints.Add(housePoints[i]);
                                         if (housePoints[i] != lastShapePoint)
                                         {
-                                            aNewShapPoints.Add(housePoints[i]);
                                             aNewShapPoints.Add(lastShapePoint);
                                         }
                                     }

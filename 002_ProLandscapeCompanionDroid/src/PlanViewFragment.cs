@@ -193,8 +193,8 @@ namespace ProLandscapeCompanion.Droid
             nDisplayWidth = width;
             nDisplayHeight = height;
 
-            nViewBottom = lv.Bottom;
-            nViewRight = lv.Right;
+            nViewBottom = lv.LayoutParameters.Height;
+            nViewRight = lv.LayoutParameters.Width;
 
             // Every new view starts untitled, and the action bar and the field are kept in step.
             MainActivity._legacybar.Title = "untitled";
