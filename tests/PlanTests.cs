@@ -394,6 +394,46 @@ namespace Tests
             Assert.Contains("Scale=\"1/16\"", File.ReadAllText(System.IO.Path.Combine(App.documentDir, "fresh.plcx")));
         }
 
+        // Grabs at x, y and drags in two steps to toX, toY.
+        static void DragTwice(int x, int y, int toX, int toY)
+        {
+            Host.Touch("LayerRelativePlanView", "down", X0 + x, Y0 + y);
+            Host.Touch("LayerRelativePlanView", "move", X0 + (x + toX) / 2, Y0 + (y + toY) / 2);
+            Host.Touch("LayerRelativePlanView", "move", X0 + toX, Y0 + toY);
+            Host.Touch("LayerRelativePlanView", "up", X0 + toX, Y0 + toY);
+        }
+
+        [Fact]
+        public void GrabHandleMovesOnlyItsShape()
+        {
+            PlanViewFragment pv = OpenPlan();
+            Host.Click("PropertyLineV2");
+            Tap(102, 102);
+            Tap(300, 102);
+            Tap(300, 300);
+            Host.Menu("action_append2");
+            Tap(600, 600);
+            Tap(702, 600);
+            Tap(702, 702);
+            Host.Menu("action_add");
+            Host.Menu("action_draw");
+            // A shape's grab handle sits 70 px up and left of its first point.
+            DragTwice(530, 530, 560, 550);
+            Assert.Equal("102,102|300,102|300,300|102,102|-1,-1|632,622|734,622|734,724|632,622", Points(pv.propertyPoints));
+
+            foreach (string layer in new[] { "HouseLineV2", "HardscapeV2", "EdgingLineV2" })
+            {
+                Host.Click(layer);
+                Tap(300, 300);
+                Tap(402, 300);
+                Host.Menu("action_draw");
+                DragTwice(230, 230, 262, 252);
+            }
+            Assert.Equal("334,324|436,324 334,324|436,324 334,324|436,324", Points(pv.housePoints) + " " + Points(pv.paverPoints) + " " + Points(pv.edgingPoints));
+            SaveAs("moved");
+            Assert.Contains("propertyPoints=\"102,102|300,102|300,300|102,102|-1,-1|632,622|", File.ReadAllText(System.IO.Path.Combine(App.documentDir, "moved.plcx")));
+        }
+
         [Fact]
         public void OverwriteQuestionSavesOnlyOnYes()
         {

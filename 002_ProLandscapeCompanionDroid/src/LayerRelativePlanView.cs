@@ -1847,9 +1847,10 @@ namespace ProLandscapeCompanion.Droid
 
                         bool fCheck = true;
 
-                        for (int i = 0; i < _pvf.propertyPoints.Count; i ++)
+                        for (int i = 0; i < _pvf.Ppa[_pvf.nMoveIndex].Points.Count; i ++)
                         {
-                            Point pnt1 = _pvf.propertyPoints[i];
+                            // Only the grabbed shape is checked, on copies, so the check moves no point.
+                            Point pnt1 = new Point(_pvf.Ppa[_pvf.nMoveIndex].Points[i]);
 
                             if(pnt1.X != -1 || pnt1.Y != -1)
                             {
@@ -1862,7 +1863,6 @@ namespace ProLandscapeCompanion.Droid
                                 }
                             }
                         }
-                        fCheck = false;
 
                         if (fCheck == true && _pvf.nMoveIndex != -1 
                             && _pvf.Ppa.Count > 0 && _pvf.nMoveIndex < _pvf.Ppa.Count)
@@ -1873,7 +1873,8 @@ namespace ProLandscapeCompanion.Droid
                             {
                                 Point p = _pvf.Ppa[_pvf.nMoveIndex].Points[i];
 
-                                if (p.X != -1 || p.Y != -1)
+                                // A point the shape holds twice (a closed shape's first point) moves once.
+                                if ((p.X != -1 || p.Y != -1) && _pvf.Ppa[_pvf.nMoveIndex].Points.FindIndex(x => x == p) == i)
                                 {
                                     if (fMoveX != 0 || fMoveY != 0)
                                     {
@@ -2059,7 +2060,7 @@ namespace ProLandscapeCompanion.Droid
                                             {
                                                 Point p1 = _pvf.propertyPoints[i];
 
-                                                // A pair that starts at a separator gets no handle.
+                                                // A pair that starts or ends at a separator gets no handle.
                                                 if(p1.X != -1 || p1.Y != -1)
                                                 {
                                                     Point p2 = _pvf.propertyPoints[i + 1];
@@ -2070,7 +2071,7 @@ namespace ProLandscapeCompanion.Droid
                                                     // Only segments strictly longer than 100 px get a
                                                     // midpoint handle. (0,0) to (60,80) is exactly 100
                                                     // and gets none. (0,0) to (120,0) gets (60,0).
-                                                    if (fDist > 100f)
+                                                    if (fDist > 100f && (p2.X != -1 || p2.Y != -1))
                                                     {
                                                         _pvf.propertyMidPoints.Add(new Point((p1.X + p2.X) / 2, (p1.Y + p2.Y) / 2));
                                                     }
@@ -2114,9 +2115,10 @@ namespace ProLandscapeCompanion.Droid
 
                         bool fCheck = true;
 
-                        for (int i = 0; i < _pvf.housePoints.Count; i++)
+                        for (int i = 0; i < _pvf.Hpa[_pvf.nMoveIndex].Points.Count; i++)
                         {
-                            Point pnt1 = _pvf.housePoints[i];
+                            // Only the grabbed shape is checked, on copies, so the check moves no point.
+                            Point pnt1 = new Point(_pvf.Hpa[_pvf.nMoveIndex].Points[i]);
 
                             if (pnt1.X != -1 || pnt1.Y != -1)
                             {
@@ -2129,7 +2131,6 @@ namespace ProLandscapeCompanion.Droid
                                 }
                             }
                         }
-                        fCheck = false;
 
                         if (fCheck == true && _pvf.nMoveIndex != -1
                             && _pvf.Hpa.Count > 0 && _pvf.nMoveIndex < _pvf.Hpa.Count)
@@ -2140,7 +2141,8 @@ namespace ProLandscapeCompanion.Droid
                             {
                                 Point p = _pvf.Hpa[_pvf.nMoveIndex].Points[i];
 
-                                if (p.X != -1 || p.Y != -1)
+                                // A point the shape holds twice (a closed shape's first point) moves once.
+                                if ((p.X != -1 || p.Y != -1) && _pvf.Hpa[_pvf.nMoveIndex].Points.FindIndex(x => x == p) == i)
                                 {
                                     if (fMoveX != 0 || fMoveY != 0)
                                     {
@@ -2321,7 +2323,7 @@ namespace ProLandscapeCompanion.Droid
 
                                                     // House handles also need a segment longer than 100
                                                     // px.
-                                                    if (fDist > 100f)
+                                                    if (fDist > 100f && (p2.X != -1 || p2.Y != -1))
                                                     {
                                                         _pvf.houseMidPoints.Add(new Point((p1.X + p2.X) / 2, (p1.Y + p2.Y) / 2));
                                                     }
@@ -2362,9 +2364,10 @@ namespace ProLandscapeCompanion.Droid
 
                         bool fCheck = true;
 
-                        for (int i = 0; i < _pvf.paverPoints.Count; i++)
+                        for (int i = 0; i < _pvf.Vpa[_pvf.nMoveIndex].Points.Count; i++)
                         {
-                            Point pnt1 = _pvf.paverPoints[i];
+                            // Only the grabbed shape is checked, on copies, so the check moves no point.
+                            Point pnt1 = new Point(_pvf.Vpa[_pvf.nMoveIndex].Points[i]);
 
                             if (pnt1.X != -1 || pnt1.Y != -1)
                             {
@@ -2377,7 +2380,6 @@ namespace ProLandscapeCompanion.Droid
                                 }
                             }
                         }
-                        fCheck = false;
 
                         if (fCheck == true && _pvf.nMoveIndex != -1 
                             && _pvf.Vpa.Count > 0 && _pvf.nMoveIndex < _pvf.Vpa.Count)
@@ -2388,7 +2390,8 @@ namespace ProLandscapeCompanion.Droid
                             {
                                 Point p = _pvf.Vpa[_pvf.nMoveIndex].Points[i];
 
-                                if (p.X != -1 || p.Y != -1)
+                                // A point the shape holds twice moves once.
+                                if ((p.X != -1 || p.Y != -1) && _pvf.Vpa[_pvf.nMoveIndex].Points.FindIndex(x => x == p) == i)
                                 {
                                     if (fMoveX != 0 || fMoveY != 0)
                                     {
@@ -2567,7 +2570,7 @@ namespace ProLandscapeCompanion.Droid
 
                                                     // Paver handles also need a segment longer than 100
                                                     // px.
-                                                    if (fDist > 100f)
+                                                    if (fDist > 100f && (p2.X != -1 || p2.Y != -1))
                                                     {
                                                         _pvf.paverMidPoints.Add(new Point((p1.X + p2.X) / 2, (p1.Y + p2.Y) / 2));
                                                     }
@@ -2609,9 +2612,10 @@ namespace ProLandscapeCompanion.Droid
 
                         bool fCheck = true;
 
-                        for (int i = 0; i < _pvf.edgingPoints.Count; i++)
+                        for (int i = 0; i < _pvf.Epa[_pvf.nMoveIndex].Points.Count; i++)
                         {
-                            Point pnt1 = _pvf.edgingPoints[i];
+                            // Only the grabbed shape is checked, on copies, so the check moves no point.
+                            Point pnt1 = new Point(_pvf.Epa[_pvf.nMoveIndex].Points[i]);
 
                             if (pnt1.X != -1 || pnt1.Y != -1)
                             {
@@ -2624,7 +2628,6 @@ namespace ProLandscapeCompanion.Droid
                                 }
                             }
                         }
-                        fCheck = false;
 
                         if (fCheck == true && _pvf.nMoveIndex != -1 
                             && _pvf.Epa.Count > 0 && _pvf.nMoveIndex < _pvf.Epa.Count)
@@ -2994,7 +2997,7 @@ namespace ProLandscapeCompanion.Droid
                                     float fDy = p1.Y - p2.Y;
                                     float fDist = (float)System.Math.Sqrt((double)((fDx * fDx) + (fDy * fDy)));
 
-                                    if (fDist > 100f)
+                                    if (fDist > 100f && (p2.X != -1 || p2.Y != -1))
                                     {
                                         _pvf.propertyMidPoints.Add(new Point((p1.X + p2.X) / 2, (p1.Y + p2.Y) / 2));
                                     }
@@ -3044,7 +3047,7 @@ namespace ProLandscapeCompanion.Droid
                                     float fDy = p1.Y - p2.Y;
                                     float fDist = (float)System.Math.Sqrt((double)((fDx * fDx) + (fDy * fDy)));
 
-                                    if (fDist > 100f)
+                                    if (fDist > 100f && (p2.X != -1 || p2.Y != -1))
                                     {
                                         _pvf.houseMidPoints.Add(new Point((p1.X + p2.X) / 2, (p1.Y + p2.Y) / 2));
                                     }
@@ -3092,7 +3095,7 @@ namespace ProLandscapeCompanion.Droid
                                     float fDy = p1.Y - p2.Y;
                                     float fDist = (float)System.Math.Sqrt((double)((fDx * fDx) + (fDy * fDy)));
 
-                                    if (fDist > 100f)
+                                    if (fDist > 100f && (p2.X != -1 || p2.Y != -1))
                                     {
                                         _pvf.paverMidPoints.Add(new Point((p1.X + p2.X) / 2, (p1.Y + p2.Y) / 2));
                                     }

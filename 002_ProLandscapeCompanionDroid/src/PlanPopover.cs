@@ -217,14 +217,14 @@ namespace ProLandscapeCompanion.Droid
                     if (windowManagerLayoutParams.X < screen.Left)
                     {
                         windowManagerLayoutParams.X = screen.Left;
-                        balloonViewLayoutParams.LeftMargin = senderPosition.Left;
-                        balloonViewLayoutParams.RightMargin = windowManagerLayoutParams.Width - senderPosition.Right;
+                        balloonViewLayoutParams.LeftMargin = senderPosition.Left - screen.Left;
+                        balloonViewLayoutParams.RightMargin = windowManagerLayoutParams.Width - senderPosition.Right + screen.Left;
                     }
                     else if (windowManagerLayoutParams.X + windowManagerLayoutParams.Width > screen.Width() + screen.Left)
                     {
                         windowManagerLayoutParams.X = screen.Width() + screen.Left - windowManagerLayoutParams.Width;
                         balloonViewLayoutParams.LeftMargin = senderPosition.Left - windowManagerLayoutParams.X;
-                        balloonViewLayoutParams.RightMargin = senderPosition.Right - windowManagerLayoutParams.X - windowManagerLayoutParams.Width;
+                        balloonViewLayoutParams.RightMargin = windowManagerLayoutParams.X + windowManagerLayoutParams.Width - senderPosition.Right;
                     }
                     contentContainerViewLayoutParams.AddRule(LayoutRules.Above, balloonView.Id);
                     break;
@@ -281,8 +281,8 @@ namespace ProLandscapeCompanion.Droid
                     contentContainerViewLayoutParams.AddRule(LayoutRules.LeftOf, balloonView.Id);
                     break;
                 case Arrow.Up:
-                    // The popover sits below the sender. Sender edges left of 0 count as 0 for the
-                    // margins.
+                    // The popover sits below the sender. Sender edges left of the screen's left edge
+                    // count as that edge for the margins.
                     windowManagerLayoutParams.X = senderPosition.Left + senderPosition.Width() / 2 - PopoverSize.Width() / 2;
                     windowManagerLayoutParams.Y = senderPosition.Top + senderPosition.Height();
                     balloonView.SetImageResource(Resource.Drawable.popover_top_new);
@@ -292,14 +292,14 @@ namespace ProLandscapeCompanion.Droid
                     if (windowManagerLayoutParams.X < screen.Left)
                     {
                         windowManagerLayoutParams.X = screen.Left;
-                        balloonViewLayoutParams.LeftMargin = senderPosition.Left < 0 ? 0 : senderPosition.Left;
-                        balloonViewLayoutParams.RightMargin = windowManagerLayoutParams.Width - (senderPosition.Right < 0 ? 0 : senderPosition.Right);
+                        balloonViewLayoutParams.LeftMargin = senderPosition.Left < screen.Left ? 0 : senderPosition.Left - screen.Left;
+                        balloonViewLayoutParams.RightMargin = windowManagerLayoutParams.Width - (senderPosition.Right < screen.Left ? 0 : senderPosition.Right - screen.Left);
                     }
                     else if (windowManagerLayoutParams.X + windowManagerLayoutParams.Width > screen.Width() + screen.Left)
                     {
                         windowManagerLayoutParams.X = screen.Width() + screen.Left - windowManagerLayoutParams.Width;
                         balloonViewLayoutParams.LeftMargin = senderPosition.Left - windowManagerLayoutParams.X;
-                        balloonViewLayoutParams.RightMargin = senderPosition.Right - windowManagerLayoutParams.X - windowManagerLayoutParams.Width;
+                        balloonViewLayoutParams.RightMargin = windowManagerLayoutParams.X + windowManagerLayoutParams.Width - senderPosition.Right;
                     }
                     contentContainerViewLayoutParams.AddRule(LayoutRules.Below, balloonView.Id);
                     break;
@@ -372,7 +372,7 @@ namespace ProLandscapeCompanion.Droid
             {
                 if (_ida?.GetPELV() != null && _ida.GetPELV().expandableListView != null)
                 {
-                    _ida.GetPELV().expandableListView.Alpha = 255f;
+                    _ida.GetPELV().expandableListView.Alpha = 1f;
                 }
 
                 if (Window != null)
