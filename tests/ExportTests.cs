@@ -152,6 +152,40 @@ namespace Tests
         }
 
         [Fact]
+        public void DxfSkipsAShapeWhosePointsWereDeleted()
+        {
+            DrawPlan();
+            Host.Menu("action_append2");
+            Tap(805, 803);
+            Tap(905, 803);
+            // The first outline's two points deleted in edit mode leave a leading separator.
+            Host.Menu("action_draw");
+            Tap(505, 503);
+            Host.Menu("action_clear");
+            Tap(705, 503);
+            Host.Menu("action_clear");
+            SaveAs("Garden");
+            Send(4);
+
+            Assert.Contains("[toast] DXF File \"Garden.dxf\" saved to documents folder", AppRun.Output);
+            Assert.Single(DxfEntities(File.ReadAllText(Documents("Garden.dxf"))), e => Value(e, 0) == "LWPOLYLINE");
+        }
+
+        [Fact]
+        public void DxfOfANewPlanHoldsNoShapeOfTheOldOne()
+        {
+            DrawPlan();
+            Host.Click("ic_menu_undo");
+            Host.DialogButton("No - Continue To Open");
+            Host.Click("Start a New Plan");
+            Host.DialogButton("Yes");
+            SaveAs("Garden");
+            Send(4);
+
+            Assert.DoesNotContain(DxfEntities(File.ReadAllText(Documents("Garden.dxf"))), e => Value(e, 0) == "LWPOLYLINE");
+        }
+
+        [Fact]
         public void PdfPageHoldsTitleAndPlanImage()
         {
             DrawPlan();

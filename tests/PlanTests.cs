@@ -285,6 +285,31 @@ namespace Tests
         }
 
         [Fact]
+        public void OpeningAPlanDropsLayersItLacks()
+        {
+            PlanViewFragment pv = OpenPlan();
+            Host.Click("HouseLineV2");
+            Tap(150, 150);
+            Host.Click("HouseLineV2");
+            SaveAs("house");
+            Host.Click("ic_menu_undo");
+            Host.Click("Start a New Plan");
+            Host.DialogButton("Yes");
+            Host.Click("PropertyLineV2");
+            Tap(102, 102);
+            Host.Click("PropertyLineV2");
+            SaveAs("yard");
+
+            Host.Click("ic_menu_undo");
+            Host.Click("house.plcx");
+            Assert.Equal("", Points(pv.propertyPoints));
+            Host.Click("ic_menu_undo");
+            Host.Click("yard.plcx");
+            Assert.Equal("", Points(pv.housePoints));
+            Assert.Equal("102,102", Points(pv.propertyPoints));
+        }
+
+        [Fact]
         public void LeavingOrOpeningOverAChangedPlanAsksFirst()
         {
             PlanViewFragment pv = OpenPlan();
@@ -413,6 +438,11 @@ namespace Tests
             Host.DialogButton("Cancel");
             Assert.Equal(before, File.ReadAllText(file));
             Assert.Contains("\"b | drop-down", Bar());
+            // "Save Plan" of the open plan "b" with the other plan's name asks too.
+            Host.Click("Save Plan");
+            Assert.Contains("[dialog] Plan Name 'a' Already Exists", LastLine());
+            Host.DialogButton("Cancel");
+            Assert.Equal(before, File.ReadAllText(file));
 
             Host.Click("Save Plan As");
             Host.DialogButton("Yes");

@@ -271,8 +271,8 @@ namespace ProLandscapeCompanion.Droid
             {
                 if (_pvf.nDrawMode == (int)ProPresenter.Constant.DrawModes.Edge || _pvf.nDrawMode == (int)ProPresenter.Constant.DrawModes.EB_Mode || ProPresenter.App.Settings.ShowText)
                 {
-                    // The midpoints check depends only on the last segment's spline points.
-                    if (_pvf.edgingPoints != null && _pvf.edgingPoints.Count > 1 && midpoints != null && midpoints.Count > 1)
+                    // Labels are drawn when any segment has spline points.
+                    if (_pvf.edgingPoints != null && _pvf.edgingPoints.Count > 1 && midPa != null && midPa.Exists(m => m.Count > 1))
                     {
                         //only render if the distance is sufficient for a label between vertices
                         if (midPa != null && midPa.Count > 0)

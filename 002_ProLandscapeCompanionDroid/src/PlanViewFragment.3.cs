@@ -79,7 +79,7 @@ namespace ProLandscapeCompanion.Droid
 
 			// Orientation is set to SensorLandscape on every configuration change.
 			Activity.RequestedOrientation = Android.Content.PM.ScreenOrientation.SensorLandscape;
-			if (p0.Orientation == Android.Content.Res.Orientation.Portrait) {
+			if (p0.Orientation == Android.Content.Res.Orientation.Landscape) {
 				// Zoom is reset 500 ms after the change rather than immediately.
 				this.View.PostDelayed (() => {
 					ResetZoom ();
@@ -338,9 +338,9 @@ namespace ProLandscapeCompanion.Droid
 			Task<bool> task = Task.Run (() => {
 				try {
 					var al = ObjectFinder.Instance.GetFavoriteObjects ();
-					// A favorites list with a single entry is treated as a failure, the same as
-					// null or empty. Only two or more entries fill the array.
-					if (al != null && al.Count > 1) {
+					// A null or empty favorites list is treated as a failure. One or more entries
+					// fill the array.
+					if (al != null && al.Count > 0) {
 						try {
 							for (int nCount = 0; nCount < al.Count; nCount++) {
 								bool bFoundItem = false;
@@ -523,9 +523,8 @@ namespace ProLandscapeCompanion.Droid
 				nHeight = displayMetrics.HeightPixels;
 
 				List<PlanProduct> ppArray = new List<PlanProduct>();
-				// Gallery items are built only when there are at least two symbols. With one, the
-				// popover opens with an empty list.
-				if (dbArray != null && dbArray.SymbolID.Count > 1) {
+				// Gallery items are built from every loaded symbol.
+				if (dbArray != null && dbArray.SymbolID.Count > 0) {
 					try {
 						for (int nCount = 0; nCount < dbArray.SymbolID.Count; nCount++) {
 							PlanProduct pp = new PlanProduct ();

@@ -76,12 +76,12 @@ namespace ProLandscapeCompanion.Droid
 					return;
 				}
 
-				// The overwrite prompt is skipped when saving on exit, or when the current title
-				// already named an existing file.
+				// The overwrite prompt is skipped only when the name is still the current title,
+				// whether saving on exit or when that title already named an existing file.
 				bool bTry = true;
-				if (bSaveDesignOnExit)
+				if (bSaveDesignOnExit && plan_name == Title)
 					bTry = false;
-				if (bFoundExistingIsCurrent)
+				if (bFoundExistingIsCurrent && plan_name == Title)
 					bTry = false;
 				if (bTry)
 				{
@@ -108,7 +108,6 @@ namespace ProLandscapeCompanion.Droid
 				SaveNamed();
 				void SaveNamed()
 				{
-					bSave = true;
 					dialog.Dismiss();
 
 					this.View.Invalidate();
@@ -122,6 +121,7 @@ namespace ProLandscapeCompanion.Droid
 
 					String fixname = System.IO.Path.Combine(App.documentDir, plan_name + ".plcx");
 					SavePlanXml(fixname);
+					bSave = !bIsDirty;
 				}
 			});
 
@@ -172,7 +172,6 @@ namespace ProLandscapeCompanion.Droid
 				SaveNamed();
 				void SaveNamed()
 				{
-					bSave = true;
 					dialog.Dismiss();
 
 					this.View.Invalidate();
@@ -184,6 +183,7 @@ namespace ProLandscapeCompanion.Droid
 
 					String fixname = System.IO.Path.Combine(App.documentDir, plan_name + ".plcx");
 					SavePlanXml(fixname);
+					bSave = !bIsDirty;
 				}
 			});
 
@@ -304,8 +304,8 @@ namespace ProLandscapeCompanion.Droid
 					dialog.SetCancelable(true);
 					dialog.Show();
 
-					// Only a dismissal after Save or Save As clears the dirty flag. "No" and
-					// "Cancel" leave bSave false.
+					// Only a dismissal after a Save or Save As that wrote the file clears the dirty
+					// flag. "No", "Cancel" and a failed save leave bSave false.
 					dialog.DismissEvent += (sender, e) =>
 					{
 						if (bSave)
@@ -541,13 +541,12 @@ namespace ProLandscapeCompanion.Droid
 					{
 						xmlStream.Close();
 						xmlStream.Dispose ();
-
-						Toast.MakeText (this.View.Context, sPlanName + " saved", ToastLength.Long).Show ();
 					}
 					xmlStream = null;
 				}
 
 				// Reached only if nothing above threw.
+				Toast.MakeText (this.View.Context, sPlanName + " saved", ToastLength.Long).Show ();
 				bIsDirty = false; 
 			}
 			catch (System.Exception)

@@ -26,14 +26,13 @@ namespace ProLandscapeCompanion.Droid
 		{
 			try { 
 				// read in the local saved plan
-				this.bIsDirty = false;
 				// The default grid size matches "1/16" and is used when the saved scale is
 				// unrecognised.
 				int nScaleID = 12;
 
 				ClearSelectedButtons();
 				// This stays true while the layers are rebuilt and is cleared once the symbols are
-				// placed.
+				// placed, or when the open ends early or fails.
 				bPatternMode = true;
 
 				// With DTDs prohibited, a file containing one makes the read throw and ends in the
@@ -88,8 +87,8 @@ namespace ProLandscapeCompanion.Droid
 					if ( dc == null )
 						return;
 
-					// An empty points string leaves this layer as it was, so shapes already on the
-					// canvas stay in place.
+					// An empty points string empties this layer, so no shape of the plan shown
+					// before stays on the canvas.
 					if (dc.propertyPoints.Length > 0)
 					{
 						if (this.propertyPoints != null)
@@ -149,6 +148,13 @@ namespace ProLandscapeCompanion.Droid
 						this.BuildPropertyArray(true);
 						this.nDrawMode = 0;
 					}
+					else
+					{
+						if (this.propertyPoints != null)
+							this.propertyPoints.Clear();
+						this.propertyPoints = null;
+						this.Ppa = null;
+					}
 					if (dc.buildingPoints.Length > 0)
 					{
 						if (this.housePoints != null)
@@ -197,6 +203,13 @@ namespace ProLandscapeCompanion.Droid
 						this.nDrawMode = 3;
 						this.BuildHouseArray(true);
 						this.nDrawMode = 0;
+					}
+					else
+					{
+						if (this.housePoints != null)
+							this.housePoints.Clear();
+						this.housePoints = null;
+						this.Hpa = null;
 					}
 					if (dc.paverPoints.Length > 0)
 					{
@@ -247,6 +260,13 @@ namespace ProLandscapeCompanion.Droid
 						this.BuildPaverArray(true);
 						this.nDrawMode = 0;
 					}
+					else
+					{
+						if (this.paverPoints != null)
+							this.paverPoints.Clear();
+						this.paverPoints = null;
+						this.Vpa = null;
+					}
 					if (dc.edgingPoints.Length > 0)
 					{
 						if (this.edgingPoints != null)
@@ -295,6 +315,13 @@ namespace ProLandscapeCompanion.Droid
 						this.nDrawMode = 7;
 						this.BuildEdgeArray();
 						this.nDrawMode = 0;
+					}
+					else
+					{
+						if (this.edgingPoints != null)
+							this.edgingPoints.Clear();
+						this.edgingPoints = null;
+						this.Epa = null;
 					}
 					// The points, names, types, IDs and colors lists are filled from five separate
 					// strings by position, with no length check. The i-th entry of each describes
@@ -429,6 +456,10 @@ namespace ProLandscapeCompanion.Droid
 							}
 						}
 					}
+					else if (this.plantPolygon != null)
+					{
+						this.plantPolygon.ClearPointArray();
+					}
 					bPatternMode = false;
 					// now assign the scale
 					if (dc.Scale == "1/8")
@@ -504,11 +535,16 @@ namespace ProLandscapeCompanion.Droid
 					// be sure to set the title bar
 					MainActivity._legacybar.Title = sFilename;
 					this.Title = sFilename;
+					this.bIsDirty = false;
 				}
 			}
 			catch (Exception)
 			{
 				Toast.MakeText(this.View.Context, "Couldn't open plan: " + sFilename, ToastLength.Long).Show();
+			}
+			finally
+			{
+				bPatternMode = false;
 			}
 		}
 
@@ -612,6 +648,11 @@ namespace ProLandscapeCompanion.Droid
 							this.propertyPoints.Clear();
 							this.propertyPoints = null;
 						}
+						// The shapes built from the points go too, so no export writes them again.
+						this.Ppa = null;
+						this.Hpa = null;
+						this.Vpa = null;
+						this.Epa = null;
 						if (plantArray != null)
 						{
 							plantArray.ColorID.Clear();

@@ -120,6 +120,10 @@ namespace ProLandscapeCompanion.Droid
 
                     for (int i = 0; i < Ppa.Count; i++)
                     {
+                        // An empty shape, which a leading or doubled separator produces, is
+                        // skipped, as the drawing skips it.
+                        if (Ppa[i].Points.Count == 0)
+                            continue;
                         DxfLwPolyline polygon = new DxfLwPolyline();
                         polygon.IsVisible = true;
                         polygon.Color = DxfColor.FromIndex(1);
@@ -138,10 +142,7 @@ namespace ProLandscapeCompanion.Droid
 
                             }
                         }
-                        // Repeating the first vertex closes the outline. Every shape must hold at
-                        // least one point. An empty shape, which a leading or doubled separator
-                        // produces, has no Points[0], so this throws and the outer catch reports
-                        // the save as failed.
+                        // Repeating the first vertex closes the outline.
                         DxfLwPolylineVertex svertex = new DxfLwPolylineVertex();
                         svertex.X = Ppa[i].Points[0].X;
                         svertex.Y = -Ppa[i].Points[0].Y;
@@ -203,14 +204,16 @@ namespace ProLandscapeCompanion.Droid
                     }
                 }
 
-                // Same closing and Y-flip rules as the property outline apply to every house
-                // shape.
+                // Same skipping, closing and Y-flip rules as the property outline apply to every
+                // house shape.
                 if (Hpa != null && Hpa.Count > 0)
                 {
                     // add new layer
                     dxf_file.Layers.Add(new DxfLayer("house", DxfColor.FromIndex(0)));
                     for (int i = 0; i < Hpa.Count; i++)
                     {
+                        if (Hpa[i].Points.Count == 0)
+                            continue;
 
                         DxfLwPolyline polygon = new DxfLwPolyline();
                         polygon.IsVisible = true;
@@ -292,6 +295,8 @@ namespace ProLandscapeCompanion.Droid
                     dxf_file.Layers.Add(new DxfLayer("paver", DxfColor.FromIndex(36)));
                     for (int i = 0; i < Vpa.Count; i++)
                     {
+                        if (Vpa[i].Points.Count == 0)
+                            continue;
 
                         DxfLwPolyline polygon = new DxfLwPolyline();
                         polygon.IsVisible = true;
@@ -309,8 +314,7 @@ namespace ProLandscapeCompanion.Droid
                             }
                         }
                         DxfLwPolylineVertex svertex = new DxfLwPolylineVertex();
-                        // Closing vertex again: an empty paver shape throws here and ends the
-                        // whole export.
+                        // Closing vertex again.
                         svertex.X = Vpa[i].Points[0].X;
                         svertex.Y = -Vpa[i].Points[0].Y;
                         polygon.Vertices.Add(svertex);

@@ -457,13 +457,14 @@ namespace ProLandscapeCompanion.Droid
 							nObjectID = PointArray.ObjectID[i];
 
 							// SymbolID may be shorter than Points. In that case the default id is
-							// appended, so the list grows by one per such point.
+							// appended up to index i, also for skipped points, so it lands at i.
 							if (PointArray.SymbolID.Count > i)
 								nSymbolID = PointArray.SymbolID[i];
 							else
 							{
 								nSymbolID = Resource.Drawable.symbol_clippedprivethedge_horticulture_2000;
-								PointArray.SymbolID.Add(Resource.Drawable.symbol_clippedprivethedge_horticulture_2000);
+								while (PointArray.SymbolID.Count <= i)
+									PointArray.SymbolID.Add(Resource.Drawable.symbol_clippedprivethedge_horticulture_2000);
                             }
 
 							// Find the symbol from the symbol array that matches this objectid,
@@ -629,7 +630,8 @@ namespace ProLandscapeCompanion.Droid
 							else
 							{
 								nSymbolID = Resource.Drawable.symbol_purespruce_horticulture_1000;
-								PointArray.SymbolID.Add(Resource.Drawable.symbol_purespruce_horticulture_1000);
+								while (PointArray.SymbolID.Count <= i)
+									PointArray.SymbolID.Add(Resource.Drawable.symbol_purespruce_horticulture_1000);
                             }
 
 							// Find the symbol from the symbol array that matches this objectid,
@@ -794,7 +796,8 @@ namespace ProLandscapeCompanion.Droid
 							else
 							{
 								nSymbolID = Resource.Drawable.symbol_allium_horticulture_3000;
-								PointArray.SymbolID.Add(Resource.Drawable.symbol_allium_horticulture_3000);
+								while (PointArray.SymbolID.Count <= i)
+									PointArray.SymbolID.Add(Resource.Drawable.symbol_allium_horticulture_3000);
                             }
 
 							// Find the symbol from the symbol array that matches this objectid,
@@ -1023,11 +1026,12 @@ namespace ProLandscapeCompanion.Droid
 										(float)PointArray.Points[_pvf.nSelectIndex].Y,
 											circlesize * 0.5f, mypaint);
 
-							// Trees also get a ring at the symbol radius. unitsize here is
-							// whatever the point loop last set: the size for the last drawable
-							// point's type, or the pre-loop value if no point was drawn.
+							// Trees also get a ring at the tree symbol's radius, sized by the scale
+							// flags as in the point loop.
 							if (PointArray.Type[_pvf.nSelectIndex] == 1)
 							{
+								unitsize = ProPresenter.App.Settings.Scale4 ? 24 : ProPresenter.App.Settings.Scale3 ? 48 :
+									ProPresenter.App.Settings.Scale2 ? 96 : ProPresenter.App.Settings.Scale1 ? 192 : 48;
 								canvas.DrawCircle((float)PointArray.Points[_pvf.nSelectIndex].X,
 										(float)PointArray.Points[_pvf.nSelectIndex].Y,
 											unitsize * 0.5f, mypaint);
