@@ -748,7 +748,7 @@ namespace ProLandscapeCompanion.Droid
                 }
 
                 popover.Window.SetBackgroundDrawableResource (2131165332);
-				popover.expandableListView.Alpha = 255;
+				popover.expandableListView.Alpha = 1f;
                 nViewHeight = this.View.Height;
 
 				popover.Window.SetLayout ((int)fGalleryWidth, this.View.Height);
