@@ -156,9 +156,9 @@ namespace Tests
         }
 
         [Fact]
-        public void PlantDatabase_WithFewerThanTwoFavourites_SaysNoPlantObjects()
+        public void PlantDatabase_WithoutFavourites_SaysNoPlantObjects()
         {
-            OpenPlan(true, "DELETE FROM Objects WHERE ObjectID > 1");
+            OpenPlan(true, "DELETE FROM Objects");
             Tap("ic_menu_data");
             Assert.Contains("[toast] No Plant Objects Found To Change Symbol.", AppRun.Output);
             Assert.DoesNotContain("Plant Symbols", Host.Dump());
@@ -220,6 +220,73 @@ namespace Tests
             Place(800, 500);
             Tap("PriceDollar");
             Assert.Contains("[dialog] Problem Building Price Quote", AppRun.Output);
+        }
+
+        [Fact]
+        public void PriceQuote_PlantWithoutPrice_CountsAtZero()
+        {
+            OpenPlan(true, "UPDATE Objects SET Price = '' WHERE ObjectID = 1");
+            Place(800, 500);
+            Tap("PriceDollar");
+            Assert.DoesNotContain("Problem Building Price Quote", AppRun.Output);
+            Assert.Contains("1 - $0.00 6 ft", Host.Dump());
+        }
+
+        [Fact]
+        public void PriceQuote_UnnamedPlantFirst_LeavesCountsOnTheirRows()
+        {
+            OpenPlan(true, "UPDATE Objects SET Name = '' WHERE ObjectID = 1");
+            Place(800, 500);
+            Deselect();
+            Pick(1, 2);
+            Place(900, 500);
+            Place(1000, 500);
+            Tap("PriceDollar");
+            Assert.DoesNotContain("Problem Building Price Quote", AppRun.Output);
+            Assert.Contains("2 - $24.50 #3 container", Host.Dump());
+        }
+
+        [Fact]
+        public void PriceQuote_DefaultEdgingPrice_UnderCommaDecimalCulture()
+        {
+            OpenPlan();
+            System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+            Place(800, 500);
+            Host.Click("PlantOutlineV2");
+            Host.Click("EdgingLineV2");
+            Place(600, 300);
+            Place(600, 540);
+            Host.Click("EdgingLineV2");
+            Host.Click("PlantOutlineV2");
+            Tap("PriceDollar");
+            Assert.Contains("20' @ 0,50 € linear foot", Host.Dump());
+            Assert.Contains("10,00 €", Host.Dump());
+        }
+
+        [Fact]
+        public void QuoteEditors_PriceOfZeroIsApplied()
+        {
+            OpenPlan();
+            Place(800, 500);
+            Host.Click("PlantOutlineV2");
+            Host.Click("EdgingLineV2");
+            Place(600, 300);
+            Place(600, 540);
+            Host.Click("EdgingLineV2");
+            Host.Click("PlantOutlineV2");
+            Tap("PriceDollar");
+            Host.Click("Apple Serviceberry");
+            Host.Click("Edit Price");
+            Host.Type("Price:", "0");
+            Host.Click("Change");
+            Assert.Contains("1 - $0.00 6 ft", Host.Dump());
+            Assert.Equal("0", Db("SELECT Price FROM Objects WHERE ObjectID = 1"));
+            Host.Click("Edging");
+            Host.Click("Edit Edging Price");
+            Host.Type("Price:", "0");
+            Host.Click("Change");
+            Assert.Contains("20' @ $0.00 linear foot", Host.Dump());
+            Assert.Contains("Total: $0.00", Host.Dump());
         }
 
         [Fact]

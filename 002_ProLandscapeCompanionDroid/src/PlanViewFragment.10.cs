@@ -38,7 +38,7 @@ namespace ProLandscapeCompanion.Droid
 					this.View.Context,
 					Android.Resource.Layout.SimpleListItem1, Android.Resource.Id.Text1, items);
 			listView.Adapter = adapter;
-			listView.ItemClick += (object sender, AdapterView.ItemClickEventArgs e) => {
+			listView.ItemClick += async (object sender, AdapterView.ItemClickEventArgs e) => {
 				// Each case number is the index of the entry in items, so adding or reordering
 				// menu entries means renumbering these cases to match.
 				switch (e.Position)
@@ -79,7 +79,7 @@ namespace ProLandscapeCompanion.Droid
 											Body = Title + " Plan",
 										};
 										message.Attachments.Add (new Xamarin.Essentials.EmailAttachment(thePath));
-										Xamarin.Essentials.Email.ComposeAsync(message);
+										await Xamarin.Essentials.Email.ComposeAsync(message);
 									}
 									else
 									{
@@ -91,6 +91,7 @@ namespace ProLandscapeCompanion.Droid
 							} catch (Exception exc) {
 								string err = exc.Message;
 								senddialog.Dismiss();
+								Toast.MakeText(this.View.Context,"Couldn't Email Image of Plan",ToastLength.Long).Show();
 							}
 							break;
 
@@ -109,11 +110,12 @@ namespace ProLandscapeCompanion.Droid
 										Body = Title + " Companion Plan File",
 									};
 									message.Attachments.Add (new Xamarin.Essentials.EmailAttachment(theFile));
-									Xamarin.Essentials.Email.ComposeAsync(message);
+									await Xamarin.Essentials.Email.ComposeAsync(message);
 								}
 							} catch (Exception exc) {
 								string err = exc.Message;
 								senddialog.Dismiss();
+								Toast.MakeText(this.View.Context,"Couldn't Email Companion Plan File \"" + Title + ".plcx\"",ToastLength.Long).Show();
 							}
 							break;
 
@@ -133,9 +135,10 @@ namespace ProLandscapeCompanion.Droid
 										Java.IO.File file = new Java.IO.File(dir, Title + ".png");
 										if (File.Exists(file.AbsolutePath))
 										{
-											// The suffix is the count of files matching
-											// Title*.png. With "Garden.png" and "Garden1.png"
-											// present, i is 2 and the new name is "Garden2.png".
+											// The suffix starts at the count of files matching
+											// Title*.png and goes up past any name taken. With
+											// "Garden.png" and "Garden1.png" present, i is 2 and
+											// the new name is "Garden2.png".
 											int i = 0;
 											var files = System.IO.Directory.GetFiles(dir.AbsolutePath, Title + "*.png");
 											foreach (var f in files)
@@ -143,6 +146,11 @@ namespace ProLandscapeCompanion.Droid
 												i++;
 											}
 											file = new Java.IO.File(dir, Title + string.Format("{0}",i) + ".png");	
+											while (File.Exists(file.AbsolutePath))
+											{
+												i++;
+												file = new Java.IO.File(dir, Title + string.Format("{0}",i) + ".png");
+											}
 										}
 										FileStream stream = new FileStream(file.AbsolutePath, FileMode.Create, FileAccess.Write, FileShare.ReadWrite);
 										bitmap.Compress(Bitmap.CompressFormat.Png, 100, stream);
@@ -173,6 +181,7 @@ namespace ProLandscapeCompanion.Droid
 								}
 							} catch {
 								senddialog.Dismiss();
+								Toast.MakeText(this.View.Context,"Couldn't save plan image to gallery",ToastLength.Long).Show();
 							}
 							break;
 
@@ -203,7 +212,7 @@ namespace ProLandscapeCompanion.Droid
 										Body = Title + " Companion Plan File as DXF",
 									};
 									message.Attachments.Add (new Xamarin.Essentials.EmailAttachment(theFile));
-									Xamarin.Essentials.Email.ComposeAsync(message);
+									await Xamarin.Essentials.Email.ComposeAsync(message);
 								}
 								else
 								{
@@ -257,9 +266,11 @@ namespace ProLandscapeCompanion.Droid
 								if (bitmap == null)
 								{
 									Toast.MakeText(this.View.Context,"Could not create PDF.",ToastLength.Long).Show();
+									break;
 								}
 								Toast.MakeText(this.View.Context, "Creating PDF, please wait...", ToastLength.Long).Show();
 
+								FileStream fs = null;
 								try 
 								{
 									if (File.Exists(thePDFFile))
@@ -272,7 +283,7 @@ namespace ProLandscapeCompanion.Droid
 									iTextSharp.text.Document document = new iTextSharp.text.Document(iTextSharp.text.PageSize.Letter);
 									if (document != null)
 									{
-										FileStream fs = new FileStream(thePDFFile, FileMode.Create);
+										fs = new FileStream(thePDFFile, FileMode.Create);
 										if (fs != null)
 										{
 											iTextSharp.text.pdf.PdfWriter writer = iTextSharp.text.pdf.PdfWriter.GetInstance(document, fs);
@@ -356,6 +367,13 @@ namespace ProLandscapeCompanion.Droid
 								}
 							catch 
 							{
+								// The half-written PDF is closed and removed, so it is neither
+								// mailed nor reported as saved.
+								if (fs != null)
+								{
+									fs.Close();
+									File.Delete(thePDFFile);
+								}
 								senddialog.Dismiss();
 								Toast.MakeText(this.View.Context,"Couldn't save PDF File \"" + Title + ".pdf\" to documents folder",ToastLength.Long).Show();
 							}
@@ -370,7 +388,7 @@ namespace ProLandscapeCompanion.Droid
 										Body = Title + " Companion Plan File as PDF",
 									};
 									message.Attachments.Add (new Xamarin.Essentials.EmailAttachment(thePDFFile));
-									Xamarin.Essentials.Email.ComposeAsync(message);
+									await Xamarin.Essentials.Email.ComposeAsync(message);
 								}
 								else
 								{
@@ -398,9 +416,11 @@ namespace ProLandscapeCompanion.Droid
 								if (bitmap == null)
 								{
 									Toast.MakeText(this.View.Context,"Could not create PDF.",ToastLength.Long).Show();
+									break;
 								}
 								Toast.MakeText(this.View.Context, "Creating PDF, please wait...", ToastLength.Long).Show();
 
+								FileStream fs = null;
 								try 
 								{
 									string thePDFFile = Path.Combine(ProPresenter.App.documentDir,Title + ".pdf");
@@ -411,7 +431,7 @@ namespace ProLandscapeCompanion.Droid
 									iTextSharp.text.Document document = new iTextSharp.text.Document(iTextSharp.text.PageSize.Letter);
 									if (document != null)
 									{
-										FileStream fs = new FileStream(thePDFFile, FileMode.Create);
+										fs = new FileStream(thePDFFile, FileMode.Create);
 										if (fs != null)
 										{
 											iTextSharp.text.pdf.PdfWriter writer = iTextSharp.text.pdf.PdfWriter.GetInstance(document, fs);
@@ -461,7 +481,7 @@ namespace ProLandscapeCompanion.Droid
 														// toast; the file stays saved.
 														Xamarin.Essentials.OpenFileRequest orequest = new Xamarin.Essentials.OpenFileRequest();
 														orequest.File = new Xamarin.Essentials.ReadOnlyFile(thePDFFile);
-														Xamarin.Essentials.Launcher.OpenAsync(orequest);
+														await Xamarin.Essentials.Launcher.OpenAsync(orequest);
 													} catch {
 														Toast.MakeText(this.View.Context,"Could not start PDF viewer.",ToastLength.Long).Show();
 													}
@@ -488,6 +508,13 @@ namespace ProLandscapeCompanion.Droid
 								}
 							catch 
 							{
+								// The half-written PDF is closed and removed, so it is not
+								// reported as saved.
+								if (fs != null)
+								{
+									fs.Close();
+									File.Delete(theFile);
+								}
 								senddialog.Dismiss();
 								Toast.MakeText(this.View.Context,"Couldn't save PDF File \"" + Title + ".pdf\" to documents folder",ToastLength.Long).Show();
 							}

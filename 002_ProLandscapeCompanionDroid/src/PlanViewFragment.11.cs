@@ -584,7 +584,7 @@ namespace ProLandscapeCompanion.Droid
 
 				if (dbArray != null)
 				{
-					if (dbArray.SymbolID.Count > 1)
+					if (dbArray.SymbolID.Count > 0)
 					{
 						try
 						{
@@ -653,6 +653,7 @@ namespace ProLandscapeCompanion.Droid
 						catch (Exception ex)
 						{
 							string s = ex.Message;
+							Android.Widget.Toast.MakeText(this.View.Context, "Couldn't list every plant object", Android.Widget.ToastLength.Long).Show();
 						}
 					}
 					else

@@ -353,6 +353,7 @@ namespace ProLandscapeCompanion.Droid
 
 				LayoutInflater listInflater = (LayoutInflater)this.View.Context.GetSystemService(Android.Content.Context.LayoutInflaterService);
 				View proposalView = listInflater.Inflate(Resource.Layout.proposal_layout, null);
+				mlayout.AddView(proposalView);
 
 				TextView label = (TextView)(proposalView.FindViewById(Resource.Id.text1));
 
@@ -452,6 +453,7 @@ namespace ProLandscapeCompanion.Droid
 							catch (System.Exception ex)
 							{
 								var message = ex.Message;
+								Toast.MakeText(this.View.Context, "Couldn't open edit menu", ToastLength.Long).Show();
 							}
 						};
 						e.Tag = Mapping.cs.ObjectFinder.Instance.ObjectTypeID;
@@ -549,14 +551,17 @@ namespace ProLandscapeCompanion.Droid
 					};
 				});
 			}
-			catch { }
+			catch
+			{
+				Toast.MakeText(this.View.Context, "Couldn't open Send Quote", ToastLength.Long).Show();
+			}
 		}
 
 		/// <summary>
 		/// Sends the quote made of these lists, title and notes: nPosition 0 e-mails it, 1 shares it
 		/// as a PDF and 2 opens it as a PDF.
 		/// </summary>
-		public void SendQuoteAs(int nPosition, List<string> asObjectName, List<double> aiObjectCount, List<double> aiObjectPrice, List<string> asObjectSize, string sQuoteTitle, MultilineEntryElement notes)
+		public async void SendQuoteAs(int nPosition, List<string> asObjectName, List<double> aiObjectCount, List<double> aiObjectPrice, List<string> asObjectSize, string sQuoteTitle, MultilineEntryElement notes)
 		{
 			string sBody = string.Empty;
 			double fQuoteTotal = 0.00;
@@ -677,7 +682,7 @@ namespace ProLandscapeCompanion.Droid
 							Body = sBody
 						};
 
-						Xamarin.Essentials.Email.ComposeAsync(email);
+						await Xamarin.Essentials.Email.ComposeAsync(email);
 					}
                 }
 
@@ -988,7 +993,7 @@ namespace ProLandscapeCompanion.Droid
 
 						try
 						{
-							Xamarin.Essentials.Launcher.OpenAsync(
+							await Xamarin.Essentials.Launcher.OpenAsync(
 								new Xamarin.Essentials.OpenFileRequest
 								{
 									File = new Xamarin.Essentials.ReadOnlyFile(sFile)
@@ -1005,7 +1010,10 @@ namespace ProLandscapeCompanion.Droid
 					}
 				}
 			}
-			catch { }
+			catch
+			{
+				Toast.MakeText(this.View.Context, "Couldn't send quote", ToastLength.Long).Show();
+			}
 		}
 	}
 }

@@ -465,7 +465,7 @@ namespace ProLandscapeCompanion.Droid
                     {
                         string text = this.price.Value;
                         double num = global::System.Convert.ToDouble(text);
-                        text = string.Format("{0:#.##}", num);
+                        text = string.Format("{0:0.##}", num);
                         this.owner.akt.nCount = this.owner.akt.e.nCount;
                         this.owner.akt.akr.sCount = string.Format("{0}", this.owner.akt.nCount);
                         this.owner.akt.akr.sSize = this.owner.akt.e.sSize;

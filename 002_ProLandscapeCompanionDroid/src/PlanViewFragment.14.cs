@@ -103,12 +103,12 @@ namespace ProLandscapeCompanion.Droid
                                                     String test = price.Value;
 
                                                     double d = Convert.ToDouble(test);
-                                                    // "#.##" rounds to at most two decimals and drops
+                                                    // "0.##" rounds to at most two decimals and drops
                                                     // trailing zeros. For example, 3.456 gives "3.46",
-                                                    // 2.50 gives "2.5", 0.75 gives ".75", and 0 gives an
-                                                    // empty string. This formatted text, not the typed
-                                                    // value, is what gets saved and shown.
-                                                    test = String.Format("{0:#.##}", d);
+                                                    // 2.50 gives "2.5", 0.75 gives "0.75", and 0 gives
+                                                    // "0". This formatted text, not the typed value, is
+                                                    // what gets saved and shown.
+                                                    test = String.Format("{0:0.##}", d);
                                                     this.sPrice = test;
                                                     ProPresenter.App.Settings.EdgingPrice = this.sPrice;
                                                     ProPresenter.App.Settings.Write();
@@ -161,6 +161,7 @@ namespace ProLandscapeCompanion.Droid
                                             }
                                             catch
                                             {
+                                                Toast.MakeText(this.View.Context, "Couldn't change edging price", ToastLength.Long).Show();
                                             }
 
                                             // Change closes the dialog whether the new price was

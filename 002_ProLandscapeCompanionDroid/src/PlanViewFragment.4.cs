@@ -255,9 +255,9 @@ namespace ProLandscapeCompanion.Droid
                             bool bInc = false;
                             string sName = plantArray.Name[i];
 
-                            // asObjectName holds each distinct name once, in first-seen order. The
-                            // ID, symbol and type lists are filled at the same index, from the
-                            // first plant with that name.
+                            // asObjectName holds each distinct non-empty name once, in first-seen
+                            // order. The ID, symbol and type lists are filled at the same index,
+                            // from the first plant with that name.
                             if (asObjectName.Count > 0)
                             {
                                 for (int j = 0; j < asObjectName.Count; j++)
@@ -271,7 +271,7 @@ namespace ProLandscapeCompanion.Droid
                                     }
                                 }
                             }
-                            if (!bInc)
+                            if (!bInc && !string.IsNullOrEmpty(sName))
                             {
                                 asObjectName.Add(sName);
                                 aiObjectID.Add(plantArray.ObjectID[i]);
@@ -353,7 +353,7 @@ namespace ProLandscapeCompanion.Droid
                             sCount = string.Format("{0}", nCount);
 
                             sSize = o.Size;
-                            sPrice = o.Price;
+                            sPrice = o.Price == string.Empty ? "0" : o.Price;
                             if (!string.IsNullOrEmpty(sPrice))
                             {
                                 aiObjectPrice[i] = System.Convert.ToDouble(sPrice);
@@ -553,7 +553,7 @@ namespace ProLandscapeCompanion.Droid
 
                     // The edging price defaults to 0.50 per unit when the EdgingPrice setting is
                     // empty.
-                    sPrice = "0.50";
+                    sPrice = string.Format("{0:0.00}", 0.50);
                     if (!string.IsNullOrEmpty(ProPresenter.App.Settings.EdgingPrice))
                     {
                         sPrice = ProPresenter.App.Settings.EdgingPrice;
