@@ -165,6 +165,15 @@ namespace Tests
         }
 
         [Fact]
+        public void PlantDatabase_WithOneFavourite_ListsIt()
+        {
+            OpenPlan(true, "DELETE FROM Objects WHERE ObjectID > 1");
+            Tap("ic_menu_data");
+            Assert.DoesNotContain("No Plant Objects Found", AppRun.Output);
+            Assert.Contains("TextView \"Apple Serviceberry\"", Host.Dump());
+        }
+
+        [Fact]
         public void CurrentSymbol_ShowsCurrentName_AndSelectedPlantsSymbolAndCategory()
         {
             var pv = OpenPlan();
@@ -261,6 +270,12 @@ namespace Tests
             Tap("PriceDollar");
             Assert.Contains("20' @ 0,50 € linear foot", Host.Dump());
             Assert.Contains("10,00 €", Host.Dump());
+            // an edit recomputes the total with the same default edging price
+            Host.Click("Apple Serviceberry");
+            Host.Click("Edit Price");
+            Host.Type("Price:", "0");
+            Host.Click("Change");
+            Assert.Contains("Total: 10,00 €", Host.Dump());
         }
 
         [Fact]

@@ -907,7 +907,7 @@ namespace ProLandscapeCompanion.Droid
 					sUnitMeasurement = "linear meter";
 				}
 
-				string sPricePerUnit = "0.50";
+				string sPricePerUnit = string.Format("{0:0.00}", 0.50);
 				if (!String.IsNullOrEmpty (ProPresenter.App.Settings.EdgingPrice)) {
 					sPricePerUnit = ProPresenter.App.Settings.EdgingPrice;
 				}
