@@ -279,32 +279,6 @@ namespace Tests
         }
 
         [Fact]
-        public void QuoteEditors_PriceOfZeroIsApplied()
-        {
-            OpenPlan();
-            Place(800, 500);
-            Host.Click("PlantOutlineV2");
-            Host.Click("EdgingLineV2");
-            Place(600, 300);
-            Place(600, 540);
-            Host.Click("EdgingLineV2");
-            Host.Click("PlantOutlineV2");
-            Tap("PriceDollar");
-            Host.Click("Apple Serviceberry");
-            Host.Click("Edit Price");
-            Host.Type("Price:", "0");
-            Host.Click("Change");
-            Assert.Contains("1 - $0.00 6 ft", Host.Dump());
-            Assert.Equal("0", Db("SELECT Price FROM Objects WHERE ObjectID = 1"));
-            Host.Click("Edging");
-            Host.Click("Edit Edging Price");
-            Host.Type("Price:", "0");
-            Host.Click("Change");
-            Assert.Contains("20' @ $0.00 linear foot", Host.Dump());
-            Assert.Contains("Total: $0.00", Host.Dump());
-        }
-
-        [Fact]
         public void QuoteEditors_RecomputeTotals_WritePriceAndSizeToDatabase_AndEdgingPriceToSettings()
         {
             OpenPlan();
@@ -357,6 +331,20 @@ namespace Tests
             var saved = new AppSettings();
             saved.Read();
             Assert.Equal("2", saved.EdgingPrice);
+
+            // A price of 0 is applied as any other.
+            Host.Click("Apple Serviceberry");
+            Host.Click("Edit Price");
+            Host.Type("Price:", "0");
+            Host.Click("Change");
+            Assert.Contains("3 - $0.00 8 ft", Host.Dump());
+            Assert.Equal("0", Db("SELECT Price FROM Objects WHERE ObjectID = 1"));
+            Host.Click("Edging");
+            Host.Click("Edit Edging Price");
+            Host.Type("Price:", "0");
+            Host.Click("Change");
+            Assert.Contains("20' @ $0.00 linear foot", Host.Dump());
+            Assert.Contains("Total: $0.00", Host.Dump());
         }
 
         [Fact]
