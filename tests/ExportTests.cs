@@ -120,6 +120,12 @@ namespace Tests
                 Assert.Equal(SKEncodedImageFormat.Png, png.EncodedFormat);
                 Assert.True(png.Info.Width > 0 && png.Info.Height > 0);
             }
+            // With Garden1.png deleted and Garden2.png kept, the next copy takes a free number.
+            File.Delete(Gallery("Garden1.png"));
+            File.WriteAllText(Gallery("Garden2.png"), "kept");
+            Send(2);
+            Assert.Equal("kept", File.ReadAllText(Gallery("Garden2.png")));
+            Assert.Contains("[toast] Plan image \"Garden3.png\" saved", AppRun.Output);
         }
 
         [Fact]

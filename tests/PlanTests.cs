@@ -364,6 +364,19 @@ namespace Tests
         }
 
         [Fact]
+        public void FailedSaveKeepsThePlanChanged()
+        {
+            PlanViewFragment pv = OpenPlan();
+            Host.Click("PropertyLineV2");
+            Tap(102, 102);
+            // A folder in the way of the plan file.
+            Directory.CreateDirectory(System.IO.Path.Combine(App.documentDir, "X.plcx"));
+            SaveAs("X");
+            Assert.Contains("[toast] Couldn't save plan", AppRun.Output);
+            Assert.True(pv.bIsDirty);
+        }
+
+        [Fact]
         public void SaveRefusesMissingOrInvalidNames()
         {
             OpenPlan();
