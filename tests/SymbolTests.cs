@@ -51,6 +51,26 @@ namespace Tests
             }
         }
 
+        // A 20' edging line drawn from the plant layer, which is selected again after.
+        static void DrawEdging()
+        {
+            Host.Click("PlantOutlineV2");
+            Host.Click("EdgingLineV2");
+            Place(600, 300);
+            Place(600, 540);
+            Host.Click("EdgingLineV2");
+            Host.Click("PlantOutlineV2");
+        }
+
+        // Opens a quote row's editor, types the value and presses Change.
+        static void Edit(string row, string editor, string label, string value)
+        {
+            Host.Click(row);
+            Host.Click(editor);
+            Host.Type(label, value);
+            Host.Click("Change");
+        }
+
         static void Tap(string key)
         {
             Host.Click(key);
@@ -199,12 +219,7 @@ namespace Tests
             Deselect();
             Pick(1, 2);
             Place(1000, 500);
-            Host.Click("PlantOutlineV2");
-            Host.Click("EdgingLineV2");
-            Place(600, 300);
-            Place(600, 540);
-            Host.Click("EdgingLineV2");
-            Host.Click("PlantOutlineV2");
+            DrawEdging();
 
             Tap("PriceDollar");
             string dump = Host.Dump();
@@ -261,20 +276,12 @@ namespace Tests
             OpenPlan();
             System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
             Place(800, 500);
-            Host.Click("PlantOutlineV2");
-            Host.Click("EdgingLineV2");
-            Place(600, 300);
-            Place(600, 540);
-            Host.Click("EdgingLineV2");
-            Host.Click("PlantOutlineV2");
+            DrawEdging();
             Tap("PriceDollar");
             Assert.Contains("20' @ 0,50 € linear foot", Host.Dump());
             Assert.Contains("10,00 €", Host.Dump());
             // an edit recomputes the total with the same default edging price
-            Host.Click("Apple Serviceberry");
-            Host.Click("Edit Price");
-            Host.Type("Price:", "0");
-            Host.Click("Change");
+            Edit("Apple Serviceberry", "Edit Price", "Price:", "0");
             Assert.Contains("Total: 10,00 €", Host.Dump());
         }
 
@@ -284,25 +291,14 @@ namespace Tests
             OpenPlan();
             Place(800, 500);
             Place(900, 500);
-            Host.Click("PlantOutlineV2");
-            Host.Click("EdgingLineV2");
-            Place(600, 300);
-            Place(600, 540);
-            Host.Click("EdgingLineV2");
-            Host.Click("PlantOutlineV2");
+            DrawEdging();
             Tap("PriceDollar");
 
-            Host.Click("Apple Serviceberry");
-            Host.Click("Edit Quantity");
-            Host.Type("Quantity:", "3");
-            Host.Click("Change");
+            Edit("Apple Serviceberry", "Edit Quantity", "Quantity:", "3");
             Assert.Contains("3 - $89.99 6 ft", Host.Dump());
             Assert.Contains("Total: $279.97", Host.Dump());
 
-            Host.Click("Apple Serviceberry");
-            Host.Click("Edit Price");
-            Host.Type("Price:", "100");
-            Host.Click("Change");
+            Edit("Apple Serviceberry", "Edit Price", "Price:", "100");
             Assert.Contains("Total: $310.00", Host.Dump());
             Assert.Equal("100", Db("SELECT Price FROM Objects WHERE ObjectID = 1"));
 
@@ -315,17 +311,11 @@ namespace Tests
             Assert.Contains("Total: $310.00", Host.Dump());
             Assert.Equal("100", Db("SELECT Price FROM Objects WHERE ObjectID = 1"));
 
-            Host.Click("Apple Serviceberry");
-            Host.Click("Edit Size");
-            Host.Type("Size:", "8 ft");
-            Host.Click("Change");
+            Edit("Apple Serviceberry", "Edit Size", "Size:", "8 ft");
             Assert.Contains("3 - $100.00 8 ft", Host.Dump());
             Assert.Equal("8 ft", Db("SELECT Size FROM Objects WHERE ObjectID = 1"));
 
-            Host.Click("Edging");
-            Host.Click("Edit Edging Price");
-            Host.Type("Price:", "2");
-            Host.Click("Change");
+            Edit("Edging", "Edit Edging Price", "Price:", "2");
             Assert.Contains("20' @ $2.00 linear foot", Host.Dump());
             Assert.Contains("Total: $340.00", Host.Dump());
             var saved = new AppSettings();
@@ -333,16 +323,10 @@ namespace Tests
             Assert.Equal("2", saved.EdgingPrice);
 
             // A price of 0 is applied as any other.
-            Host.Click("Apple Serviceberry");
-            Host.Click("Edit Price");
-            Host.Type("Price:", "0");
-            Host.Click("Change");
+            Edit("Apple Serviceberry", "Edit Price", "Price:", "0");
             Assert.Contains("3 - $0.00 8 ft", Host.Dump());
             Assert.Equal("0", Db("SELECT Price FROM Objects WHERE ObjectID = 1"));
-            Host.Click("Edging");
-            Host.Click("Edit Edging Price");
-            Host.Type("Price:", "0");
-            Host.Click("Change");
+            Edit("Edging", "Edit Edging Price", "Price:", "0");
             Assert.Contains("20' @ $0.00 linear foot", Host.Dump());
             Assert.Contains("Total: $0.00", Host.Dump());
         }
@@ -378,10 +362,7 @@ namespace Tests
             Pick(1, 2);
             Place(1000, 500);
             Tap("PriceDollar");
-            Host.Click("Apple Serviceberry");
-            Host.Click("Edit Price");
-            Host.Type("Price:", "100");
-            Host.Click("Change");
+            Edit("Apple Serviceberry", "Edit Price", "Price:", "100");
 
             Host.Click("Email");
             Assert.Contains("subject=Quote For untitled body=", AppRun.Output);
