@@ -248,8 +248,7 @@ namespace ProPresenter
 
 			#region PLCT - Original Contractor Design File Type
 			bool isFavorites = false;
-			string endsFile = design;
-			endsFile = endsFile.ToLower();
+			string endsFile = design.ToLower();
 			// Opening favourites deletes their folder first so the unpack starts from empty.
 			if ( endsFile.Contains("favorites.p") && !bIsNew)
 			{
@@ -266,8 +265,7 @@ namespace ProPresenter
 			#endregion
 
 			#region Unzip Design File
-			string endsWithFile = design;
-			endsWithFile = endsWithFile.ToLower();
+			string endsWithFile = design.ToLower();
 			if (!App.bNewView && App.bIsHome && endsWithFile.Contains("favorites.p") )
 			{
 				string fileName = "Favorites.plcf";
@@ -521,11 +519,10 @@ namespace ProPresenter
 							string destPath = Path.Combine(directoryName, theEntry.Name);
 							if (!string.IsNullOrEmpty(destPath))
 							{
-								string lpath = destPath;
 								// The last XML path seen marks where the design landed.
-								if (lpath.IndexOf(".xml") > 0)
+								if (destPath.IndexOf(".xml") > 0)
 								{
-									usable = lpath;
+									usable = destPath;
 								}
 							}
 						    string destDir = Path.GetDirectoryName(destPath);
@@ -577,20 +574,18 @@ namespace ProPresenter
 					// loader looks.
 					if (!string.IsNullOrEmpty(libDir) && !string.IsNullOrEmpty(usableDir) && libDir != usableDir)
 					{
-						string source = usableDir;
-						string dest = libDir;
-						if (Directory.Exists(source))
+						if (Directory.Exists(usableDir))
 						{
-							if (!Directory.Exists(dest))
+							if (!Directory.Exists(libDir))
 							{
-								MonoCross.Utilities.MXDevice.File.CreateDirectory(dest);
+								MonoCross.Utilities.MXDevice.File.CreateDirectory(libDir);
 							}
 
-							MonoCross.Utilities.MXDevice.File.CopyDirectory(source, dest, true);
+							MonoCross.Utilities.MXDevice.File.CopyDirectory(usableDir, libDir, true);
 
-							if (Directory.Exists(source))
+							if (Directory.Exists(usableDir))
 							{
-								Directory.Delete(source, true);
+								Directory.Delete(usableDir, true);
 							}
 						}
 					}
@@ -628,8 +623,7 @@ namespace ProPresenter
 				string dirName = zipFile.Remove(zipFile.LastIndexOf('.'));
 				//Clean up extracted files
 				//Clean Up location if exists
-				string usableFile = zipFile;
-				usableFile = Path.GetFileName(usableFile);
+				string usableFile = Path.GetFileName(zipFile);
 				string dir = usableFile.Remove(usableFile.LastIndexOf('.'));
 				string libDir = Path.Combine(App.libraryDir,dir);
 				if (Directory.Exists(libDir))
@@ -638,9 +632,7 @@ namespace ProPresenter
 				}
 
 				string defaultPassword = "COMPANION_ARCHIVE_PASSWORD";
-				string endsExt = zipFile;
-
-				endsExt = endsExt.ToLower();
+				string endsExt = zipFile.ToLower();
 
 				// A trial or full contractor archive overrides the default password.
 				if (endsExt.Contains(".plct"))

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Text;
 using MonoCross.Navigation;
 
@@ -21,7 +22,7 @@ namespace ProPresenter
 			var files = MonoCross.Utilities.MXDevice.File.GetFileNames(MonoCross.Utilities.MXDevice.DataPath);
 			// Matches by suffix, so the first data file ending in the name wins; no match leaves
 			// an empty name, which no extension check takes, so the view key is empty.
-			string fullFilename = System.Linq.Enumerable.FirstOrDefault<string>(files, i => i.EndsWith(presentation)) ?? "";
+			string fullFilename = files.FirstOrDefault(i => i.EndsWith(presentation)) ?? "";
 			if (fullFilename.ToLower().EndsWith(".plcp"))
 			{
 				try
