@@ -15,136 +15,130 @@ namespace ProLandscapeCompanion.Droid
 {
     public partial class PlanViewFragment : MXFragmentView<InteractivePlan>
     {
-        private sealed partial class eu
+        private sealed partial class RowEditChooser
         {
             /// <summary>
             /// Handles a tap in the item's edit chooser. Position 0 edits quantity, 1 price and 2
             /// size; 3 and any other position build nothing and only close the chooser.
             /// </summary>
-            internal void aku(object sender1, global::Android.Widget.AdapterView.ItemClickEventArgs e1)
+            internal void OnEditChoiceClick(object sender, AdapterView.ItemClickEventArgs e)
             {
                 try
                 {
                     // A new editor per tap keeps the entry, dialog and saved value for this edit
                     // only. Only the fields of the chosen case are set; the rest stay null.
-                    global::ProLandscapeCompanion.Droid.PlanViewFragment.ItemEditor editor = new global::ProLandscapeCompanion.Droid.PlanViewFragment.ItemEditor();
+                    ItemEditor editor = new ItemEditor();
                     editor.owner = this;
-                    switch (e1.Position)
+                    switch (e.Position)
                     {
                         case 0:
                         {
-                            editor.dialog0 = new global::Android.App.Dialog(this.akt.akr.akd.View.Context, 2131821276);
+                            editor.dialog0 = new Dialog(this.row.quote.fragment.View.Context, Resource.Style.ThemeOverlaySettings);
                             editor.sQuantity = string.Empty;
-                            global::Android.Dialog.Section section = new global::Android.Dialog.Section();
-                            editor.quant = new global::Android.Dialog.EntryElement("Quantity:", editor.sQuantity, 17);
-                            editor.quant.KeyboardType = global::Android.Dialog.UIKeyboardType.NumbersAndPunctuation;
+                            Section section = new Section();
+                            editor.quant = new EntryElement("Quantity:", editor.sQuantity, 17);
+                            editor.quant.KeyboardType = UIKeyboardType.NumbersAndPunctuation;
                             // The entry starts empty with the current count as hint. sSaveQuantity
                             // keeps the count as text so OnQuantityCancel can restore it.
-                            editor.quant.Hint = string.Format("{0}", this.akt.e.nCount);
-                            editor.sSaveQuantity = string.Format("{0}", this.akt.e.nCount);
+                            editor.quant.Hint = string.Format("{0}", this.row.e.nCount);
+                            editor.sSaveQuantity = string.Format("{0}", this.row.e.nCount);
                             section.Add(editor.quant);
-                            global::Android.Dialog.Section section2 = new global::Android.Dialog.Section();
-                            string text = this.akt.e.TextBottom;
-                            string text2 = text;
+                            Section section2 = new Section();
+                            string text = this.row.e.TextBottom;
                             // TextBottom must contain '-'. With none, IndexOf gives -1 and Remove
                             // throws ArgumentOutOfRangeException. The catch below takes it, so no
                             // new dialog is shown and editdialog is not dismissed.
-                            text2 = text2.Remove(text2.IndexOf('-'));
+                            text = text.Remove(text.IndexOf('-'));
                             // nCount is synced from the item before editing. The size path later
                             // uses it for the line total.
-                            this.akt.nCount = this.akt.e.nCount;
-                            this.akt.akr.sCount = string.Format("{0}", this.akt.nCount);
+                            this.row.nCount = this.row.e.nCount;
+                            this.row.quote.sCount = string.Format("{0}", this.row.nCount);
                             editor.quant.Changed += editor.OnQuantityChanged;
-                            global::Android.Dialog.ButtonElement element = new global::Android.Dialog.ButtonElement("Change", new global::System.EventHandler(editor.OnQuantityChange));
-                            global::Android.Dialog.ButtonElement element2 = new global::Android.Dialog.ButtonElement("Cancel", new global::System.EventHandler(editor.OnQuantityCancel));
+                            ButtonElement element = new ButtonElement("Change", editor.OnQuantityChange);
+                            ButtonElement element2 = new ButtonElement("Cancel", editor.OnQuantityCancel);
                             section2.Add(element);
                             section2.Add(element2);
-                            global::Android.Dialog.RootElement root = new global::Android.Dialog.RootElement("Edit Quantity")
+                            RootElement root = new RootElement("Edit Quantity")
                             {
                                 section,
                                 section2
                             };
-                            global::Android.Dialog.DialogAdapter adapter = new global::Android.Dialog.DialogAdapter(this.akt.akr.akd.View.Context, root, null);
-                            global::ProLandscapeCompanion.Droid.PlanViewFragment.ItemEditor quantityEditor = editor;
-                            global::Android.Widget.ListView listView = new global::Android.Widget.ListView(this.akt.akr.akd.View.Context);
+                            DialogAdapter adapter = new DialogAdapter(this.row.quote.fragment.View.Context, root, null);
+                            ListView listView = new ListView(this.row.quote.fragment.View.Context);
                             listView.Adapter = adapter;
-                            quantityEditor.lv0 = listView;
+                            editor.lv0 = listView;
                             // Posting defers ShowQuantityDialog until this click handler has
                             // returned, so editdialog is dismissed below before the new dialog is
                             // shown.
-                            this.akt.akr.akd.View.Post(new global::System.Action(editor.ShowQuantityDialog));
+                            this.row.quote.fragment.View.Post(editor.ShowQuantityDialog);
                             break;
                         }
                         case 1:
                         {
-                            editor.dialog1 = new global::Android.App.Dialog(this.akt.akr.akd.View.Context, 2131821276);
+                            editor.dialog1 = new Dialog(this.row.quote.fragment.View.Context, Resource.Style.ThemeOverlaySettings);
                             editor.sEditPrice = string.Empty;
-                            global::Android.Dialog.Section section3 = new global::Android.Dialog.Section();
-                            editor.price = new global::Android.Dialog.EntryElement("Price:", editor.sEditPrice, 17);
-                            editor.price.KeyboardType = global::Android.Dialog.UIKeyboardType.NumbersAndPunctuation;
-                            editor.price.Hint = this.akt.e.sPrice;
+                            Section section3 = new Section();
+                            editor.price = new EntryElement("Price:", editor.sEditPrice, 17);
+                            editor.price.KeyboardType = UIKeyboardType.NumbersAndPunctuation;
+                            editor.price.Hint = this.row.e.sPrice;
                             // The price is kept as text; sSavePrice is the exact string
                             // OnPriceCancel puts back.
-                            editor.sSavePrice = this.akt.e.sPrice;
+                            editor.sSavePrice = this.row.e.sPrice;
                             section3.Add(editor.price);
-                            global::Android.Dialog.Section section4 = new global::Android.Dialog.Section();
-                            string text = this.akt.e.TextBottom;
-                            string text2 = text;
-                            text2 = text2.Remove(text2.IndexOf('-'));
-                            this.akt.nCount = this.akt.e.nCount;
-                            this.akt.akr.sCount = string.Format("{0}", this.akt.nCount);
+                            Section section4 = new Section();
+                            string text = this.row.e.TextBottom;
+                            text = text.Remove(text.IndexOf('-'));
+                            this.row.nCount = this.row.e.nCount;
+                            this.row.quote.sCount = string.Format("{0}", this.row.nCount);
                             editor.price.Changed += editor.OnPriceChanged;
-                            global::Android.Dialog.ButtonElement element3 = new global::Android.Dialog.ButtonElement("Change", new global::System.EventHandler(editor.OnPriceChange));
-                            global::Android.Dialog.ButtonElement element4 = new global::Android.Dialog.ButtonElement("Cancel", new global::System.EventHandler(editor.OnPriceCancel));
+                            ButtonElement element3 = new ButtonElement("Change", editor.OnPriceChange);
+                            ButtonElement element4 = new ButtonElement("Cancel", editor.OnPriceCancel);
                             section4.Add(element3);
                             section4.Add(element4);
-                            global::Android.Dialog.RootElement root2 = new global::Android.Dialog.RootElement("Edit Price")
+                            RootElement root2 = new RootElement("Edit Price")
                             {
                                 section3,
                                 section4
                             };
-                            global::Android.Dialog.DialogAdapter adapter = new global::Android.Dialog.DialogAdapter(this.akt.akr.akd.View.Context, root2, null);
-                            global::ProLandscapeCompanion.Droid.PlanViewFragment.ItemEditor priceEditor = editor;
-                            global::Android.Widget.ListView listView2 = new global::Android.Widget.ListView(this.akt.akr.akd.View.Context);
+                            DialogAdapter adapter = new DialogAdapter(this.row.quote.fragment.View.Context, root2, null);
+                            ListView listView2 = new ListView(this.row.quote.fragment.View.Context);
                             listView2.Adapter = adapter;
-                            priceEditor.lv1 = listView2;
-                            this.akt.akr.akd.View.Post(new global::System.Action(editor.ShowPriceDialog));
+                            editor.lv1 = listView2;
+                            this.row.quote.fragment.View.Post(editor.ShowPriceDialog);
                             break;
                         }
                         case 2:
                         {
-                            editor.dialog2 = new global::Android.App.Dialog(this.akt.akr.akd.View.Context, 2131821276);
+                            editor.dialog2 = new Dialog(this.row.quote.fragment.View.Context, Resource.Style.ThemeOverlaySettings);
                             editor.sEditSize = string.Empty;
-                            global::Android.Dialog.Section section5 = new global::Android.Dialog.Section();
-                            editor.size = new global::Android.Dialog.EntryElement("Size:", editor.sEditSize, 17);
+                            Section section5 = new Section();
+                            editor.size = new EntryElement("Size:", editor.sEditSize, 17);
                             // Size is free text, so it gets the default keyboard and is never
                             // parsed.
-                            editor.size.KeyboardType = global::Android.Dialog.UIKeyboardType.Default;
-                            editor.size.Hint = this.akt.e.sSize;
-                            editor.sSaveSize = this.akt.e.sSize;
+                            editor.size.KeyboardType = UIKeyboardType.Default;
+                            editor.size.Hint = this.row.e.sSize;
+                            editor.sSaveSize = this.row.e.sSize;
                             section5.Add(editor.size);
-                            global::Android.Dialog.Section section6 = new global::Android.Dialog.Section();
-                            string text = this.akt.e.TextBottom;
-                            string text2 = text;
-                            text2 = text2.Remove(text2.IndexOf('-'));
-                            this.akt.nCount = this.akt.e.nCount;
-                            this.akt.akr.sCount = string.Format("{0}", this.akt.nCount);
+                            Section section6 = new Section();
+                            string text = this.row.e.TextBottom;
+                            text = text.Remove(text.IndexOf('-'));
+                            this.row.nCount = this.row.e.nCount;
+                            this.row.quote.sCount = string.Format("{0}", this.row.nCount);
                             editor.size.Changed += editor.OnSizeChanged;
-                            global::Android.Dialog.ButtonElement element5 = new global::Android.Dialog.ButtonElement("Change", new global::System.EventHandler(editor.OnSizeChange));
-                            global::Android.Dialog.ButtonElement element6 = new global::Android.Dialog.ButtonElement("Cancel", new global::System.EventHandler(editor.OnSizeCancel));
+                            ButtonElement element5 = new ButtonElement("Change", editor.OnSizeChange);
+                            ButtonElement element6 = new ButtonElement("Cancel", editor.OnSizeCancel);
                             section6.Add(element5);
                             section6.Add(element6);
-                            global::Android.Dialog.RootElement root3 = new global::Android.Dialog.RootElement("Edit Size")
+                            RootElement root3 = new RootElement("Edit Size")
                             {
                                 section5,
                                 section6
                             };
-                            global::Android.Dialog.DialogAdapter adapter = new global::Android.Dialog.DialogAdapter(this.akt.akr.akd.View.Context, root3, null);
-                            global::ProLandscapeCompanion.Droid.PlanViewFragment.ItemEditor sizeEditor = editor;
-                            global::Android.Widget.ListView listView3 = new global::Android.Widget.ListView(this.akt.akr.akd.View.Context);
+                            DialogAdapter adapter = new DialogAdapter(this.row.quote.fragment.View.Context, root3, null);
+                            ListView listView3 = new ListView(this.row.quote.fragment.View.Context);
                             listView3.Adapter = adapter;
-                            sizeEditor.lv2 = listView3;
-                            this.akt.akr.akd.View.Post(new global::System.Action(editor.ShowSizeDialog));
+                            editor.lv2 = listView3;
+                            this.row.quote.fragment.View.Post(editor.ShowSizeDialog);
                             break;
                         }
                         case 3:
@@ -157,7 +151,7 @@ namespace ProLandscapeCompanion.Droid
                     // editor is queued.
                     this.editdialog.Dismiss();
                 }
-                catch (global::System.Exception ex)
+                catch (Exception ex)
                 {
                     // Failures are swallowed; the message is kept only in this local.
                     string message = ex.Message;
@@ -174,35 +168,35 @@ namespace ProLandscapeCompanion.Droid
         {
             public string sQuantity;
 
-            public global::Android.Dialog.EntryElement quant;
+            public EntryElement quant;
 
-            public global::Android.App.Dialog dialog0;
+            public Dialog dialog0;
 
             public string sSaveQuantity;
 
-            public global::Android.Widget.ListView lv0;
+            public ListView lv0;
 
             public string sEditPrice;
 
-            public global::Android.Dialog.EntryElement price;
+            public EntryElement price;
 
-            public global::Android.App.Dialog dialog1;
+            public Dialog dialog1;
 
             public string sSavePrice;
 
-            public global::Android.Widget.ListView lv1;
+            public ListView lv1;
 
             public string sEditSize;
 
-            public global::Android.Dialog.EntryElement size;
+            public EntryElement size;
 
-            public global::Android.App.Dialog dialog2;
+            public Dialog dialog2;
 
             public string sSaveSize;
 
-            public global::Android.Widget.ListView lv2;
+            public ListView lv2;
 
-            public global::ProLandscapeCompanion.Droid.PlanViewFragment.eu owner;
+            public RowEditChooser owner;
 
             public ItemEditor()
             {
@@ -213,77 +207,68 @@ namespace ProLandscapeCompanion.Droid
             /// and texts, aiObjectCount and the quote total are all updated before Change is
             /// pressed.
             /// </summary>
-            internal void OnQuantityChanged(object sender2, global::System.EventArgs e2)
+            internal void OnQuantityChanged(object sender, EventArgs e)
             {
                 try
                 {
-                    bool flag = true;
+                    bool bApply = true;
                     this.sQuantity = this.quant.Value;
                     // A blank entry puts the current count back into the field and skips the
                     // update, so the count is never cleared.
                     if (string.IsNullOrEmpty(this.sQuantity) || string.IsNullOrWhiteSpace(this.sQuantity))
                     {
-                        this.quant.Value = string.Format("{0}", this.owner.akt.e.nCount);
-                        flag = false;
+                        this.quant.Value = string.Format("{0}", this.owner.row.e.nCount);
+                        bApply = false;
                     }
-                    if (!string.IsNullOrWhiteSpace(this.sQuantity) && !string.IsNullOrEmpty(this.sQuantity) && flag)
+                    if (!string.IsNullOrWhiteSpace(this.sQuantity) && !string.IsNullOrEmpty(this.sQuantity) && bApply)
                     {
-                        this.owner.akt.nCount = (this.owner.akt.e.nCount = global::System.Convert.ToDouble(this.sQuantity));
-                        this.owner.akt.akr.sCount = string.Format("{0}", this.owner.akt.e.nCount);
-                        this.owner.akt.akr.sSize = this.owner.akt.e.sSize;
-                        this.owner.akt.akr.sPrice = this.owner.akt.e.sPrice;
-                        this.owner.akt.sName = this.owner.akt.e.sName;
-                        this.owner.akt.sLine1 = this.owner.akt.akr.sCount + " - ";
+                        this.owner.row.nCount = (this.owner.row.e.nCount = Convert.ToDouble(this.sQuantity));
+                        this.owner.row.quote.sCount = string.Format("{0}", this.owner.row.e.nCount);
+                        this.owner.row.quote.sSize = this.owner.row.e.sSize;
+                        this.owner.row.quote.sPrice = this.owner.row.e.sPrice;
+                        this.owner.row.sName = this.owner.row.e.sName;
+                        this.owner.row.sLine1 = this.owner.row.quote.sCount + " - ";
                         // sPrice must parse as a number. If it does not, the exception is caught
                         // with the new count already stored in e.nCount.
-                        this.owner.akt.nCurrency = global::System.Convert.ToDouble(this.owner.akt.akr.sPrice);
-                        this.owner.akt.sCurrency = string.Format("{0:C}", this.owner.akt.nCurrency);
+                        this.owner.row.nCurrency = Convert.ToDouble(this.owner.row.quote.sPrice);
+                        this.owner.row.sCurrency = string.Format("{0:C}", this.owner.row.nCurrency);
                         // With count 3, price "12.5" and size "2x3" under an en-US culture, sLine1
                         // is "3 - $12.50 2x3", fTotal is 37.5 and sLine2 is "$37.50".
-                        this.owner.akt.sLine1 = this.owner.akt.sLine1 + this.owner.akt.sCurrency + " " + this.owner.akt.akr.sSize;
-                        this.owner.akt.fTotal = this.owner.akt.nCount * global::System.Convert.ToDouble(this.owner.akt.akr.sPrice);
-                        this.owner.akt.sLine2 = string.Format("{0:C}", this.owner.akt.fTotal);
-                        this.owner.akt.e.TextBottom = this.owner.akt.sLine1;
-                        this.owner.akt.e.TextRight = this.owner.akt.sLine2;
+                        this.owner.row.sLine1 = this.owner.row.sLine1 + this.owner.row.sCurrency + " " + this.owner.row.quote.sSize;
+                        this.owner.row.fTotal = this.owner.row.nCount * Convert.ToDouble(this.owner.row.quote.sPrice);
+                        this.owner.row.sLine2 = string.Format("{0:C}", this.owner.row.fTotal);
+                        this.owner.row.e.TextBottom = this.owner.row.sLine1;
+                        this.owner.row.e.TextRight = this.owner.row.sLine2;
                         // e.nIndex must lie within aiObjectCount. An index outside it throws and
                         // skips the total update.
-                        this.owner.akt.akr.aiObjectCount[this.owner.akt.e.nIndex] = this.owner.akt.e.nCount;
+                        this.owner.row.quote.aiObjectCount[this.owner.row.e.nIndex] = this.owner.row.e.nCount;
                         // The quote total is rebuilt from every item rather than adjusted, so
                         // repeated change events never add up. Counts 2 and 4 at prices 10 and 2.5
                         // with edging 15 give 20 + 10 + 15 = 45, shown as "$45.00" under an en-US
                         // culture.
-                        this.owner.akt.akr.fQuoteTotal = 0.0;
-                        for (int i = 0; i < this.owner.akt.akr.aiObjectCount.Count; i++)
+                        this.owner.row.quote.fQuoteTotal = 0.0;
+                        for (int i = 0; i < this.owner.row.quote.aiObjectCount.Count; i++)
                         {
                             // Assumes aiObjectPrice has an entry for every index of aiObjectCount.
-                            this.owner.akt.fTotal = (double)this.owner.akt.akr.aiObjectCount[i] * this.owner.akt.akr.aiObjectPrice[i];
-                            this.owner.akt.akr.fQuoteTotal += this.owner.akt.fTotal;
+                            this.owner.row.fTotal = this.owner.row.quote.aiObjectCount[i] * this.owner.row.quote.aiObjectPrice[i];
+                            this.owner.row.quote.fQuoteTotal += this.owner.row.fTotal;
                         }
-                        double num;
+                        double dEdging;
                         // Only the numeric out value enters the total; the returned string is not
                         // shown.
-                        string edgingTotal = this.owner.akt.akr.akd.GetEdgingTotal(out num);
-                        this.owner.akt.akr.fQuoteTotal += num;
-                        string text = string.Format("{0:C}", this.owner.akt.akr.fQuoteTotal);
+                        string edgingTotal = this.owner.row.quote.fragment.GetEdgingTotal(out dEdging);
+                        this.owner.row.quote.fQuoteTotal += dEdging;
+                        string text = string.Format("{0:C}", this.owner.row.quote.fQuoteTotal);
                         // The title is read from the quotefor entry each time, so edits there show
                         // up with the next recalculation.
-                        this.owner.akt.akr.sQuoteTitle = ((EntryElement)this.owner.akt.akr.quotefor).Value;
+                        this.owner.row.quote.sQuoteTitle = this.owner.row.quote.quotefor.Value;
                         // Label text: "Quote For:", the title, a blank line, then "Total: " and
                         // the formatted total.
-                        this.owner.akt.akr.text2.Text = string.Concat(new string[]
-                        {
-                            "Quote For:",
-                            global::System.Environment.NewLine,
-                            this.owner.akt.akr.sQuoteTitle,
-                            global::System.Environment.NewLine,
-                            global::System.Environment.NewLine,
-                            "Total: ",
-                            text
-                        });
-                        this.owner.akt.akr.text2.Invalidate();
+                        this.owner.row.quote.text2.Text = "Quote For:" + System.Environment.NewLine + this.owner.row.quote.sQuoteTitle + System.Environment.NewLine + System.Environment.NewLine + "Total: " + text;
+                        this.owner.row.quote.text2.Invalidate();
                     }
                 }
-                catch (global::System.Exception ex)
+                catch (Exception ex)
                 {
                     string message = ex.Message;
                 }
@@ -293,7 +278,7 @@ namespace ProLandscapeCompanion.Droid
             /// The count was applied live by OnQuantityChanged, so Change only closes. Unlike price
             /// and size, no count is written through ObjectFinder.
             /// </summary>
-            internal void OnQuantityChange(object o, global::System.EventArgs evt)
+            internal void OnQuantityChange(object o, EventArgs evt)
             {
                 if (this.dialog0 != null)
                 {
@@ -306,9 +291,9 @@ namespace ProLandscapeCompanion.Droid
             /// </summary>
             private void ShowRowText()
             {
-                this.owner.akt.sLine1 = string.Format("{0}", this.owner.akt.e.nCount) + " - " + string.Format("{0:C}", global::System.Convert.ToDouble(this.owner.akt.e.sPrice)) + " " + this.owner.akt.e.sSize;
-                this.owner.akt.e.TextBottom = this.owner.akt.sLine1;
-                this.owner.akt.e.TextRight = string.Format("{0:C}", this.owner.akt.e.nCount * global::System.Convert.ToDouble(this.owner.akt.e.sPrice));
+                this.owner.row.sLine1 = string.Format("{0}", this.owner.row.e.nCount) + " - " + string.Format("{0:C}", Convert.ToDouble(this.owner.row.e.sPrice)) + " " + this.owner.row.e.sSize;
+                this.owner.row.e.TextBottom = this.owner.row.sLine1;
+                this.owner.row.e.TextRight = string.Format("{0:C}", this.owner.row.e.nCount * Convert.ToDouble(this.owner.row.e.sPrice));
             }
 
             /// <summary>
@@ -316,51 +301,42 @@ namespace ProLandscapeCompanion.Droid
             /// text and aiObjectCount, then rebuilds the quote total. An empty sSaveQuantity leaves
             /// the current count in place.
             /// </summary>
-            internal void OnQuantityCancel(object o, global::System.EventArgs evt)
+            internal void OnQuantityCancel(object o, EventArgs evt)
             {
                 try
                 {
                     if (!string.IsNullOrEmpty(this.sSaveQuantity))
                     {
-                        this.owner.akt.e.nCount = global::System.Convert.ToDouble(this.sSaveQuantity);
+                        this.owner.row.e.nCount = Convert.ToDouble(this.sSaveQuantity);
                     }
-                    this.quant.Value = string.Format("{0}", this.owner.akt.e.nCount);
+                    this.quant.Value = string.Format("{0}", this.owner.row.e.nCount);
                     this.ShowRowText();
                     // The list and total are left alone when e.nIndex is outside aiObjectCount.
-                    if (this.owner.akt.akr.aiObjectCount != null && this.owner.akt.akr.aiObjectCount.Count > 0 && this.owner.akt.e.nIndex < this.owner.akt.akr.aiObjectCount.Count)
+                    if (this.owner.row.quote.aiObjectCount != null && this.owner.row.quote.aiObjectCount.Count > 0 && this.owner.row.e.nIndex < this.owner.row.quote.aiObjectCount.Count)
                     {
-                        this.owner.akt.akr.aiObjectCount[this.owner.akt.e.nIndex] = this.owner.akt.e.nCount;
-                        this.owner.akt.akr.fQuoteTotal = 0.0;
-                        for (int i = 0; i < this.owner.akt.akr.aiObjectCount.Count; i++)
+                        this.owner.row.quote.aiObjectCount[this.owner.row.e.nIndex] = this.owner.row.e.nCount;
+                        this.owner.row.quote.fQuoteTotal = 0.0;
+                        for (int i = 0; i < this.owner.row.quote.aiObjectCount.Count; i++)
                         {
                             // Items without a price entry are left out of the total instead of
                             // throwing.
-                            if (this.owner.akt.akr.aiObjectPrice != null && i < this.owner.akt.akr.aiObjectPrice.Count)
+                            if (this.owner.row.quote.aiObjectPrice != null && i < this.owner.row.quote.aiObjectPrice.Count)
                             {
-                                this.owner.akt.fTotal = (double)this.owner.akt.akr.aiObjectCount[i] * this.owner.akt.akr.aiObjectPrice[i];
-                                this.owner.akt.akr.fQuoteTotal += this.owner.akt.fTotal;
+                                this.owner.row.fTotal = this.owner.row.quote.aiObjectCount[i] * this.owner.row.quote.aiObjectPrice[i];
+                                this.owner.row.quote.fQuoteTotal += this.owner.row.fTotal;
                             }
                         }
-                        double num;
-                        string edgingTotal = this.owner.akt.akr.akd.GetEdgingTotal(out num);
-                        this.owner.akt.akr.fQuoteTotal += num;
-                        string text = string.Format("{0:C}", this.owner.akt.akr.fQuoteTotal);
-                        this.owner.akt.akr.sQuoteTitle = ((EntryElement)this.owner.akt.akr.quotefor).Value;
-                        this.owner.akt.akr.text2.Text = string.Concat(new string[]
-                        {
-                            "Quote For:",
-                            global::System.Environment.NewLine,
-                            this.owner.akt.akr.sQuoteTitle,
-                            global::System.Environment.NewLine,
-                            global::System.Environment.NewLine,
-                            "Total: ",
-                            text
-                        });
-                        this.owner.akt.akr.text2.Invalidate();
+                        double dEdging;
+                        string edgingTotal = this.owner.row.quote.fragment.GetEdgingTotal(out dEdging);
+                        this.owner.row.quote.fQuoteTotal += dEdging;
+                        string text = string.Format("{0:C}", this.owner.row.quote.fQuoteTotal);
+                        this.owner.row.quote.sQuoteTitle = this.owner.row.quote.quotefor.Value;
+                        this.owner.row.quote.text2.Text = "Quote For:" + System.Environment.NewLine + this.owner.row.quote.sQuoteTitle + System.Environment.NewLine + System.Environment.NewLine + "Total: " + text;
+                        this.owner.row.quote.text2.Invalidate();
                     }
                     this.dialog0.Dismiss();
                 }
-                catch (global::System.Exception ex)
+                catch (Exception ex)
                 {
                     string message = ex.Message;
                 }
@@ -370,27 +346,27 @@ namespace ProLandscapeCompanion.Droid
             {
                 try
                 {
-                    this.dialog0.SetTitle("Change Quantity - " + this.owner.akt.e.TextTop);
+                    this.dialog0.SetTitle("Change Quantity - " + this.owner.row.e.TextTop);
                     this.dialog0.Window.SetBackgroundDrawable(new ColorDrawable(Color.Transparent));
                     // Height is a fraction of nDHeight chosen from the screen: under 750 px tall
                     // gives half, 750 px and above gives a third, and above 750 px with density
                     // over 2.0 gives half again. With nDHeight 1200 that is 600, 400 and 600. A
                     // screen of exactly 750 px always takes the third.
-                    int num = this.owner.akt.akr.akd.Resources.DisplayMetrics.HeightPixels;
-                    if (num < 750)
+                    int height = this.owner.row.quote.fragment.Resources.DisplayMetrics.HeightPixels;
+                    if (height < 750)
                     {
-                        num = this.owner.akt.akr.nDHeight / 2;
+                        height = this.owner.row.quote.nDHeight / 2;
                     }
                     else
                     {
-                        num = this.owner.akt.akr.nDHeight / 3;
+                        height = this.owner.row.quote.nDHeight / 3;
                     }
-                    if (this.owner.akt.akr.akd.Resources.DisplayMetrics.HeightPixels > 750 && (double)this.owner.akt.akr.akd.Resources.DisplayMetrics.Density > 2.0)
+                    if (this.owner.row.quote.fragment.Resources.DisplayMetrics.HeightPixels > 750 && this.owner.row.quote.fragment.Resources.DisplayMetrics.Density > 2.0)
                     {
-                        num = this.owner.akt.akr.akd.Resources.DisplayMetrics.HeightPixels;
-                        num = this.owner.akt.akr.nDHeight / 2;
+                        height = this.owner.row.quote.fragment.Resources.DisplayMetrics.HeightPixels;
+                        height = this.owner.row.quote.nDHeight / 2;
                     }
-                    this.dialog0.Window.SetLayout(this.owner.akt.akr.nDWidth, num);
+                    this.dialog0.Window.SetLayout(this.owner.row.quote.nDWidth, height);
                     // Alpha 235 of 255 leaves the list nearly opaque over the transparent window
                     // background set above.
                     this.lv0.SetBackgroundColor(Color.Argb(235, 200, 200, 200));
@@ -406,33 +382,33 @@ namespace ProLandscapeCompanion.Droid
                     this.dialog0.Show();
                     Dialog dialog = this.dialog0;
                     EventHandler dismissHandler;
-                    // The handler is built once, cached in ake and reused by every later quantity
-                    // dialog. It reaches proposalList through the owner of the editor that first
-                    // created it.
-                    if ((dismissHandler = this.owner.akt.akr.ake) == null)
+                    // The handler is built once, cached in quantityDismissHandler and reused by
+                    // every later quantity dialog. It reaches proposalList through the owner of the
+                    // editor that first created it.
+                    if ((dismissHandler = this.owner.row.quote.quantityDismissHandler) == null)
                     {
-                        dismissHandler = (this.owner.akt.akr.ake = delegate(object sender3, EventArgs e3)
+                        dismissHandler = (this.owner.row.quote.quantityDismissHandler = delegate(object sender, EventArgs e)
                         {
                             try
                             {
-                                if (this.owner.akt.akr.proposalList != null)
+                                if (this.owner.row.quote.proposalList != null)
                                 {
                                     // Exact type comparison: an adapter whose type is a subclass
                                     // of DialogAdapter is not refreshed.
-                                    if (((ListView)this.owner.akt.akr.proposalList).Adapter != null && typeof(DialogAdapter) == ((ListView)this.owner.akt.akr.proposalList).Adapter.GetType())
+                                    if (this.owner.row.quote.proposalList.Adapter != null && typeof(DialogAdapter) == this.owner.row.quote.proposalList.Adapter.GetType())
                                     {
-                                        ((DialogAdapter)((ListView)this.owner.akt.akr.proposalList).Adapter).NotifyDataSetChanged();
+                                        ((DialogAdapter)this.owner.row.quote.proposalList.Adapter).NotifyDataSetChanged();
                                     }
                                 }
                             }
-                            catch (global::System.Exception ex)
+                            catch (Exception ex)
                             {
                             }
                         });
                     }
                     dialog.DismissEvent += dismissHandler;
                 }
-                catch (global::System.Exception ex)
+                catch (Exception ex)
                 {
                     string message = ex.Message;
                 }
@@ -442,84 +418,75 @@ namespace ProLandscapeCompanion.Droid
             /// Applies the price live on each change of the entry, like OnQuantityChanged. Returns
             /// at once when there is no item or it has no price text.
             /// </summary>
-            internal void OnPriceChanged(object sender4, global::System.EventArgs e4)
+            internal void OnPriceChanged(object sender, EventArgs e)
             {
-                if (this.owner.akt.e == null)
+                if (this.owner.row.e == null)
                 {
                     return;
                 }
-                if (this.owner.akt.e.sPrice == null)
+                if (this.owner.row.e.sPrice == null)
                 {
                     return;
                 }
                 try
                 {
-                    bool flag = true;
+                    bool bApply = true;
                     this.sEditPrice = this.price.Value;
                     if (string.IsNullOrEmpty(this.sEditPrice) || string.IsNullOrWhiteSpace(this.sEditPrice))
                     {
-                        this.price.Value = this.owner.akt.e.sPrice;
-                        flag = false;
+                        this.price.Value = this.owner.row.e.sPrice;
+                        bApply = false;
                     }
-                    if (!string.IsNullOrWhiteSpace(this.sEditPrice) && !string.IsNullOrEmpty(this.sEditPrice) && flag)
+                    if (!string.IsNullOrWhiteSpace(this.sEditPrice) && !string.IsNullOrEmpty(this.sEditPrice) && bApply)
                     {
                         string text = this.price.Value;
-                        double num = global::System.Convert.ToDouble(text);
-                        text = string.Format("{0:0.##}", num);
-                        this.owner.akt.nCount = this.owner.akt.e.nCount;
-                        this.owner.akt.akr.sCount = string.Format("{0}", this.owner.akt.nCount);
-                        this.owner.akt.akr.sSize = this.owner.akt.e.sSize;
-                        this.owner.akt.akr.sPrice = text;
-                        this.owner.akt.sName = this.owner.akt.e.sName;
-                        this.owner.akt.sLine1 = this.owner.akt.akr.sCount + " - ";
-                        this.owner.akt.nCurrency = global::System.Convert.ToDouble(this.owner.akt.akr.sPrice);
-                        this.owner.akt.sCurrency = string.Format("{0:C}", this.owner.akt.nCurrency);
-                        this.owner.akt.sLine1 = this.owner.akt.sLine1 + this.owner.akt.sCurrency + " " + this.owner.akt.akr.sSize;
-                        this.owner.akt.fTotal = this.owner.akt.nCount * global::System.Convert.ToDouble(this.owner.akt.akr.sPrice);
-                        this.owner.akt.sLine2 = string.Format("{0:C}", this.owner.akt.fTotal);
-                        this.owner.akt.e.TextBottom = this.owner.akt.sLine1;
-                        this.owner.akt.e.TextRight = this.owner.akt.sLine2;
-                        this.owner.akt.sLine2 = string.Format("{0:C}", this.owner.akt.fTotal);
+                        double d = Convert.ToDouble(text);
+                        text = string.Format("{0:0.##}", d);
+                        this.owner.row.nCount = this.owner.row.e.nCount;
+                        this.owner.row.quote.sCount = string.Format("{0}", this.owner.row.nCount);
+                        this.owner.row.quote.sSize = this.owner.row.e.sSize;
+                        this.owner.row.quote.sPrice = text;
+                        this.owner.row.sName = this.owner.row.e.sName;
+                        this.owner.row.sLine1 = this.owner.row.quote.sCount + " - ";
+                        this.owner.row.nCurrency = Convert.ToDouble(this.owner.row.quote.sPrice);
+                        this.owner.row.sCurrency = string.Format("{0:C}", this.owner.row.nCurrency);
+                        this.owner.row.sLine1 = this.owner.row.sLine1 + this.owner.row.sCurrency + " " + this.owner.row.quote.sSize;
+                        this.owner.row.fTotal = this.owner.row.nCount * Convert.ToDouble(this.owner.row.quote.sPrice);
+                        this.owner.row.sLine2 = string.Format("{0:C}", this.owner.row.fTotal);
+                        this.owner.row.e.TextBottom = this.owner.row.sLine1;
+                        this.owner.row.e.TextRight = this.owner.row.sLine2;
+                        this.owner.row.sLine2 = string.Format("{0:C}", this.owner.row.fTotal);
                         // The rounded text, not the raw entry, is what the item keeps and what
                         // OnPriceChange later saves.
-                        this.owner.akt.e.sPrice = text;
+                        this.owner.row.e.sPrice = text;
                         // aiObjectPrice and the total are only touched when e.nIndex lies within
                         // aiObjectCount. The item texts above are updated either way.
-                        if (this.owner.akt.akr.aiObjectCount != null && this.owner.akt.akr.aiObjectCount.Count > 0 && this.owner.akt.e.nIndex < this.owner.akt.akr.aiObjectCount.Count)
+                        if (this.owner.row.quote.aiObjectCount != null && this.owner.row.quote.aiObjectCount.Count > 0 && this.owner.row.e.nIndex < this.owner.row.quote.aiObjectCount.Count)
                         {
-                            if (!string.IsNullOrEmpty(this.owner.akt.e.sPrice))
+                            if (!string.IsNullOrEmpty(this.owner.row.e.sPrice))
                             {
-                                this.owner.akt.akr.aiObjectPrice[this.owner.akt.e.nIndex] = global::System.Convert.ToDouble(this.owner.akt.e.sPrice);
+                                this.owner.row.quote.aiObjectPrice[this.owner.row.e.nIndex] = Convert.ToDouble(this.owner.row.e.sPrice);
                             }
-                            this.owner.akt.akr.fQuoteTotal = 0.0;
-                            for (int i = 0; i < this.owner.akt.akr.aiObjectCount.Count; i++)
+                            this.owner.row.quote.fQuoteTotal = 0.0;
+                            for (int i = 0; i < this.owner.row.quote.aiObjectCount.Count; i++)
                             {
-                                if (this.owner.akt.akr.aiObjectPrice != null && i < this.owner.akt.akr.aiObjectPrice.Count)
+                                if (this.owner.row.quote.aiObjectPrice != null && i < this.owner.row.quote.aiObjectPrice.Count)
                                 {
-                                    this.owner.akt.fTotal = (double)this.owner.akt.akr.aiObjectCount[i] * this.owner.akt.akr.aiObjectPrice[i];
-                                    this.owner.akt.akr.fQuoteTotal += this.owner.akt.fTotal;
+                                    this.owner.row.fTotal = this.owner.row.quote.aiObjectCount[i] * this.owner.row.quote.aiObjectPrice[i];
+                                    this.owner.row.quote.fQuoteTotal += this.owner.row.fTotal;
                                 }
                             }
-                            double num2;
-                            string edgingTotal = this.owner.akt.akr.akd.GetEdgingTotal(out num2);
-                            this.owner.akt.akr.fQuoteTotal += num2;
-                            string text2 = string.Format("{0:C}", this.owner.akt.akr.fQuoteTotal);
-                            this.owner.akt.akr.sQuoteTitle = ((EntryElement)this.owner.akt.akr.quotefor).Value;
-                            this.owner.akt.akr.text2.Text = string.Concat(new string[]
-                            {
-                                "Quote For:",
-                                global::System.Environment.NewLine,
-                                this.owner.akt.akr.sQuoteTitle,
-                                global::System.Environment.NewLine,
-                                global::System.Environment.NewLine,
-                                "Total: ",
-                                text2
-                            });
-                            this.owner.akt.akr.text2.Invalidate();
+                            double dEdging;
+                            string edgingTotal = this.owner.row.quote.fragment.GetEdgingTotal(out dEdging);
+                            this.owner.row.quote.fQuoteTotal += dEdging;
+                            string text2 = string.Format("{0:C}", this.owner.row.quote.fQuoteTotal);
+                            this.owner.row.quote.sQuoteTitle = this.owner.row.quote.quotefor.Value;
+                            this.owner.row.quote.text2.Text = "Quote For:" + System.Environment.NewLine + this.owner.row.quote.sQuoteTitle + System.Environment.NewLine + System.Environment.NewLine + "Total: " + text2;
+                            this.owner.row.quote.text2.Invalidate();
                         }
                     }
                 }
-                catch (global::System.Exception ex)
+                catch (Exception ex)
                 {
                     string message = ex.Message;
                 }
@@ -529,29 +496,29 @@ namespace ProLandscapeCompanion.Droid
             /// Only this handler saves the price to the plan model; live edits are not saved until
             /// it runs. An empty price is not saved, but the dialog still closes.
             /// </summary>
-            internal void OnPriceChange(object o, global::System.EventArgs evt)
+            internal void OnPriceChange(object o, EventArgs evt)
             {
                 try
                 {
-                    if (this.owner.akt.e == null)
+                    if (this.owner.row.e == null)
                     {
                         return;
                     }
-                    if (this.owner.akt.e.sPrice == null)
+                    if (this.owner.row.e.sPrice == null)
                     {
                         return;
                     }
-                    if (!string.IsNullOrEmpty(this.owner.akt.e.sPrice))
+                    if (!string.IsNullOrEmpty(this.owner.row.e.sPrice))
                     {
                         // aiObjectID must have an entry at e.nIndex.
-                        ObjectFinder.Instance.EditPrice(this.owner.akt.akr.aiObjectID[this.owner.akt.e.nIndex], "", this.owner.akt.e.sPrice);
+                        ObjectFinder.Instance.EditPrice(this.owner.row.quote.aiObjectID[this.owner.row.e.nIndex], "", this.owner.row.e.sPrice);
                     }
                     if (this.dialog1 != null)
                     {
                         this.dialog1.Dismiss();
                     }
                 }
-                catch (global::System.Exception ex)
+                catch (Exception ex)
                 {
                 }
             }
@@ -561,46 +528,37 @@ namespace ProLandscapeCompanion.Droid
             /// aiObjectPrice and the total. Nothing reaches ObjectFinder, since only OnPriceChange
             /// writes there.
             /// </summary>
-            internal void OnPriceCancel(object o, global::System.EventArgs evt)
+            internal void OnPriceCancel(object o, EventArgs evt)
             {
                 try
                 {
-                    this.owner.akt.e.sPrice = this.sSavePrice;
-                    if (this.owner.akt.e != null)
+                    this.owner.row.e.sPrice = this.sSavePrice;
+                    if (this.owner.row.e != null)
                     {
-                        if (this.owner.akt.e.sPrice != null)
+                        if (this.owner.row.e.sPrice != null)
                         {
-                            this.price.Value = this.owner.akt.e.sPrice;
+                            this.price.Value = this.owner.row.e.sPrice;
                             this.ShowRowText();
-                            if (!string.IsNullOrEmpty(this.owner.akt.e.sPrice))
+                            if (!string.IsNullOrEmpty(this.owner.row.e.sPrice))
                             {
-                                this.owner.akt.akr.aiObjectPrice[this.owner.akt.e.nIndex] = global::System.Convert.ToDouble(this.owner.akt.e.sPrice);
+                                this.owner.row.quote.aiObjectPrice[this.owner.row.e.nIndex] = Convert.ToDouble(this.owner.row.e.sPrice);
                             }
-                            this.owner.akt.akr.fQuoteTotal = 0.0;
-                            for (int i = 0; i < this.owner.akt.akr.aiObjectCount.Count; i++)
+                            this.owner.row.quote.fQuoteTotal = 0.0;
+                            for (int i = 0; i < this.owner.row.quote.aiObjectCount.Count; i++)
                             {
-                                if (this.owner.akt.akr.aiObjectPrice != null && i < this.owner.akt.akr.aiObjectPrice.Count)
+                                if (this.owner.row.quote.aiObjectPrice != null && i < this.owner.row.quote.aiObjectPrice.Count)
                                 {
-                                    this.owner.akt.fTotal = (double)this.owner.akt.akr.aiObjectCount[i] * this.owner.akt.akr.aiObjectPrice[i];
-                                    this.owner.akt.akr.fQuoteTotal += this.owner.akt.fTotal;
+                                    this.owner.row.fTotal = this.owner.row.quote.aiObjectCount[i] * this.owner.row.quote.aiObjectPrice[i];
+                                    this.owner.row.quote.fQuoteTotal += this.owner.row.fTotal;
                                 }
                             }
-                            double num;
-                            string edgingTotal = this.owner.akt.akr.akd.GetEdgingTotal(out num);
-                            this.owner.akt.akr.fQuoteTotal += num;
-                            string text = string.Format("{0:C}", this.owner.akt.akr.fQuoteTotal);
-                            this.owner.akt.akr.sQuoteTitle = ((EntryElement)this.owner.akt.akr.quotefor).Value;
-                            this.owner.akt.akr.text2.Text = string.Concat(new string[]
-                            {
-                                "Quote For:",
-                                global::System.Environment.NewLine,
-                                this.owner.akt.akr.sQuoteTitle,
-                                global::System.Environment.NewLine,
-                                global::System.Environment.NewLine,
-                                "Total: ",
-                                text
-                            });
-                            this.owner.akt.akr.text2.Invalidate();
+                            double dEdging;
+                            string edgingTotal = this.owner.row.quote.fragment.GetEdgingTotal(out dEdging);
+                            this.owner.row.quote.fQuoteTotal += dEdging;
+                            string text = string.Format("{0:C}", this.owner.row.quote.fQuoteTotal);
+                            this.owner.row.quote.sQuoteTitle = this.owner.row.quote.quotefor.Value;
+                            this.owner.row.quote.text2.Text = "Quote For:" + System.Environment.NewLine + this.owner.row.quote.sQuoteTitle + System.Environment.NewLine + System.Environment.NewLine + "Total: " + text;
+                            this.owner.row.quote.text2.Invalidate();
                         }
                     }
                     if (this.dialog1 != null)
@@ -608,7 +566,7 @@ namespace ProLandscapeCompanion.Droid
                         this.dialog1.Dismiss();
                     }
                 }
-                catch (global::System.Exception ex)
+                catch (Exception ex)
                 {
                     string message = ex.Message;
                 }
@@ -618,23 +576,23 @@ namespace ProLandscapeCompanion.Droid
             {
                 try
                 {
-                    this.dialog1.SetTitle("Change Price - " + this.owner.akt.e.TextTop);
+                    this.dialog1.SetTitle("Change Price - " + this.owner.row.e.TextTop);
                     this.dialog1.Window.SetBackgroundDrawable(new ColorDrawable(Color.Transparent));
-                    int num = this.owner.akt.akr.akd.Resources.DisplayMetrics.HeightPixels;
-                    if (num < 750)
+                    int height = this.owner.row.quote.fragment.Resources.DisplayMetrics.HeightPixels;
+                    if (height < 750)
                     {
-                        num = this.owner.akt.akr.nDHeight / 2;
+                        height = this.owner.row.quote.nDHeight / 2;
                     }
                     else
                     {
-                        num = this.owner.akt.akr.nDHeight / 3;
+                        height = this.owner.row.quote.nDHeight / 3;
                     }
-                    if (this.owner.akt.akr.akd.Resources.DisplayMetrics.HeightPixels > 750 && (double)this.owner.akt.akr.akd.Resources.DisplayMetrics.Density > 2.0)
+                    if (this.owner.row.quote.fragment.Resources.DisplayMetrics.HeightPixels > 750 && this.owner.row.quote.fragment.Resources.DisplayMetrics.Density > 2.0)
                     {
-                        num = this.owner.akt.akr.akd.Resources.DisplayMetrics.HeightPixels;
-                        num = this.owner.akt.akr.nDHeight / 2;
+                        height = this.owner.row.quote.fragment.Resources.DisplayMetrics.HeightPixels;
+                        height = this.owner.row.quote.nDHeight / 2;
                     }
-                    this.dialog1.Window.SetLayout(this.owner.akt.akr.nDWidth, num);
+                    this.dialog1.Window.SetLayout(this.owner.row.quote.nDWidth, height);
                     this.lv1.SetBackgroundColor(Color.Argb(235, 200, 200, 200));
                     this.dialog1.SetContentView(this.lv1);
                     this.dialog1.Window.SetGravity(GravityFlags.Right | GravityFlags.CenterVertical);
@@ -646,28 +604,28 @@ namespace ProLandscapeCompanion.Droid
                     this.dialog1.Show();
                     Dialog dialog = this.dialog1;
                     EventHandler dismissHandler;
-                    if ((dismissHandler = this.owner.akt.akr.akf) == null)
+                    if ((dismissHandler = this.owner.row.quote.priceDismissHandler) == null)
                     {
-                        dismissHandler = (this.owner.akt.akr.akf = delegate(object sender5, EventArgs e5)
+                        dismissHandler = (this.owner.row.quote.priceDismissHandler = delegate(object sender, EventArgs e)
                         {
                             try
                             {
-                                if (this.owner.akt.akr.proposalList != null)
+                                if (this.owner.row.quote.proposalList != null)
                                 {
-                                    if (((ListView)this.owner.akt.akr.proposalList).Adapter != null && typeof(DialogAdapter) == ((ListView)this.owner.akt.akr.proposalList).Adapter.GetType())
+                                    if (this.owner.row.quote.proposalList.Adapter != null && typeof(DialogAdapter) == this.owner.row.quote.proposalList.Adapter.GetType())
                                     {
-                                        ((DialogAdapter)((ListView)this.owner.akt.akr.proposalList).Adapter).NotifyDataSetChanged();
+                                        ((DialogAdapter)this.owner.row.quote.proposalList.Adapter).NotifyDataSetChanged();
                                     }
                                 }
                             }
-                            catch (global::System.Exception ex)
+                            catch (Exception ex)
                             {
                             }
                         });
                     }
                     dialog.DismissEvent += dismissHandler;
                 }
-                catch (global::System.Exception ex)
+                catch (Exception ex)
                 {
                     string message = ex.Message;
                 }
@@ -677,44 +635,44 @@ namespace ProLandscapeCompanion.Droid
             /// Applies the size live on each change. The price text is still parsed to rebuild the
             /// line, so a non-numeric sPrice throws after e.sSize has been set.
             /// </summary>
-            internal void OnSizeChanged(object sender6, global::System.EventArgs e6)
+            internal void OnSizeChanged(object sender, EventArgs e)
             {
                 try
                 {
-                    bool flag = true;
+                    bool bApply = true;
                     this.sEditSize = this.size.Value;
                     if (string.IsNullOrEmpty(this.sEditSize) || string.IsNullOrWhiteSpace(this.sEditSize))
                     {
-                        this.size.Value = this.owner.akt.e.sSize;
-                        flag = false;
+                        this.size.Value = this.owner.row.e.sSize;
+                        bApply = false;
                     }
-                    if (!string.IsNullOrWhiteSpace(this.sEditSize) && !string.IsNullOrEmpty(this.sEditSize) && flag)
+                    if (!string.IsNullOrWhiteSpace(this.sEditSize) && !string.IsNullOrEmpty(this.sEditSize) && bApply)
                     {
                         string text = this.size.Value;
-                        this.owner.akt.akr.sCount = string.Format("{0}", this.owner.akt.e.nCount);
+                        this.owner.row.quote.sCount = string.Format("{0}", this.owner.row.e.nCount);
                         // Item and shared size are set together so the line text below uses the
                         // new size.
-                        this.owner.akt.akr.sSize = (this.owner.akt.e.sSize = text);
-                        this.owner.akt.akr.sPrice = this.owner.akt.e.sPrice;
-                        this.owner.akt.sName = this.owner.akt.e.sName;
-                        this.owner.akt.sLine1 = this.owner.akt.akr.sCount + " - ";
-                        this.owner.akt.nCurrency = global::System.Convert.ToDouble(this.owner.akt.akr.sPrice);
-                        this.owner.akt.sCurrency = string.Format("{0:C}", this.owner.akt.nCurrency);
-                        this.owner.akt.sLine1 = this.owner.akt.sLine1 + this.owner.akt.sCurrency + " " + this.owner.akt.akr.sSize;
-                        // Uses akt.nCount, which was synced from e.nCount when the dialog opened.
-                        this.owner.akt.fTotal = this.owner.akt.nCount * global::System.Convert.ToDouble(this.owner.akt.akr.sPrice);
-                        this.owner.akt.sLine2 = string.Format("{0:C}", this.owner.akt.fTotal);
-                        this.owner.akt.e.TextBottom = this.owner.akt.sLine1;
-                        this.owner.akt.e.TextRight = this.owner.akt.sLine2;
-                        this.owner.akt.sLine2 = string.Format("{0:C}", this.owner.akt.fTotal);
+                        this.owner.row.quote.sSize = (this.owner.row.e.sSize = text);
+                        this.owner.row.quote.sPrice = this.owner.row.e.sPrice;
+                        this.owner.row.sName = this.owner.row.e.sName;
+                        this.owner.row.sLine1 = this.owner.row.quote.sCount + " - ";
+                        this.owner.row.nCurrency = Convert.ToDouble(this.owner.row.quote.sPrice);
+                        this.owner.row.sCurrency = string.Format("{0:C}", this.owner.row.nCurrency);
+                        this.owner.row.sLine1 = this.owner.row.sLine1 + this.owner.row.sCurrency + " " + this.owner.row.quote.sSize;
+                        // Uses row.nCount, which was synced from e.nCount when the dialog opened.
+                        this.owner.row.fTotal = this.owner.row.nCount * Convert.ToDouble(this.owner.row.quote.sPrice);
+                        this.owner.row.sLine2 = string.Format("{0:C}", this.owner.row.fTotal);
+                        this.owner.row.e.TextBottom = this.owner.row.sLine1;
+                        this.owner.row.e.TextRight = this.owner.row.sLine2;
+                        this.owner.row.sLine2 = string.Format("{0:C}", this.owner.row.fTotal);
                         // An empty size is never written to asObjectSize.
-                        if (!string.IsNullOrEmpty(this.owner.akt.akr.sSize))
+                        if (!string.IsNullOrEmpty(this.owner.row.quote.sSize))
                         {
-                            this.owner.akt.akr.asObjectSize[this.owner.akt.e.nIndex] = this.owner.akt.akr.sSize;
+                            this.owner.row.quote.asObjectSize[this.owner.row.e.nIndex] = this.owner.row.quote.sSize;
                         }
                     }
                 }
-                catch (global::System.Exception ex)
+                catch (Exception ex)
                 {
                     string message = ex.Message;
                 }
@@ -724,20 +682,20 @@ namespace ProLandscapeCompanion.Droid
             /// Saves the size to the plan model. An empty size is not saved, but the dialog still
             /// closes.
             /// </summary>
-            internal void OnSizeChange(object o, global::System.EventArgs evt)
+            internal void OnSizeChange(object o, EventArgs evt)
             {
                 try
                 {
-                    if (!string.IsNullOrEmpty(this.owner.akt.e.sSize))
+                    if (!string.IsNullOrEmpty(this.owner.row.e.sSize))
                     {
-                        ObjectFinder.Instance.EditSize(this.owner.akt.akr.aiObjectID[this.owner.akt.e.nIndex], "", this.owner.akt.e.sSize);
+                        ObjectFinder.Instance.EditSize(this.owner.row.quote.aiObjectID[this.owner.row.e.nIndex], "", this.owner.row.e.sSize);
                     }
                     if (this.dialog2 != null)
                     {
                         this.dialog2.Dismiss();
                     }
                 }
-                catch (global::System.Exception ex)
+                catch (Exception ex)
                 {
                 }
             }
@@ -746,28 +704,28 @@ namespace ProLandscapeCompanion.Droid
             /// Restores the open-time size only when one was saved; an empty sSaveSize leaves the
             /// size as edited. The dialog is dismissed on every path, including after an exception.
             /// </summary>
-            internal void OnSizeCancel(object o, global::System.EventArgs evt)
+            internal void OnSizeCancel(object o, EventArgs evt)
             {
                 try
                 {
                     if (!string.IsNullOrEmpty(this.sSaveSize))
                     {
-                        this.owner.akt.e.sSize = this.sSaveSize;
-                        this.size.Value = this.owner.akt.e.sSize;
-                        this.owner.akt.akr.sCount = string.Format("{0}", this.owner.akt.e.nCount);
-                        this.owner.akt.sLine1 = this.owner.akt.akr.sCount + " - ";
-                        this.owner.akt.nCurrency = global::System.Convert.ToDouble(this.owner.akt.e.sPrice);
-                        this.owner.akt.sCurrency = string.Format("{0:C}", this.owner.akt.nCurrency);
-                        this.owner.akt.sLine1 = this.owner.akt.sLine1 + this.owner.akt.sCurrency + " " + this.owner.akt.e.sSize;
-                        if (!string.IsNullOrEmpty(this.owner.akt.akr.sSize))
+                        this.owner.row.e.sSize = this.sSaveSize;
+                        this.size.Value = this.owner.row.e.sSize;
+                        this.owner.row.quote.sCount = string.Format("{0}", this.owner.row.e.nCount);
+                        this.owner.row.sLine1 = this.owner.row.quote.sCount + " - ";
+                        this.owner.row.nCurrency = Convert.ToDouble(this.owner.row.e.sPrice);
+                        this.owner.row.sCurrency = string.Format("{0:C}", this.owner.row.nCurrency);
+                        this.owner.row.sLine1 = this.owner.row.sLine1 + this.owner.row.sCurrency + " " + this.owner.row.e.sSize;
+                        if (!string.IsNullOrEmpty(this.owner.row.quote.sSize))
                         {
-                            this.owner.akt.akr.asObjectSize[this.owner.akt.e.nIndex] = this.owner.akt.e.sSize;
+                            this.owner.row.quote.asObjectSize[this.owner.row.e.nIndex] = this.owner.row.e.sSize;
                         }
-                        this.owner.akt.e.TextBottom = this.owner.akt.sLine1;
+                        this.owner.row.e.TextBottom = this.owner.row.sLine1;
                         this.dialog2.Dismiss();
                     }
                 }
-                catch (global::System.Exception ex)
+                catch (Exception ex)
                 {
                     if (this.dialog2 != null)
                     {
@@ -784,23 +742,23 @@ namespace ProLandscapeCompanion.Droid
             {
                 try
                 {
-                    this.dialog2.SetTitle("Change Size - " + this.owner.akt.e.TextTop);
+                    this.dialog2.SetTitle("Change Size - " + this.owner.row.e.TextTop);
                     this.dialog2.Window.SetBackgroundDrawable(new ColorDrawable(Color.Transparent));
-                    int num = this.owner.akt.akr.akd.Resources.DisplayMetrics.HeightPixels;
-                    if (num < 750)
+                    int height = this.owner.row.quote.fragment.Resources.DisplayMetrics.HeightPixels;
+                    if (height < 750)
                     {
-                        num = this.owner.akt.akr.nDHeight / 2;
+                        height = this.owner.row.quote.nDHeight / 2;
                     }
                     else
                     {
-                        num = this.owner.akt.akr.nDHeight / 3;
+                        height = this.owner.row.quote.nDHeight / 3;
                     }
-                    if (this.owner.akt.akr.akd.Resources.DisplayMetrics.HeightPixels > 750 && (double)this.owner.akt.akr.akd.Resources.DisplayMetrics.Density > 2.0)
+                    if (this.owner.row.quote.fragment.Resources.DisplayMetrics.HeightPixels > 750 && this.owner.row.quote.fragment.Resources.DisplayMetrics.Density > 2.0)
                     {
-                        num = this.owner.akt.akr.akd.Resources.DisplayMetrics.HeightPixels;
-                        num = this.owner.akt.akr.nDHeight / 2;
+                        height = this.owner.row.quote.fragment.Resources.DisplayMetrics.HeightPixels;
+                        height = this.owner.row.quote.nDHeight / 2;
                     }
-                    this.dialog2.Window.SetLayout(this.owner.akt.akr.nDWidth, num);
+                    this.dialog2.Window.SetLayout(this.owner.row.quote.nDWidth, height);
                     this.lv2.SetBackgroundColor(Color.Argb(235, 200, 200, 200));
                     this.dialog2.SetContentView(this.lv2);
                     this.dialog2.Window.SetGravity(GravityFlags.Right | GravityFlags.CenterVertical);
@@ -812,35 +770,35 @@ namespace ProLandscapeCompanion.Droid
                     this.dialog2.Show();
                     Dialog dialog = this.dialog2;
                     EventHandler dismissHandler;
-                    if ((dismissHandler = this.owner.akt.akr.akg) == null)
+                    if ((dismissHandler = this.owner.row.quote.sizeDismissHandler) == null)
                     {
-                        dismissHandler = (this.owner.akt.akr.akg = delegate(object sender7, EventArgs e7)
+                        dismissHandler = (this.owner.row.quote.sizeDismissHandler = delegate(object sender, EventArgs e)
                         {
                             try
                             {
-                                if (this.owner.akt.akr.proposalList != null)
+                                if (this.owner.row.quote.proposalList != null)
                                 {
-                                    if (((ListView)this.owner.akt.akr.proposalList).Adapter != null && typeof(DialogAdapter) == ((ListView)this.owner.akt.akr.proposalList).Adapter.GetType())
+                                    if (this.owner.row.quote.proposalList.Adapter != null && typeof(DialogAdapter) == this.owner.row.quote.proposalList.Adapter.GetType())
                                     {
-                                        ((DialogAdapter)((ListView)this.owner.akt.akr.proposalList).Adapter).NotifyDataSetChanged();
+                                        ((DialogAdapter)this.owner.row.quote.proposalList.Adapter).NotifyDataSetChanged();
                                     }
                                 }
                             }
-                            catch (global::System.Exception ex)
+                            catch (Exception ex)
                             {
                             }
                         });
                     }
                     dialog.DismissEvent += dismissHandler;
                 }
-                catch (global::System.Exception ex)
+                catch (Exception ex)
                 {
                     string message = ex.Message;
                 }
             }
         }
 
-        private sealed partial class ex
+        private sealed partial class EdgingRow
         {
             public ImageStringElement e;
 
@@ -850,9 +808,9 @@ namespace ProLandscapeCompanion.Droid
 
             public double fTotal;
 
-            public global::ProLandscapeCompanion.Droid.PlanViewFragment.es ali;
+            public PriceQuote quote;
 
-            public ex()
+            public EdgingRow()
             {
             }
         }

@@ -247,7 +247,7 @@ namespace ProLandscapeCompanion.Droid
 
                                 RootElement rt = new RootElement("Edit Price") { section, section1 };
                                 DialogAdapter da = new DialogAdapter(this.View.Context, rt);
-                                ListView lv1 = new global::Android.Widget.ListView(this.View.Context);
+                                ListView lv1 = new ListView(this.View.Context);
                                 lv1.Adapter = da;
 
                                 this.View.Post(() =>

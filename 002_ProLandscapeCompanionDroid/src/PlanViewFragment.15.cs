@@ -58,18 +58,18 @@ namespace ProLandscapeCompanion.Droid
         /// <summary>
         /// The edit chooser of one plant row of the price quote.
         /// </summary>
-        private sealed partial class eu
+        private sealed partial class RowEditChooser
         {
-            public et akt;
+            public QuoteRow row;
 
             public Dialog editdialog;
         }
 
         /// <summary>
-        /// One plant row of the price quote: its element and the texts and totals worked out for
-        /// it. akr is the quote the row belongs to.
+        /// One plant row of the price quote: its element, the texts and totals worked out for it,
+        /// and the quote it belongs to.
         /// </summary>
-        private sealed class et
+        private sealed class QuoteRow
         {
             public ImageStringElement e;
 
@@ -87,17 +87,17 @@ namespace ProLandscapeCompanion.Droid
 
             public string sName;
 
-            public es akr;
+            public PriceQuote quote;
         }
 
         /// <summary>
-        /// The price quote shared by its rows: the fragment (akd), the dialog size, the header
+        /// The price quote shared by its rows: the fragment, the dialog size, the header
         /// text, the list, the per-plant lists by row index, and the dismiss handlers that the
         /// editors make once and reuse.
         /// </summary>
-        private sealed class es
+        private sealed class PriceQuote
         {
-            public PlanViewFragment akd;
+            public PlanViewFragment fragment;
 
             public int nDHeight;
 
@@ -127,11 +127,11 @@ namespace ProLandscapeCompanion.Droid
 
             public List<string> asObjectSize;
 
-            public EventHandler ake;
+            public EventHandler quantityDismissHandler;
 
-            public EventHandler akf;
+            public EventHandler priceDismissHandler;
 
-            public EventHandler akg;
+            public EventHandler sizeDismissHandler;
         }
     }
 }

@@ -336,7 +336,7 @@ namespace ProLandscapeCompanion.Droid
                 summary.Add(notes);
 
                 // The quote the rows' editors share.
-                es akr = new es { akd = this, nDHeight = nDHeight, nDWidth = nDWidth, text2 = text2, quotefor = quotefor, proposalList = proposalList, aiObjectCount = aiObjectCount, aiObjectPrice = aiObjectPrice, aiObjectID = aiObjectID, asObjectSize = asObjectSize };
+                PriceQuote quote = new PriceQuote { fragment = this, nDHeight = nDHeight, nDWidth = nDWidth, text2 = text2, quotefor = quotefor, proposalList = proposalList, aiObjectCount = aiObjectCount, aiObjectPrice = aiObjectPrice, aiObjectID = aiObjectID, asObjectSize = asObjectSize };
 
                 if (asObjectName.Count > 0)
                 {
@@ -414,11 +414,11 @@ namespace ProLandscapeCompanion.Droid
                             e.sName = title;
                             e.Tapped += delegate
                             {
-                                // The row's edit chooser; eu.aku opens the chosen editor.
-                                eu edit = new eu { akt = new et { e = e, akr = akr }, editdialog = new Dialog(View.Context, Android.Resource.Style.Theme) };
+                                // The row's edit chooser; OnEditChoiceClick opens the chosen editor.
+                                RowEditChooser edit = new RowEditChooser { row = new QuoteRow { e = e, quote = quote }, editdialog = new Dialog(View.Context, Android.Resource.Style.Theme) };
                                 ListView lvEdit = new ListView(View.Context);
                                 lvEdit.Adapter = new ArrayAdapter<string>(View.Context, Android.Resource.Layout.SimpleListItem1, Android.Resource.Id.Text1, new[] { "Edit Quantity", "Edit Price", "Edit Size", "Cancel" });
-                                lvEdit.ItemClick += edit.aku;
+                                lvEdit.ItemClick += edit.OnEditChoiceClick;
                                 edit.editdialog.SetTitle("Edit " + title);
                                 edit.editdialog.SetContentView(lvEdit);
                                 edit.editdialog.Show();
