@@ -26,13 +26,13 @@ namespace Mapping.cs
         {
             if (objectTypeId == 2)
             {
-                return 2131689493;
+                return Resource.Raw.shrub_round_2;
             }
             if (objectTypeId == 3)
             {
-                return 2131689514;
+                return Resource.Raw.flower_dot_3;
             }
-            return 2131689472;
+            return Resource.Raw.ApSvc;
         }
 
         /// <summary>

@@ -606,25 +606,25 @@ namespace ProLandscapeCompanion.Droid
 								{
 									if (dbArray.Type[n] == 1)
 									{
-										bShape = XamSvg.SvgFactory.GetBitmap(this.View.Context.Resources, 2131689472, 60, 60, ref bIsColored);
-										dbArray.SymbolID[n] = 2131689472;
+										bShape = XamSvg.SvgFactory.GetBitmap(this.View.Context.Resources, Resource.Raw.ApSvc, 60, 60, ref bIsColored);
+										dbArray.SymbolID[n] = Resource.Raw.ApSvc;
 									}
 									else if (dbArray.Type[n] == 2)
 									{
-										bShape = XamSvg.SvgFactory.GetBitmap(this.View.Context.Resources, 2131689493, 60, 60, ref bIsColored);
-										dbArray.SymbolID[n] = 2131689493;
+										bShape = XamSvg.SvgFactory.GetBitmap(this.View.Context.Resources, Resource.Raw.shrub_round_2, 60, 60, ref bIsColored);
+										dbArray.SymbolID[n] = Resource.Raw.shrub_round_2;
 									}
 									else if (dbArray.Type[n] == 3)
 									{
-										bShape = XamSvg.SvgFactory.GetBitmap(this.View.Context.Resources, 2131689514, 60, 60, ref bIsColored);
-										dbArray.SymbolID[n] = 2131689514;
+										bShape = XamSvg.SvgFactory.GetBitmap(this.View.Context.Resources, Resource.Raw.flower_dot_3, 60, 60, ref bIsColored);
+										dbArray.SymbolID[n] = Resource.Raw.flower_dot_3;
 									}
 								}
 
 								if (bShape == null)
-									bShape = XamSvg.SvgFactory.GetBitmap(this.View.Context.Resources, 2131689472, 60, 60, ref bIsColored);
+									bShape = XamSvg.SvgFactory.GetBitmap(this.View.Context.Resources, Resource.Raw.ApSvc, 60, 60, ref bIsColored);
 
-								Android.Dialog.ImageStringAccessoryElement image = new ImageStringAccessoryElement(bShape, BitmapFactory.DecodeResource(this.View.Context.Resources, 2131165564), false, null, null);
+								Android.Dialog.ImageStringAccessoryElement image = new ImageStringAccessoryElement(bShape, BitmapFactory.DecodeResource(this.View.Context.Resources, Resource.Drawable.accessory_symbol), false, null, null);
 								image.FontSizeLarge = 16;
 								image.FontSizeSmall = 12;
 								image.TextTop = dbArray.SymbolName[n];
@@ -674,7 +674,7 @@ namespace ProLandscapeCompanion.Droid
 				}
 
 				Section secPlantDBExit = new Section("");
-				StringElement StringElementExit = new StringElement("Exit", 2131427392);
+				StringElement StringElementExit = new StringElement("Exit", Resource.Layout.dialog_button);
 				StringElementExit.FontSize = 28;
 				StringElementExit.FontColor = Color.Blue;
 				StringElementExit.bCenter = true;
@@ -697,7 +697,7 @@ namespace ProLandscapeCompanion.Droid
 				dDBRootAdapter = new DialogAdapter(this.View.Context, SymbolPlantRoot);
 				ListView lvPlantDB = new ListView(this.View.Context) { Adapter = dDBRootAdapter };
 
-				plantDBDialog = new Android.App.Dialog(this.View.Context, 2131821275);
+				plantDBDialog = new Android.App.Dialog(this.View.Context, Resource.Style.Theme_App_Lite_Dialog);
 				plantDBDialog.SetTitle("Plant Symbols");
 				plantDBDialog.Window.SetBackgroundDrawable(new Android.Graphics.Drawables.ColorDrawable(Color.LightGray));
 

@@ -276,14 +276,14 @@ namespace ProLandscapeCompanion.Droid
 							ProPresenter.App.Settings.DrawType = 1;
 							ProPresenter.App.Settings.CurrentName = "Apple Serviceberry";
 							ProPresenter.App.Settings.CurrentID = 1;
-							ProPresenter.App.Settings.CurrentSymbolID = 2131689472;
+							ProPresenter.App.Settings.CurrentSymbolID = Resource.Raw.ApSvc;
 						}
 					}
 					else {
 						ProPresenter.App.Settings.DrawType = 1;
 						ProPresenter.App.Settings.CurrentName = "Apple Serviceberry";
 						ProPresenter.App.Settings.CurrentID = 1;
-						ProPresenter.App.Settings.CurrentSymbolID = 2131689472;
+						ProPresenter.App.Settings.CurrentSymbolID = Resource.Raw.ApSvc;
 					}
 
 					ProPresenter.App.Settings.Write ();
@@ -550,22 +550,22 @@ namespace ProLandscapeCompanion.Droid
 
 							if (bitmap == null) {
 								if (dbArray.Type [nCount] == 1) {
-									bitmap = SvgFactory.GetBitmap (this.View.Context.Resources, 2131689472, (int)fGalleryBitmapSize, (int)fGalleryBitmapSize, ref bSvgDoc);
-									pp.nSymbolID = 2131689472;
+									bitmap = SvgFactory.GetBitmap (this.View.Context.Resources, Resource.Raw.ApSvc, (int)fGalleryBitmapSize, (int)fGalleryBitmapSize, ref bSvgDoc);
+									pp.nSymbolID = Resource.Raw.ApSvc;
 								}
 								else if (dbArray.Type [nCount] == 2) {
-									bitmap = SvgFactory.GetBitmap (this.View.Context.Resources, 2131689493, (int)fGalleryBitmapSize, (int)fGalleryBitmapSize, ref bSvgDoc);
-									pp.nSymbolID = 2131689493;
+									bitmap = SvgFactory.GetBitmap (this.View.Context.Resources, Resource.Raw.shrub_round_2, (int)fGalleryBitmapSize, (int)fGalleryBitmapSize, ref bSvgDoc);
+									pp.nSymbolID = Resource.Raw.shrub_round_2;
 								}
 								else if (dbArray.Type [nCount] == 3) {
-									bitmap = SvgFactory.GetBitmap (this.View.Context.Resources, 2131689514, (int)fGalleryBitmapSize, (int)fGalleryBitmapSize, ref bSvgDoc);
-									pp.nSymbolID = 2131689514;
+									bitmap = SvgFactory.GetBitmap (this.View.Context.Resources, Resource.Raw.flower_dot_3, (int)fGalleryBitmapSize, (int)fGalleryBitmapSize, ref bSvgDoc);
+									pp.nSymbolID = Resource.Raw.flower_dot_3;
 								}
 							}
 
 							if (bitmap == null) {
-								bitmap = SvgFactory.GetBitmap (this.View.Context.Resources, 2131689472, (int)fGalleryBitmapSize, (int)fGalleryBitmapSize, ref bSvgDoc);
-								pp.nSymbolID = 2131689472;
+								bitmap = SvgFactory.GetBitmap (this.View.Context.Resources, Resource.Raw.ApSvc, (int)fGalleryBitmapSize, (int)fGalleryBitmapSize, ref bSvgDoc);
+								pp.nSymbolID = Resource.Raw.ApSvc;
 							}
 
 							if (bitmap != null) {
@@ -593,7 +593,7 @@ namespace ProLandscapeCompanion.Droid
 				popover.Window.Attributes.Alpha = 15;
 				popover.Window.Attributes.Gravity = GravityFlags.Left | GravityFlags.Top;
 				popover.Window.SetLayout ((int)fGalleryWidth, nViewHeight);
-				popover.Window.SetBackgroundDrawableResource (2131165332);
+				popover.Window.SetBackgroundDrawableResource (Resource.Drawable.background_with_shadow_new);
 
 				popover.Window.Attributes.X = 0;
 				popover.Window.Attributes.Y = 0;
@@ -638,8 +638,8 @@ namespace ProLandscapeCompanion.Droid
 									popover.Dismiss();
 									ResetZoom();
 
-									MainActivity._legacybar.SetActionAtMenuIdIcon(2131230938, 2131165375);
-									MainActivity._legacybar.SetActionAtMenuIdIcon(2131230947, 2131165391);
+									MainActivity._legacybar.SetActionAtMenuIdIcon(Resource.Id.menu_PlanViewUndo, Resource.Drawable.ic_menu_undo_r);
+									MainActivity._legacybar.SetActionAtMenuIdIcon(Resource.Id.menu_PlanViewClear, Resource.Drawable.ic_menu_erase_r);
 								});
 
 								((LayerRelativePlanView)view).AddGalleryObject(0, 0, pp);
@@ -699,8 +699,8 @@ namespace ProLandscapeCompanion.Droid
 
 								Activity.RunOnUiThread(() => {
 									popover.Dismiss();
-									MainActivity._legacybar.SetActionAtMenuIdIcon(2131230938, 2131165375);
-									MainActivity._legacybar.SetActionAtMenuIdIcon(2131230947, 2131165391);
+									MainActivity._legacybar.SetActionAtMenuIdIcon(Resource.Id.menu_PlanViewUndo, Resource.Drawable.ic_menu_undo_r);
+									MainActivity._legacybar.SetActionAtMenuIdIcon(Resource.Id.menu_PlanViewClear, Resource.Drawable.ic_menu_erase_r);
 								});
 							}
 						}
@@ -747,7 +747,7 @@ namespace ProLandscapeCompanion.Droid
                     nCurrentHeight = nStatusBarHeight2;
                 }
 
-                popover.Window.SetBackgroundDrawableResource (2131165332);
+                popover.Window.SetBackgroundDrawableResource (Resource.Drawable.background_with_shadow_new);
 				popover.expandableListView.Alpha = 1f;
                 nViewHeight = this.View.Height;
 
