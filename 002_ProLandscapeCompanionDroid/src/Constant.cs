@@ -1,14 +1,14 @@
 namespace ProPresenter
 {
     /// <summary>
-    /// Named draw modes of the plan view; the numbers are those of dm.
+    /// Named draw modes of the plan view; the numbers are those of DrawModes.
     /// </summary>
     public class Constant
     {
         public enum DrawModes
         {
-            Edge = ProLandscapeCompanion.Droid.dm.edgeDraw,
-            EB_Mode = ProLandscapeCompanion.Droid.dm.edgeEdit
+            Edge = ProLandscapeCompanion.Droid.DrawModes.edgeDraw,
+            EB_Mode = ProLandscapeCompanion.Droid.DrawModes.edgeEdit
         }
     }
 }

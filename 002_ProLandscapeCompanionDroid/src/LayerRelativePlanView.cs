@@ -147,11 +147,11 @@ namespace ProLandscapeCompanion.Droid
                         // that misses existing vertices. Mode 2 adds nothing and instead offers
                         // grab handles and midpoint insertion. Both modes can select and drag an
                         // existing vertex.
-                        if (_pvf.nDrawMode == 1 ||
-                            _pvf.nDrawMode == 2)
+                        if (_pvf.nDrawMode == DrawModes.propDraw ||
+                            _pvf.nDrawMode == DrawModes.propEdit)
                         {
-                            if (_pvf.nDrawMode == 1 ||
-                                _pvf.nDrawMode == 2)
+                            if (_pvf.nDrawMode == DrawModes.propDraw ||
+                                _pvf.nDrawMode == DrawModes.propEdit)
                             {
                                 // The property list is first created here. Move assumes it exists
                                 // once a Down in mode 1 or 2 has run.
@@ -161,8 +161,8 @@ namespace ProLandscapeCompanion.Droid
                                 }
                             }
 
-                            if (_pvf.nDrawMode == 1 ||
-                                _pvf.nDrawMode == 2)
+                            if (_pvf.nDrawMode == DrawModes.propDraw ||
+                                _pvf.nDrawMode == DrawModes.propEdit)
                             {
                                 // Ppa is created once the first point exists, so the grab search
                                 // below finds it non-null.
@@ -173,8 +173,8 @@ namespace ProLandscapeCompanion.Droid
                                     _pvf.Ppa = new List<PointArray>();
                                 }
                             }
-                            if (_pvf.nDrawMode == 1 ||
-                                _pvf.nDrawMode == 2)
+                            if (_pvf.nDrawMode == DrawModes.propDraw ||
+                                _pvf.nDrawMode == DrawModes.propEdit)
                             {
                                 // The split needs at least two points. With a single point, Ppa is
                                 // not rebuilt and keeps its previous contents, or stays empty if
@@ -336,7 +336,7 @@ namespace ProLandscapeCompanion.Droid
                             _pvf.nMoveIndex = -1;
 
                             #region Move #1
-                            if (_pvf.propertyPoints.Count > 1 && _pvf.nDrawMode == 2)
+                            if (_pvf.propertyPoints.Count > 1 && _pvf.nDrawMode == DrawModes.propEdit)
                             {
                                 // Grab-handle box half-size: 40 by default, 30 with Scale1, 50
                                 // with Scale3, 55 with Scale4. Later checks override earlier ones,
@@ -416,7 +416,7 @@ namespace ProLandscapeCompanion.Droid
                                 _pvf.propertyPoints.Count > 1 &&
                                 _pvf.propertyMidPoints != null &&
                                 _pvf.propertyMidPoints.Count > 1 && 
-                                _pvf.nDrawMode == 2)
+                                _pvf.nDrawMode == DrawModes.propEdit)
                             {
                                 Point ppp = new Point();
 
@@ -542,7 +542,7 @@ namespace ProLandscapeCompanion.Droid
                             #region Add A Point To Polygon
                             // Only mode 1 adds points, and only when the tap did not select an
                             // existing vertex.
-                            if (_pvf.bSelect == false && _pvf.nDrawMode == 1)
+                            if (_pvf.bSelect == false && _pvf.nDrawMode == DrawModes.propDraw)
                             {
                                 // The bounds are exclusive: a point at x or y equal to 0, or on
                                 // the plan child's right or bottom edge, is rejected. This also
@@ -620,11 +620,11 @@ namespace ProLandscapeCompanion.Droid
                         #region House Polygon Pattern Mode
                         // Modes 3 and 4 are the house layer, with the same rules as property modes
                         // 1 and 2.
-                        if (_pvf.nDrawMode == 3 ||
-                            _pvf.nDrawMode == 4)
+                        if (_pvf.nDrawMode == DrawModes.houseDraw ||
+                            _pvf.nDrawMode == DrawModes.houseEdit)
                         {
-                            if (_pvf.nDrawMode == 3 ||
-                                _pvf.nDrawMode == 4)
+                            if (_pvf.nDrawMode == DrawModes.houseDraw ||
+                                _pvf.nDrawMode == DrawModes.houseEdit)
                             {
                                 if (_pvf.housePoints == null)
                                 {
@@ -632,8 +632,8 @@ namespace ProLandscapeCompanion.Droid
                                 }
                             }
 
-                            if (_pvf.nDrawMode == 3 ||
-                                _pvf.nDrawMode == 4)
+                            if (_pvf.nDrawMode == DrawModes.houseDraw ||
+                                _pvf.nDrawMode == DrawModes.houseEdit)
                             {
                                 if (_pvf.housePoints != null &&
                                     _pvf.housePoints.Count > 0 &&
@@ -642,8 +642,8 @@ namespace ProLandscapeCompanion.Droid
                                     _pvf.Hpa = new List<PointArray>();
                                 }
                             }
-                            if (_pvf.nDrawMode == 3 ||
-                                _pvf.nDrawMode == 4)
+                            if (_pvf.nDrawMode == DrawModes.houseDraw ||
+                                _pvf.nDrawMode == DrawModes.houseEdit)
                             {
                                 if (_pvf.housePoints != null &&
                                     _pvf.housePoints.Count > 1 &&
@@ -773,7 +773,7 @@ namespace ProLandscapeCompanion.Droid
                             _pvf.nMoveIndex = -1;
 
                             #region Move #1
-                            if (_pvf.housePoints.Count > 1 && _pvf.nDrawMode == 4)
+                            if (_pvf.housePoints.Count > 1 && _pvf.nDrawMode == DrawModes.houseEdit)
                             {
                                 float fCheckDis = 40f;
 
@@ -837,7 +837,7 @@ namespace ProLandscapeCompanion.Droid
                                 _pvf.housePoints.Count > 1 &&
                                 _pvf.houseMidPoints != null &&
                                 _pvf.houseMidPoints.Count > 1 && 
-                                _pvf.nDrawMode == 4)
+                                _pvf.nDrawMode == DrawModes.houseEdit)
                             {
                                 Point ppp = new Point();
 
@@ -937,7 +937,7 @@ namespace ProLandscapeCompanion.Droid
 
                             #region Add A Point To Polygon
                             // Only mode 3 adds house points.
-                            if (_pvf.bSelect == false && _pvf.nDrawMode == 3)
+                            if (_pvf.bSelect == false && _pvf.nDrawMode == DrawModes.houseDraw)
                             {
                                 if (pnt.X > 0 && pnt.Y > 0 &&
                                     pnt.X < this.GetChildAt(0).Width && pnt.Y < this.GetChildAt(0).Height)
@@ -998,11 +998,11 @@ namespace ProLandscapeCompanion.Droid
                     {
                         #region Paver Polygon Pattern Mode
                         // Modes 9 and 10 are the paver layer: 9 adds points, 10 edits.
-                        if (_pvf.nDrawMode == 9 ||
-                            _pvf.nDrawMode == 10)
+                        if (_pvf.nDrawMode == DrawModes.paverDraw ||
+                            _pvf.nDrawMode == DrawModes.paverEdit)
                         {
-                            if (_pvf.nDrawMode == 9 ||
-                                _pvf.nDrawMode == 10)
+                            if (_pvf.nDrawMode == DrawModes.paverDraw ||
+                                _pvf.nDrawMode == DrawModes.paverEdit)
                             {
                                 if (_pvf.paverPoints == null)
                                 {
@@ -1010,8 +1010,8 @@ namespace ProLandscapeCompanion.Droid
                                 }
                             }
 
-                            if (_pvf.nDrawMode == 9 ||
-                                _pvf.nDrawMode == 10)
+                            if (_pvf.nDrawMode == DrawModes.paverDraw ||
+                                _pvf.nDrawMode == DrawModes.paverEdit)
                             {
                                 if (_pvf.paverPoints != null &&
                                     _pvf.paverPoints.Count > 0 &&
@@ -1020,8 +1020,8 @@ namespace ProLandscapeCompanion.Droid
                                     _pvf.Vpa = new List<PointArray>();
                                 }
                             }
-                            if (_pvf.nDrawMode == 9 ||
-                                _pvf.nDrawMode == 10)
+                            if (_pvf.nDrawMode == DrawModes.paverDraw ||
+                                _pvf.nDrawMode == DrawModes.paverEdit)
                             {
                                 if (_pvf.paverPoints != null &&
                                     _pvf.paverPoints.Count > 1 &&
@@ -1148,7 +1148,7 @@ namespace ProLandscapeCompanion.Droid
                             _pvf.nMoveIndex = -1;
 
                             #region Move #1
-                            if (_pvf.paverPoints.Count > 1 && _pvf.nDrawMode == 10)
+                            if (_pvf.paverPoints.Count > 1 && _pvf.nDrawMode == DrawModes.paverEdit)
                             {
                                 float fCheckDis = 40f;
 
@@ -1212,7 +1212,7 @@ namespace ProLandscapeCompanion.Droid
                                 _pvf.paverPoints.Count > 1 &&
                                 _pvf.paverMidPoints != null &&
                                 _pvf.paverMidPoints.Count > 1 &&
-                                _pvf.nDrawMode == 10)
+                                _pvf.nDrawMode == DrawModes.paverEdit)
                             {
                                 Point ppp = new Point();
 
@@ -1311,7 +1311,7 @@ namespace ProLandscapeCompanion.Droid
 
                             #region Add A Point To Polygon
                             // Only mode 9 adds paver points.
-                            if (_pvf.bSelect == false && _pvf.nDrawMode == 9)
+                            if (_pvf.bSelect == false && _pvf.nDrawMode == DrawModes.paverDraw)
                             {
                                 if (pnt.X > 0 && pnt.Y > 0 &&
                                     pnt.X < this.GetChildAt(0).Width && pnt.Y < this.GetChildAt(0).Height)
@@ -1371,11 +1371,11 @@ namespace ProLandscapeCompanion.Droid
                         #region Edging Polygon Pattern Mode
                         // Modes 7 and 8 are the edging layer: 7 adds points, 8 edits. Edging has
                         // grab handles but no midpoint insertion.
-                        if (_pvf.nDrawMode == 7 ||
-                            _pvf.nDrawMode == 8)
+                        if (_pvf.nDrawMode == DrawModes.edgeDraw ||
+                            _pvf.nDrawMode == DrawModes.edgeEdit)
                         {
-                            if (_pvf.nDrawMode == 7 ||
-                                _pvf.nDrawMode == 8)
+                            if (_pvf.nDrawMode == DrawModes.edgeDraw ||
+                                _pvf.nDrawMode == DrawModes.edgeEdit)
                             {
                                 if (_pvf.edgingPoints == null)
                                 {
@@ -1383,8 +1383,8 @@ namespace ProLandscapeCompanion.Droid
                                 }
                             }
 
-                            if (_pvf.nDrawMode == 7 ||
-                                _pvf.nDrawMode == 8)
+                            if (_pvf.nDrawMode == DrawModes.edgeDraw ||
+                                _pvf.nDrawMode == DrawModes.edgeEdit)
                             {
                                 if (_pvf.edgingPoints != null &&
                                     _pvf.edgingPoints.Count > 0 &&
@@ -1393,8 +1393,8 @@ namespace ProLandscapeCompanion.Droid
                                     _pvf.Epa = new List<PointArray>();
                                 }
                             }
-                            if (_pvf.nDrawMode == 7 ||
-                                _pvf.nDrawMode == 8)
+                            if (_pvf.nDrawMode == DrawModes.edgeDraw ||
+                                _pvf.nDrawMode == DrawModes.edgeEdit)
                             {
                                 if (_pvf.edgingPoints != null &&
                                     _pvf.edgingPoints.Count > 1 &&
@@ -1521,7 +1521,7 @@ namespace ProLandscapeCompanion.Droid
                             _pvf.nMoveIndex = -1;
 
                             #region Move #1
-                            if (_pvf.edgingPoints.Count > 1 && _pvf.nDrawMode == 8)
+                            if (_pvf.edgingPoints.Count > 1 && _pvf.nDrawMode == DrawModes.edgeEdit)
                             {
                                 float fCheckDis = 40f;
 
@@ -1580,7 +1580,7 @@ namespace ProLandscapeCompanion.Droid
 
                             #region Add A Point To Polygon
                             // Only mode 7 adds edging points.
-                            if (_pvf.bSelect == false && _pvf.nDrawMode == 7)
+                            if (_pvf.bSelect == false && _pvf.nDrawMode == DrawModes.edgeDraw)
                             {
                                 if (pnt.X > 0 && pnt.Y > 0 &&
                                     pnt.X < this.GetChildAt(0).Width && pnt.Y < this.GetChildAt(0).Height)
@@ -1641,12 +1641,12 @@ namespace ProLandscapeCompanion.Droid
                         #region Plant Pattern Mode
                         // Mode 5 places plants on a tap that misses existing plants; mode 6 only
                         // selects and drags.
-                        if (_pvf.nDrawMode == 5 ||
-                            _pvf.nDrawMode == 6)
+                        if (_pvf.nDrawMode == DrawModes.plantDraw ||
+                            _pvf.nDrawMode == DrawModes.plantEdit)
                         {
 
-                            if (_pvf.nDrawMode == 5 ||
-                                _pvf.nDrawMode == 6)
+                            if (_pvf.nDrawMode == DrawModes.plantDraw ||
+                                _pvf.nDrawMode == DrawModes.plantEdit)
                             {
                                 // plantArray is created here, and the Move block uses it without a
                                 // null check, relying on this Down having run.
@@ -1746,7 +1746,7 @@ namespace ProLandscapeCompanion.Droid
                             }
 
                             #region Add A Point To Plant Polygon
-                            if (_pvf.bSelect == false && _pvf.nDrawMode == 5)
+                            if (_pvf.bSelect == false && _pvf.nDrawMode == DrawModes.plantDraw)
                             {
                                 if (pnt.X > 0 && pnt.Y > 0 &&
                                     pnt.X < this.GetChildAt(0).Width && pnt.Y < this.GetChildAt(0).Height)
@@ -1832,8 +1832,8 @@ namespace ProLandscapeCompanion.Droid
 
                     #region Polygon Move #2
                     if (_pvf.bPatternMode == true && nPointers < 2 &&
-                        _pvf.nDrawMode == 2 && _pvf.Ppa != null &&
-                        _pvf.bMove == true && _pvf.nDrawMode == 2 && 
+                        _pvf.nDrawMode == DrawModes.propEdit && _pvf.Ppa != null &&
+                        _pvf.bMove == true && _pvf.nDrawMode == DrawModes.propEdit && 
                         _pvf.propertyPoints != null && 
                         _pvf.propertyPoints.Count > 0 && 
                         _pvf.movePoint.X != -1 && 
@@ -1936,11 +1936,11 @@ namespace ProLandscapeCompanion.Droid
                     if (_pvf.bPatternMode == true && nPointers < 2)
                     {
                         #region Polygon Move #1
-                        if (_pvf.nDrawMode == 1 ||
-                            _pvf.nDrawMode == 2)
+                        if (_pvf.nDrawMode == DrawModes.propDraw ||
+                            _pvf.nDrawMode == DrawModes.propEdit)
                         {
 
-                            if (_pvf.bSelect == false && _pvf.nDrawMode == 2)
+                            if (_pvf.bSelect == false && _pvf.nDrawMode == DrawModes.propEdit)
                             {
                                 // This break leaves the whole switch, not just the property block.
                                 // No later layer block runs for this Move. That is harmless only
@@ -2100,8 +2100,8 @@ namespace ProLandscapeCompanion.Droid
 
                     #region Polygon Move #2
                     if (_pvf.bPatternMode == true && nPointers < 2 &&
-                        _pvf.nDrawMode == 4 && _pvf.Hpa != null &&
-                        _pvf.bMove == true && _pvf.nDrawMode == 4 &&
+                        _pvf.nDrawMode == DrawModes.houseEdit && _pvf.Hpa != null &&
+                        _pvf.bMove == true && _pvf.nDrawMode == DrawModes.houseEdit &&
                         _pvf.housePoints != null &&
                         _pvf.housePoints.Count > 0 &&
                         _pvf.movePoint.X != -1 &&
@@ -2205,11 +2205,11 @@ namespace ProLandscapeCompanion.Droid
                     {
                         #region House Move #1
                         // Same drag rules as the property layer, applied to house points.
-                        if (_pvf.nDrawMode == 3 ||
-                            _pvf.nDrawMode == 4)
+                        if (_pvf.nDrawMode == DrawModes.houseDraw ||
+                            _pvf.nDrawMode == DrawModes.houseEdit)
                         {
 
-                            if (_pvf.bSelect == false && _pvf.nDrawMode == 4)
+                            if (_pvf.bSelect == false && _pvf.nDrawMode == DrawModes.houseEdit)
                             {
                                 // Same as the property block: this break ends the whole switch for
                                 // this Move.
@@ -2349,8 +2349,8 @@ namespace ProLandscapeCompanion.Droid
 
                     #region Polygon Move #2
                     if (_pvf.bPatternMode == true && nPointers < 2 &&
-                        _pvf.nDrawMode == 10 && _pvf.Vpa != null &&
-                        _pvf.bMove == true && _pvf.nDrawMode == 10 &&
+                        _pvf.nDrawMode == DrawModes.paverEdit && _pvf.Vpa != null &&
+                        _pvf.bMove == true && _pvf.nDrawMode == DrawModes.paverEdit &&
                         _pvf.paverPoints != null &&
                         _pvf.paverPoints.Count > 0 &&
                         _pvf.movePoint.X != -1 &&
@@ -2454,11 +2454,11 @@ namespace ProLandscapeCompanion.Droid
                     {
                         #region Paver Move #1
                         // Same drag rules as the property layer, applied to paver points.
-                        if (_pvf.nDrawMode == 9 ||
-                            _pvf.nDrawMode == 10)
+                        if (_pvf.nDrawMode == DrawModes.paverDraw ||
+                            _pvf.nDrawMode == DrawModes.paverEdit)
                         {
 
-                            if (_pvf.bSelect == false && _pvf.nDrawMode == 10)
+                            if (_pvf.bSelect == false && _pvf.nDrawMode == DrawModes.paverEdit)
                             {
                                 // Same as the property block: this break ends the whole switch for
                                 // this Move.
@@ -2597,8 +2597,8 @@ namespace ProLandscapeCompanion.Droid
 
                     #region Polygon Move #2
                     if (_pvf.bPatternMode == true && nPointers < 2 &&
-                        _pvf.nDrawMode == 8 && _pvf.Epa != null &&
-                        _pvf.bMove == true && _pvf.nDrawMode == 8 &&
+                        _pvf.nDrawMode == DrawModes.edgeEdit && _pvf.Epa != null &&
+                        _pvf.bMove == true && _pvf.nDrawMode == DrawModes.edgeEdit &&
                         _pvf.edgingPoints != null &&
                         _pvf.edgingPoints.Count > 0 &&
                         _pvf.movePoint.X != -1 &&
@@ -2701,11 +2701,11 @@ namespace ProLandscapeCompanion.Droid
                     {
                         #region Edging Move #1
                         // Same drag rules as the property layer, applied to edging points.
-                        if (_pvf.nDrawMode == 7 ||
-                            _pvf.nDrawMode == 8)
+                        if (_pvf.nDrawMode == DrawModes.edgeDraw ||
+                            _pvf.nDrawMode == DrawModes.edgeEdit)
                         {
 
-                            if (_pvf.bSelect == false && _pvf.nDrawMode == 8)
+                            if (_pvf.bSelect == false && _pvf.nDrawMode == DrawModes.edgeEdit)
                             {
                                 // Same as the property block: this break ends the whole switch for
                                 // this Move.
@@ -2813,11 +2813,11 @@ namespace ProLandscapeCompanion.Droid
                     if (_pvf.bPatternMode == true && nPointers < 2)
                     {
                         #region Plant Move
-                        if (_pvf.nDrawMode == 5 ||
-                            _pvf.nDrawMode == 6)
+                        if (_pvf.nDrawMode == DrawModes.plantDraw ||
+                            _pvf.nDrawMode == DrawModes.plantEdit)
                         {
 
-                            if (_pvf.bSelect == false && _pvf.nDrawMode == 6)
+                            if (_pvf.bSelect == false && _pvf.nDrawMode == DrawModes.plantEdit)
                             {
                                 // Same as the property block: this break ends the whole switch for
                                 // this Move.

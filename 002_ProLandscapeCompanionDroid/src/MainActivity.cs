@@ -1748,15 +1748,15 @@ namespace ProLandscapeCompanion.Droid
                         {
                             return false;
                         }
-                        if (planView.nDrawMode == 0 || planView.nDrawMode == -1)
+                        if (planView.nDrawMode == DrawModes.noOp || planView.nDrawMode == DrawModes.Unknown)
                         {
                             return false;
                         }
 
-                        if (planView.nDrawMode == 1)
+                        if (planView.nDrawMode == DrawModes.propDraw)
                         {
                             _legacybar.SetActionAtMenuIdIcon(Resource.Id.action_draw, Resource.Drawable.edit_line);
-                            planView.nDrawMode = 2;
+                            planView.nDrawMode = DrawModes.propEdit;
                             _legacybar.SetActionAtMenuIdIcon(Resource.Id.action_draw2, Resource.Drawable.edit_line2);
 
                             if (App._lastcontext != null && planView.propertyPolygon != null && planView.propertyPoints.Count > 1)
@@ -1764,10 +1764,10 @@ namespace ProLandscapeCompanion.Droid
                                 Toast.MakeText(App._lastcontext, "Edit Mode Selected", ToastLength.Short).Show();
                             }
                         }
-                        else if (planView.nDrawMode == 2)
+                        else if (planView.nDrawMode == DrawModes.propEdit)
                         {
                             _legacybar.SetActionAtMenuIdIcon(Resource.Id.action_draw, Resource.Drawable.draw_line);
-                            planView.nDrawMode = 1;
+                            planView.nDrawMode = DrawModes.propDraw;
                             _legacybar.SetActionAtMenuIdIcon(Resource.Id.action_draw2, Resource.Drawable.draw_line2);
 
                             if (App._lastcontext != null)
@@ -1775,7 +1775,7 @@ namespace ProLandscapeCompanion.Droid
                                 Toast.MakeText(App._lastcontext, "Draw Mode Selected", ToastLength.Short).Show();
                             }
                         }
-                        if (planView.nDrawMode == 1 || planView.nDrawMode == 2)
+                        if (planView.nDrawMode == DrawModes.propDraw || planView.nDrawMode == DrawModes.propEdit)
                         {
                             if (planView.propertyPolygon != null)
                                 planView.propertyPolygon.Invalidate();
@@ -1783,7 +1783,7 @@ namespace ProLandscapeCompanion.Droid
                             if (planView.propertyPolygon == null || (planView.propertyPolygon != null && planView.propertyPoints.Count < 2))
                             {
                                 _legacybar.SetActionAtMenuIdIcon(Resource.Id.action_draw2, Resource.Drawable.draw_line2);
-                                planView.nDrawMode = 1;
+                                planView.nDrawMode = DrawModes.propDraw;
                                 _legacybar.SetActionAtMenuIdIcon(Resource.Id.action_draw, Resource.Drawable.draw_line);
                             }
                         }
@@ -1791,10 +1791,10 @@ namespace ProLandscapeCompanion.Droid
 
                         // ****************************
 
-                        if (planView.nDrawMode == 3)
+                        if (planView.nDrawMode == DrawModes.houseDraw)
                         {
                             _legacybar.SetActionAtMenuIdIcon(Resource.Id.action_draw, Resource.Drawable.edit_line);
-                            planView.nDrawMode = 4;
+                            planView.nDrawMode = DrawModes.houseEdit;
                             _legacybar.SetActionAtMenuIdIcon(Resource.Id.action_draw2, Resource.Drawable.edit_line2);
 
                             if (App._lastcontext != null && planView.housePolygon != null && planView.housePoints.Count > 1)
@@ -1802,10 +1802,10 @@ namespace ProLandscapeCompanion.Droid
                                 Toast.MakeText(App._lastcontext, "Edit Mode Selected", ToastLength.Short).Show();
                             }
                         }
-                        else if (planView.nDrawMode == 4)
+                        else if (planView.nDrawMode == DrawModes.houseEdit)
                         {
                             _legacybar.SetActionAtMenuIdIcon(Resource.Id.action_draw, Resource.Drawable.draw_line);
-                            planView.nDrawMode = 3;
+                            planView.nDrawMode = DrawModes.houseDraw;
                             _legacybar.SetActionAtMenuIdIcon(Resource.Id.action_draw2, Resource.Drawable.draw_line2);
 
                             if (App._lastcontext != null)
@@ -1813,7 +1813,7 @@ namespace ProLandscapeCompanion.Droid
                                 Toast.MakeText(App._lastcontext, "Draw Mode Selected", ToastLength.Short).Show();
                             }
                         }
-                        if (planView.nDrawMode == 3 || planView.nDrawMode == 4)
+                        if (planView.nDrawMode == DrawModes.houseDraw || planView.nDrawMode == DrawModes.houseEdit)
                         {
                             if (planView.housePolygon != null)
                                 planView.housePolygon.Invalidate();
@@ -1821,17 +1821,17 @@ namespace ProLandscapeCompanion.Droid
                             if (planView.housePolygon == null || (planView.housePolygon != null && planView.housePoints.Count < 2))
                             {
                                 _legacybar.SetActionAtMenuIdIcon(Resource.Id.action_draw2, Resource.Drawable.draw_line2);
-                                planView.nDrawMode = 3;
+                                planView.nDrawMode = DrawModes.houseDraw;
                                 _legacybar.SetActionAtMenuIdIcon(Resource.Id.action_draw, Resource.Drawable.draw_line);
                             }
                         }
 
                         // ****************************
 
-                        if (planView.nDrawMode == 9)
+                        if (planView.nDrawMode == DrawModes.paverDraw)
                         {
                             _legacybar.SetActionAtMenuIdIcon(Resource.Id.action_draw, Resource.Drawable.edit_line);
-                            planView.nDrawMode = 10;
+                            planView.nDrawMode = DrawModes.paverEdit;
                             _legacybar.SetActionAtMenuIdIcon(Resource.Id.action_draw2, Resource.Drawable.edit_line2);
 
                             if (App._lastcontext != null && planView.paverPolygon != null && planView.paverPoints.Count > 1)
@@ -1839,10 +1839,10 @@ namespace ProLandscapeCompanion.Droid
                                 Toast.MakeText(App._lastcontext, "Edit Mode Selected", ToastLength.Short).Show();
                             }
                         }
-                        else if (planView.nDrawMode == 10)
+                        else if (planView.nDrawMode == DrawModes.paverEdit)
                         {
                             _legacybar.SetActionAtMenuIdIcon(Resource.Id.action_draw, Resource.Drawable.draw_line);
-                            planView.nDrawMode = 9;
+                            planView.nDrawMode = DrawModes.paverDraw;
                             _legacybar.SetActionAtMenuIdIcon(Resource.Id.action_draw2, Resource.Drawable.draw_line2);
 
                             if (App._lastcontext != null)
@@ -1850,7 +1850,7 @@ namespace ProLandscapeCompanion.Droid
                                 Toast.MakeText(App._lastcontext, "Draw Mode Selected", ToastLength.Short).Show();
                             }
                         }
-                        if (planView.nDrawMode == 9 || planView.nDrawMode == 10)
+                        if (planView.nDrawMode == DrawModes.paverDraw || planView.nDrawMode == DrawModes.paverEdit)
                         {
                             if (planView.paverPolygon != null)
                                 planView.paverPolygon.Invalidate();
@@ -1858,17 +1858,17 @@ namespace ProLandscapeCompanion.Droid
                             if (planView.paverPolygon == null || (planView.paverPolygon != null && planView.paverPoints.Count < 2))
                             {
                                 _legacybar.SetActionAtMenuIdIcon(Resource.Id.action_draw2, Resource.Drawable.draw_line2);
-                                planView.nDrawMode = 9;
+                                planView.nDrawMode = DrawModes.paverDraw;
                                 _legacybar.SetActionAtMenuIdIcon(Resource.Id.action_draw, Resource.Drawable.draw_line);
                             }
                         }
 
                         // ****************************
 
-                        if (planView.nDrawMode == 7)
+                        if (planView.nDrawMode == DrawModes.edgeDraw)
                         {
                             _legacybar.SetActionAtMenuIdIcon(Resource.Id.action_draw, Resource.Drawable.edit_line);
-                            planView.nDrawMode = 8;
+                            planView.nDrawMode = DrawModes.edgeEdit;
                             _legacybar.SetActionAtMenuIdIcon(Resource.Id.action_draw2, Resource.Drawable.edit_line2);
 
                             if (App._lastcontext != null && planView.edgingPolygon != null && planView.edgingPoints.Count > 1)
@@ -1876,10 +1876,10 @@ namespace ProLandscapeCompanion.Droid
                                 Toast.MakeText(App._lastcontext, "Edit Mode Selected", ToastLength.Short).Show();
                             }
                         }
-                        else if (planView.nDrawMode == 8)
+                        else if (planView.nDrawMode == DrawModes.edgeEdit)
                         {
                             _legacybar.SetActionAtMenuIdIcon(Resource.Id.action_draw, Resource.Drawable.draw_line);
-                            planView.nDrawMode = 7;
+                            planView.nDrawMode = DrawModes.edgeDraw;
                             _legacybar.SetActionAtMenuIdIcon(Resource.Id.action_draw2, Resource.Drawable.draw_line2);
 
                             if (App._lastcontext != null)
@@ -1887,7 +1887,7 @@ namespace ProLandscapeCompanion.Droid
                                 Toast.MakeText(App._lastcontext, "Draw Mode Selected", ToastLength.Short).Show();
                             }
                         }
-                        if (planView.nDrawMode == 7 || planView.nDrawMode == 8)
+                        if (planView.nDrawMode == DrawModes.edgeDraw || planView.nDrawMode == DrawModes.edgeEdit)
                         {
                             if (planView.edgingPolygon != null)
                                 planView.edgingPolygon.Invalidate();
@@ -1895,17 +1895,17 @@ namespace ProLandscapeCompanion.Droid
                             if (planView.edgingPolygon == null || (planView.edgingPolygon != null && planView.edgingPoints.Count < 2))
                             {
                                 _legacybar.SetActionAtMenuIdIcon(Resource.Id.action_draw2, Resource.Drawable.draw_line2);
-                                planView.nDrawMode = 7;
+                                planView.nDrawMode = DrawModes.edgeDraw;
                                 _legacybar.SetActionAtMenuIdIcon(Resource.Id.action_draw, Resource.Drawable.draw_line);
                             }
                         }
 
                         // ****************************
 
-                        if (planView.nDrawMode == 5)
+                        if (planView.nDrawMode == DrawModes.plantDraw)
                         {
                             _legacybar.SetActionAtMenuIdIcon(Resource.Id.action_draw, Resource.Drawable.edit_line);
-                            planView.nDrawMode = 6;
+                            planView.nDrawMode = DrawModes.plantEdit;
                             _legacybar.SetActionAtMenuIdIcon(Resource.Id.action_draw2, Resource.Drawable.edit_line2);
 
                             if (App._lastcontext != null && planView.plantPolygon != null)
@@ -1913,10 +1913,10 @@ namespace ProLandscapeCompanion.Droid
                                 Toast.MakeText(App._lastcontext, "Edit Mode Selected", ToastLength.Short).Show();
                             }
                         }
-                        else if (planView.nDrawMode == 6)
+                        else if (planView.nDrawMode == DrawModes.plantEdit)
                         {
                             _legacybar.SetActionAtMenuIdIcon(Resource.Id.action_draw, Resource.Drawable.draw_line);
-                            planView.nDrawMode = 5;
+                            planView.nDrawMode = DrawModes.plantDraw;
                             _legacybar.SetActionAtMenuIdIcon(Resource.Id.action_draw2, Resource.Drawable.draw_line2);
 
                             if (App._lastcontext != null)
@@ -1924,7 +1924,7 @@ namespace ProLandscapeCompanion.Droid
                                 Toast.MakeText(App._lastcontext, "Draw Mode Selected", ToastLength.Short).Show();
                             }
                         }
-                        if (planView.nDrawMode == 5 || planView.nDrawMode == 6)
+                        if (planView.nDrawMode == DrawModes.plantDraw || planView.nDrawMode == DrawModes.plantEdit)
                         {
                             if (planView.plantPolygon != null)
                                 planView.plantPolygon.Invalidate();
@@ -1932,7 +1932,7 @@ namespace ProLandscapeCompanion.Droid
                             if (planView.plantPolygon == null)
                             {
                                 _legacybar.SetActionAtMenuIdIcon(Resource.Id.action_draw2, Resource.Drawable.draw_line2);
-                                planView.nDrawMode = 5;
+                                planView.nDrawMode = DrawModes.plantDraw;
                                 _legacybar.SetActionAtMenuIdIcon(Resource.Id.action_draw, Resource.Drawable.draw_line);
                             }
                         }
@@ -1944,15 +1944,15 @@ namespace ProLandscapeCompanion.Droid
                         {
                             return false;
                         }
-                        if (planView.nDrawMode == 0 || planView.nDrawMode == -1)
+                        if (planView.nDrawMode == DrawModes.noOp || planView.nDrawMode == DrawModes.Unknown)
                         {
                             return false;
                         }
 
-                        if (planView.nDrawMode == 2)
+                        if (planView.nDrawMode == DrawModes.propEdit)
                         {
                             _legacybar.SetActionAtMenuIdIcon(Resource.Id.action_draw2, Resource.Drawable.draw_line2);
-                            planView.nDrawMode = 1;
+                            planView.nDrawMode = DrawModes.propDraw;
                             _legacybar.SetActionAtMenuIdIcon(Resource.Id.action_draw, Resource.Drawable.draw_line);
 
                             if (App._lastcontext != null)
@@ -1960,10 +1960,10 @@ namespace ProLandscapeCompanion.Droid
                                 Toast.MakeText(App._lastcontext, "Draw Mode Selected", ToastLength.Short).Show();
                             }
                         }
-                        else if (planView.nDrawMode == 1)
+                        else if (planView.nDrawMode == DrawModes.propDraw)
                         {
                             _legacybar.SetActionAtMenuIdIcon(Resource.Id.action_draw2, Resource.Drawable.edit_line2);
-                            planView.nDrawMode = 2;
+                            planView.nDrawMode = DrawModes.propEdit;
                             _legacybar.SetActionAtMenuIdIcon(Resource.Id.action_draw, Resource.Drawable.edit_line);
 
                             if (App._lastcontext != null && planView.propertyPolygon != null && planView.propertyPoints.Count > 1)
@@ -1971,7 +1971,7 @@ namespace ProLandscapeCompanion.Droid
                                 Toast.MakeText(App._lastcontext, "Edit Mode Selected", ToastLength.Short).Show();
                             }
                         }
-                        if (planView.nDrawMode == 1 || planView.nDrawMode == 2)
+                        if (planView.nDrawMode == DrawModes.propDraw || planView.nDrawMode == DrawModes.propEdit)
                         {
                             if (planView.propertyPolygon != null)
                                 planView.propertyPolygon.Invalidate();
@@ -1979,7 +1979,7 @@ namespace ProLandscapeCompanion.Droid
                             if (planView.propertyPolygon == null || (planView.propertyPolygon != null && planView.propertyPoints.Count < 2))
                             {
                                 _legacybar.SetActionAtMenuIdIcon(Resource.Id.action_draw2, Resource.Drawable.draw_line2);
-                                planView.nDrawMode = 1;
+                                planView.nDrawMode = DrawModes.propDraw;
                                 _legacybar.SetActionAtMenuIdIcon(Resource.Id.action_draw, Resource.Drawable.draw_line);
 
                                 Toast.MakeText(App._lastcontext, "Edit Mode not available if no property lines are drawn", ToastLength.Long).Show();
@@ -1988,10 +1988,10 @@ namespace ProLandscapeCompanion.Droid
 
                         // ****************************
 
-                        if (planView.nDrawMode == 4)
+                        if (planView.nDrawMode == DrawModes.houseEdit)
                         {
                             _legacybar.SetActionAtMenuIdIcon(Resource.Id.action_draw2, Resource.Drawable.draw_line2);
-                            planView.nDrawMode = 3;
+                            planView.nDrawMode = DrawModes.houseDraw;
                             _legacybar.SetActionAtMenuIdIcon(Resource.Id.action_draw, Resource.Drawable.draw_line);
 
                             if (App._lastcontext != null)
@@ -1999,10 +1999,10 @@ namespace ProLandscapeCompanion.Droid
                                 Toast.MakeText(App._lastcontext, "Draw Mode Selected", ToastLength.Short).Show();
                             }
                         }
-                        else if (planView.nDrawMode == 3)
+                        else if (planView.nDrawMode == DrawModes.houseDraw)
                         {
                             _legacybar.SetActionAtMenuIdIcon(Resource.Id.action_draw2, Resource.Drawable.edit_line2);
-                            planView.nDrawMode = 4;
+                            planView.nDrawMode = DrawModes.houseEdit;
                             _legacybar.SetActionAtMenuIdIcon(Resource.Id.action_draw, Resource.Drawable.edit_line);
 
                             if (App._lastcontext != null && planView.housePolygon != null && planView.housePoints.Count > 1)
@@ -2010,7 +2010,7 @@ namespace ProLandscapeCompanion.Droid
                                 Toast.MakeText(App._lastcontext, "Edit Mode Selected", ToastLength.Short).Show();
                             }
                         }
-                        if (planView.nDrawMode == 3 || planView.nDrawMode == 4)
+                        if (planView.nDrawMode == DrawModes.houseDraw || planView.nDrawMode == DrawModes.houseEdit)
                         {
                             if (planView.housePolygon != null)
                                 planView.housePolygon.Invalidate();
@@ -2018,7 +2018,7 @@ namespace ProLandscapeCompanion.Droid
                             if (planView.housePolygon == null || (planView.housePolygon != null && planView.housePoints.Count < 2))
                             {
                                 _legacybar.SetActionAtMenuIdIcon(Resource.Id.action_draw2, Resource.Drawable.draw_line2);
-                                planView.nDrawMode = 3;
+                                planView.nDrawMode = DrawModes.houseDraw;
                                 _legacybar.SetActionAtMenuIdIcon(Resource.Id.action_draw, Resource.Drawable.draw_line);
 
                                 Toast.MakeText(App._lastcontext, "Edit Mode not available if no house lines are drawn", ToastLength.Long).Show();
@@ -2026,10 +2026,10 @@ namespace ProLandscapeCompanion.Droid
                         }
 
                         // ****************************
-                        if (planView.nDrawMode == 10)
+                        if (planView.nDrawMode == DrawModes.paverEdit)
                         {
                             _legacybar.SetActionAtMenuIdIcon(Resource.Id.action_draw2, Resource.Drawable.draw_line2);
-                            planView.nDrawMode = 9;
+                            planView.nDrawMode = DrawModes.paverDraw;
                             _legacybar.SetActionAtMenuIdIcon(Resource.Id.action_draw, Resource.Drawable.draw_line);
 
                             if (App._lastcontext != null)
@@ -2037,10 +2037,10 @@ namespace ProLandscapeCompanion.Droid
                                 Toast.MakeText(App._lastcontext, "Draw Mode Selected", ToastLength.Short).Show();
                             }
                         }
-                        else if (planView.nDrawMode == 9)
+                        else if (planView.nDrawMode == DrawModes.paverDraw)
                         {
                             _legacybar.SetActionAtMenuIdIcon(Resource.Id.action_draw2, Resource.Drawable.edit_line2);
-                            planView.nDrawMode = 10;
+                            planView.nDrawMode = DrawModes.paverEdit;
                             _legacybar.SetActionAtMenuIdIcon(Resource.Id.action_draw, Resource.Drawable.edit_line);
 
                             if (App._lastcontext != null && planView.paverPolygon != null && planView.paverPoints.Count > 1)
@@ -2048,7 +2048,7 @@ namespace ProLandscapeCompanion.Droid
                                 Toast.MakeText(App._lastcontext, "Edit Mode Selected", ToastLength.Short).Show();
                             }
                         }
-                        if (planView.nDrawMode == 9 || planView.nDrawMode == 10)
+                        if (planView.nDrawMode == DrawModes.paverDraw || planView.nDrawMode == DrawModes.paverEdit)
                         {
                             if (planView.paverPolygon != null)
                                 planView.paverPolygon.Invalidate();
@@ -2056,7 +2056,7 @@ namespace ProLandscapeCompanion.Droid
                             if (planView.paverPolygon == null || (planView.paverPolygon != null && planView.paverPoints.Count < 2))
                             {
                                 _legacybar.SetActionAtMenuIdIcon(Resource.Id.action_draw2, Resource.Drawable.draw_line2);
-                                planView.nDrawMode = 9;
+                                planView.nDrawMode = DrawModes.paverDraw;
                                 _legacybar.SetActionAtMenuIdIcon(Resource.Id.action_draw, Resource.Drawable.draw_line);
 
                                 Toast.MakeText(App._lastcontext, "Edit Mode not available if no paver lines are drawn", ToastLength.Long).Show();
@@ -2064,10 +2064,10 @@ namespace ProLandscapeCompanion.Droid
                         }
 
                         // ****************************
-                        if (planView.nDrawMode == 8)
+                        if (planView.nDrawMode == DrawModes.edgeEdit)
                         {
                             _legacybar.SetActionAtMenuIdIcon(Resource.Id.action_draw2, Resource.Drawable.draw_line2);
-                            planView.nDrawMode = 7;
+                            planView.nDrawMode = DrawModes.edgeDraw;
                             _legacybar.SetActionAtMenuIdIcon(Resource.Id.action_draw, Resource.Drawable.draw_line);
 
                             if (App._lastcontext != null)
@@ -2075,10 +2075,10 @@ namespace ProLandscapeCompanion.Droid
                                 Toast.MakeText(App._lastcontext, "Draw Mode Selected", ToastLength.Short).Show();
                             }
                         }
-                        else if (planView.nDrawMode == 7)
+                        else if (planView.nDrawMode == DrawModes.edgeDraw)
                         {
                             _legacybar.SetActionAtMenuIdIcon(Resource.Id.action_draw2, Resource.Drawable.edit_line2);
-                            planView.nDrawMode = 8;
+                            planView.nDrawMode = DrawModes.edgeEdit;
                             _legacybar.SetActionAtMenuIdIcon(Resource.Id.action_draw, Resource.Drawable.edit_line);
 
                             if (App._lastcontext != null && planView.edgingPolygon != null && planView.edgingPoints.Count > 1)
@@ -2086,7 +2086,7 @@ namespace ProLandscapeCompanion.Droid
                                 Toast.MakeText(App._lastcontext, "Edit Mode Selected", ToastLength.Short).Show();
                             }
                         }
-                        if (planView.nDrawMode == 7 || planView.nDrawMode == 8)
+                        if (planView.nDrawMode == DrawModes.edgeDraw || planView.nDrawMode == DrawModes.edgeEdit)
                         {
                             if (planView.edgingPolygon != null)
                                 planView.edgingPolygon.Invalidate();
@@ -2094,7 +2094,7 @@ namespace ProLandscapeCompanion.Droid
                             if (planView.edgingPolygon == null || (planView.edgingPolygon != null && planView.edgingPoints.Count < 2))
                             {
                                 _legacybar.SetActionAtMenuIdIcon(Resource.Id.action_draw2, Resource.Drawable.draw_line2);
-                                planView.nDrawMode = 7;
+                                planView.nDrawMode = DrawModes.edgeDraw;
                                 _legacybar.SetActionAtMenuIdIcon(Resource.Id.action_draw, Resource.Drawable.draw_line);
 
                                 Toast.MakeText(App._lastcontext, "Edit Mode not available if no edging lines are drawn", ToastLength.Long).Show();
@@ -2103,10 +2103,10 @@ namespace ProLandscapeCompanion.Droid
 
                         // ****************************
 
-                        if (planView.nDrawMode == 6)
+                        if (planView.nDrawMode == DrawModes.plantEdit)
                         {
                             _legacybar.SetActionAtMenuIdIcon(Resource.Id.action_draw2, Resource.Drawable.draw_line2);
-                            planView.nDrawMode = 5;
+                            planView.nDrawMode = DrawModes.plantDraw;
                             _legacybar.SetActionAtMenuIdIcon(Resource.Id.action_draw, Resource.Drawable.draw_line);
 
                             if (App._lastcontext != null)
@@ -2114,10 +2114,10 @@ namespace ProLandscapeCompanion.Droid
                                 Toast.MakeText(App._lastcontext, "Draw Mode Selected", ToastLength.Short).Show();
                             }
                         }
-                        else if (planView.nDrawMode == 5)
+                        else if (planView.nDrawMode == DrawModes.plantDraw)
                         {
                             _legacybar.SetActionAtMenuIdIcon(Resource.Id.action_draw2, Resource.Drawable.edit_line2);
-                            planView.nDrawMode = 6;
+                            planView.nDrawMode = DrawModes.plantEdit;
                             _legacybar.SetActionAtMenuIdIcon(Resource.Id.action_draw, Resource.Drawable.edit_line);
 
                             if (App._lastcontext != null && planView.plantPolygon != null)
@@ -2125,7 +2125,7 @@ namespace ProLandscapeCompanion.Droid
                                 Toast.MakeText(App._lastcontext, "Edit Mode Selected", ToastLength.Short).Show();
                             }
                         }
-                        if (planView.nDrawMode == 5 || planView.nDrawMode == 6)
+                        if (planView.nDrawMode == DrawModes.plantDraw || planView.nDrawMode == DrawModes.plantEdit)
                         {
                             if (planView.plantPolygon != null)
                                 planView.plantPolygon.Invalidate();
@@ -2133,7 +2133,7 @@ namespace ProLandscapeCompanion.Droid
                             if (planView.plantPolygon == null)
                             {
                                 _legacybar.SetActionAtMenuIdIcon(Resource.Id.action_draw2, Resource.Drawable.draw_line2);
-                                planView.nDrawMode = 5;
+                                planView.nDrawMode = DrawModes.plantDraw;
                                 _legacybar.SetActionAtMenuIdIcon(Resource.Id.action_draw, Resource.Drawable.draw_line);
 
                                 Toast.MakeText(App._lastcontext, "Edit Mode not available if no symbols are drawn", ToastLength.Long).Show();
@@ -2149,17 +2149,17 @@ namespace ProLandscapeCompanion.Droid
                         {
                             return false;
                         }
-                        if (planView.nDrawMode == 0 || planView.nDrawMode == -1)
+                        if (planView.nDrawMode == DrawModes.noOp || planView.nDrawMode == DrawModes.Unknown)
                         {
                             return false;
                         }
-                        if (planView.nDrawMode == 1 || planView.nDrawMode == 2)
+                        if (planView.nDrawMode == DrawModes.propDraw || planView.nDrawMode == DrawModes.propEdit)
                         {
                             planView.CloseShape(planView.nDrawMode);
                             if (planView.propertyPolygon != null)
                                 planView.propertyPolygon.Invalidate();
                         }
-                        if (planView.nDrawMode == 3 || planView.nDrawMode == 4)
+                        if (planView.nDrawMode == DrawModes.houseDraw || planView.nDrawMode == DrawModes.houseEdit)
                         {
                             planView.CloseShape(planView.nDrawMode);
                             if (planView.housePolygon != null)
@@ -2173,24 +2173,24 @@ namespace ProLandscapeCompanion.Droid
                         {
                             return false;
                         }
-                        if (planView.nDrawMode == 0 || planView.nDrawMode == -1)
+                        if (planView.nDrawMode == DrawModes.noOp || planView.nDrawMode == DrawModes.Unknown)
                         {
                             return false;
                         }
-                        if (planView.nDrawMode == 1 || planView.nDrawMode == 2)
+                        if (planView.nDrawMode == DrawModes.propDraw || planView.nDrawMode == DrawModes.propEdit)
                         {
                             planView.AddNewShape(planView.nDrawMode);
                             _legacybar.SetActionAtMenuIdIcon(Resource.Id.action_draw2, Resource.Drawable.draw_line2);
-                            planView.nDrawMode = 1;
+                            planView.nDrawMode = DrawModes.propDraw;
                             _legacybar.SetActionAtMenuIdIcon(Resource.Id.action_draw, Resource.Drawable.draw_line);
                             if (planView.propertyPolygon != null)
                                 planView.propertyPolygon.Invalidate();
                         }
-                        if (planView.nDrawMode == 3 || planView.nDrawMode == 4)
+                        if (planView.nDrawMode == DrawModes.houseDraw || planView.nDrawMode == DrawModes.houseEdit)
                         {
                             planView.AddNewShape(planView.nDrawMode);
                             _legacybar.SetActionAtMenuIdIcon(Resource.Id.action_draw2, Resource.Drawable.draw_line2);
-                            planView.nDrawMode = 3;
+                            planView.nDrawMode = DrawModes.houseDraw;
                             _legacybar.SetActionAtMenuIdIcon(Resource.Id.action_draw, Resource.Drawable.draw_line);
                             if (planView.housePolygon != null)
                                 planView.housePolygon.Invalidate();
@@ -2198,20 +2198,20 @@ namespace ProLandscapeCompanion.Droid
 
                         // ************
 
-                        if (planView.nDrawMode == 9 || planView.nDrawMode == 10)
+                        if (planView.nDrawMode == DrawModes.paverDraw || planView.nDrawMode == DrawModes.paverEdit)
                         {
                             planView.AddNewShape(planView.nDrawMode);
                             _legacybar.SetActionAtMenuIdIcon(Resource.Id.action_draw2, Resource.Drawable.draw_line2);
-                            planView.nDrawMode = 9;
+                            planView.nDrawMode = DrawModes.paverDraw;
                             _legacybar.SetActionAtMenuIdIcon(Resource.Id.action_draw, Resource.Drawable.draw_line);
                             if (planView.paverPolygon != null)
                                 planView.paverPolygon.Invalidate();
                         }
-                        if (planView.nDrawMode == 7 || planView.nDrawMode == 8)
+                        if (planView.nDrawMode == DrawModes.edgeDraw || planView.nDrawMode == DrawModes.edgeEdit)
                         {
                             planView.AddNewShape(planView.nDrawMode);
                             _legacybar.SetActionAtMenuIdIcon(Resource.Id.action_draw2, Resource.Drawable.draw_line2);
-                            planView.nDrawMode = 7;
+                            planView.nDrawMode = DrawModes.edgeDraw;
                             _legacybar.SetActionAtMenuIdIcon(Resource.Id.action_draw, Resource.Drawable.draw_line);
                             if (planView.edgingPolygon != null)
                                 planView.edgingPolygon.Invalidate();
@@ -2224,35 +2224,35 @@ namespace ProLandscapeCompanion.Droid
                         {
                             return false;
                         }
-                        if (planView.nDrawMode == 0 || planView.nDrawMode == -1)
+                        if (planView.nDrawMode == DrawModes.noOp || planView.nDrawMode == DrawModes.Unknown)
                         {
                             return false;
                         }
-                        if (planView.nDrawMode == 1 || planView.nDrawMode == 2)
+                        if (planView.nDrawMode == DrawModes.propDraw || planView.nDrawMode == DrawModes.propEdit)
                         {
                             planView.CancelLastPoint(planView.nDrawMode);
                             if (planView.propertyPolygon != null)
                                 planView.propertyPolygon.Invalidate();
                         }
-                        if (planView.nDrawMode == 3 || planView.nDrawMode == 4)
+                        if (planView.nDrawMode == DrawModes.houseDraw || planView.nDrawMode == DrawModes.houseEdit)
                         {
                             planView.CancelLastPoint(planView.nDrawMode);
                             if (planView.housePolygon != null)
                                 planView.housePolygon.Invalidate();
                         }
-                        if (planView.nDrawMode == 9 || planView.nDrawMode == 10)
+                        if (planView.nDrawMode == DrawModes.paverDraw || planView.nDrawMode == DrawModes.paverEdit)
                         {
                             planView.CancelLastPoint(planView.nDrawMode);
                             if (planView.paverPolygon != null)
                                 planView.paverPolygon.Invalidate();
                         }
-                        if (planView.nDrawMode == 7 || planView.nDrawMode == 8)
+                        if (planView.nDrawMode == DrawModes.edgeDraw || planView.nDrawMode == DrawModes.edgeEdit)
                         {
                             planView.CancelLastPoint(planView.nDrawMode);
                             if (planView.edgingPolygon != null)
                                 planView.edgingPolygon.Invalidate();
                         }
-                        if (planView.nDrawMode == 5 || planView.nDrawMode == 6)
+                        if (planView.nDrawMode == DrawModes.plantDraw || planView.nDrawMode == DrawModes.plantEdit)
                         {
                             planView.CancelLastPoint(planView.nDrawMode);
                             if (planView.plantPolygon != null)
@@ -2266,11 +2266,11 @@ namespace ProLandscapeCompanion.Droid
                         {
                             return false;
                         }
-                        if (planView.nDrawMode == 0 || planView.nDrawMode == -1)
+                        if (planView.nDrawMode == DrawModes.noOp || planView.nDrawMode == DrawModes.Unknown)
                         {
                             return false;
                         }
-                        if (planView.nDrawMode == 1 || planView.nDrawMode == 2)
+                        if (planView.nDrawMode == DrawModes.propDraw || planView.nDrawMode == DrawModes.propEdit)
                         {
                             if (planView.propertyPolygon != null)
                                 planView.CancelPropertyLine();
@@ -2279,7 +2279,7 @@ namespace ProLandscapeCompanion.Droid
                                 Toast.MakeText(App._lastcontext, "No property lines to delete", ToastLength.Long).Show();
                             }
                         }
-                        if (planView.nDrawMode == 3 || planView.nDrawMode == 4)
+                        if (planView.nDrawMode == DrawModes.houseDraw || planView.nDrawMode == DrawModes.houseEdit)
                         {
                             if (planView.housePolygon != null)
                                 planView.CancelHouseLine();
@@ -2288,7 +2288,7 @@ namespace ProLandscapeCompanion.Droid
                                 Toast.MakeText(App._lastcontext, "No house shapes to delete", ToastLength.Long).Show();
                             }
                         }
-                        if (planView.nDrawMode == 9 || planView.nDrawMode == 10)
+                        if (planView.nDrawMode == DrawModes.paverDraw || planView.nDrawMode == DrawModes.paverEdit)
                         {
                             if (planView.paverPolygon != null)
                                 planView.CancelPaverLine();
@@ -2297,7 +2297,7 @@ namespace ProLandscapeCompanion.Droid
                                 Toast.MakeText(App._lastcontext, "No paver shapes to delete", ToastLength.Long).Show();
                             }
                         }
-                        if (planView.nDrawMode == 7 || planView.nDrawMode == 8)
+                        if (planView.nDrawMode == DrawModes.edgeDraw || planView.nDrawMode == DrawModes.edgeEdit)
                         {
                             if (planView.edgingPolygon != null)
                                 planView.CancelEdgingLine();
@@ -2306,7 +2306,7 @@ namespace ProLandscapeCompanion.Droid
                                 Toast.MakeText(App._lastcontext, "No edging shapes to delete", ToastLength.Long).Show();
                             }
                         }
-                        if (planView.nDrawMode == 5 || planView.nDrawMode == 6)
+                        if (planView.nDrawMode == DrawModes.plantDraw || planView.nDrawMode == DrawModes.plantEdit)
                         {
                             if (planView.plantPolygon != null)
                                 planView.CancelPlantLine();
@@ -2323,7 +2323,7 @@ namespace ProLandscapeCompanion.Droid
                         {
                             return false;
                         }
-                        if (planView.nDrawMode == 5 || planView.nDrawMode == 6)
+                        if (planView.nDrawMode == DrawModes.plantDraw || planView.nDrawMode == DrawModes.plantEdit)
                         {
                             if (planView.plantPolygon != null &&
                                 planView.nSelectIndex >= 0 &&

@@ -151,14 +151,14 @@ namespace ProLandscapeCompanion.Droid
 			paint.SetPathEffect(null);
 			paint.AntiAlias = false;
 			paint.Color = Color.Argb(127, 0, 0, 0); // set color to standard line color
-			if (_pvf.nDrawMode == 2) // if drawing a line set line color to green
+			if (_pvf.nDrawMode == DrawModes.propEdit) // if drawing a line set line color to green
 			{
 				paint.Color = Color.Argb(127, 0, 100, 0);	
 			}
 
 			if (_pvf.bPatternMode) // if not editor mode only draw line without points or moving points
 			{
-				if (_pvf.nDrawMode == 1 || _pvf.nDrawMode == 2) // if not draw and not new draw mode don't draw points
+				if (_pvf.nDrawMode == DrawModes.propDraw || _pvf.nDrawMode == DrawModes.propEdit) // if not draw and not new draw mode don't draw points
 				{
 					for (int i = 0; i < Points.Count; i++)
 					{
@@ -183,7 +183,7 @@ namespace ProLandscapeCompanion.Droid
 			// Draw Midpoints
 			if (_pvf.propertyMidPoints != null && _pvf.propertyMidPoints.Count > 0)
 			{
-				if (_pvf.nDrawMode == 2 && _pvf.bPatternMode == true && _pvf.nDrawMode == 2)
+				if (_pvf.nDrawMode == DrawModes.propEdit && _pvf.bPatternMode == true && _pvf.nDrawMode == DrawModes.propEdit)
 				{
 					for (int i = 0; i < _pvf.propertyMidPoints.Count; i++)
 					{
@@ -199,7 +199,7 @@ namespace ProLandscapeCompanion.Droid
 			// Draw Selected Index
 			if (_pvf.nSelectIndex >= 0 && _pvf.bPatternMode == true)
 			{
-				if (_pvf.nDrawMode == 1 || _pvf.nDrawMode == 2) // if not draw and not new draw mode don't draw points
+				if (_pvf.nDrawMode == DrawModes.propDraw || _pvf.nDrawMode == DrawModes.propEdit) // if not draw and not new draw mode don't draw points
 				{
 					// nSelectIndex belongs to the fragment, so it is checked against this view's
 					// list before indexing.
@@ -220,7 +220,7 @@ namespace ProLandscapeCompanion.Droid
 			if (_pvf.propertyPoints != null && _pvf.propertyPoints.Count > 0)
 			{
 				// Labels show in draw mode 1 or 2, in pattern mode, or when ShowText is on.
-				if (_pvf.nDrawMode == 2 || _pvf.nDrawMode == 1 || _pvf.bPatternMode == true || ProPresenter.App.Settings.ShowText)
+				if (_pvf.nDrawMode == DrawModes.propEdit || _pvf.nDrawMode == DrawModes.propDraw || _pvf.bPatternMode == true || ProPresenter.App.Settings.ShowText)
 				{
 					// The paint still has Stroke style from the handle drawing, so label glyphs
 					// are drawn as outlines at the current stroke width.
@@ -480,14 +480,14 @@ namespace ProLandscapeCompanion.Droid
 			// carry over.
 			paint.StrokeWidth = 1;
 			paint.Color = Color.Argb(127, 0, 0, 0); // set color to standard line color
-			if (_pvf.nDrawMode == 4) // if drawing a line set line color to green
+			if (_pvf.nDrawMode == DrawModes.houseEdit) // if drawing a line set line color to green
 			{
 				paint.Color = Color.Argb(127, 0, 100, 0);
 			}
 
 			if (_pvf.bPatternMode) // if not editor mode only draw line without points or moving points
 			{
-				if (_pvf.nDrawMode == 3 || _pvf.nDrawMode == 4) // if not draw and not new draw mode don't draw points
+				if (_pvf.nDrawMode == DrawModes.houseDraw || _pvf.nDrawMode == DrawModes.houseEdit) // if not draw and not new draw mode don't draw points
 				{
 					for (int i = 0; i < Points.Count; i++)
 					{
@@ -510,7 +510,7 @@ namespace ProLandscapeCompanion.Droid
 			// Draw Midpoints
 			if (_pvf.houseMidPoints != null && _pvf.houseMidPoints.Count > 0)
 			{
-				if (_pvf.nDrawMode == 4 && _pvf.bPatternMode == true && _pvf.nDrawMode == 4)
+				if (_pvf.nDrawMode == DrawModes.houseEdit && _pvf.bPatternMode == true && _pvf.nDrawMode == DrawModes.houseEdit)
 				{
 					for (int i = 0; i < _pvf.houseMidPoints.Count; i++)
 					{
@@ -524,7 +524,7 @@ namespace ProLandscapeCompanion.Droid
 			// Draw Selected Index
 			if (_pvf.nSelectIndex >= 0 && _pvf.bPatternMode == true)
 			{
-				if (_pvf.nDrawMode == 3 || _pvf.nDrawMode == 4) // if not draw and not new draw mode don't draw points
+				if (_pvf.nDrawMode == DrawModes.houseDraw || _pvf.nDrawMode == DrawModes.houseEdit) // if not draw and not new draw mode don't draw points
 				{
 					if (_pvf.nSelectIndex >= 0 && _pvf.nSelectIndex <= Points.Count - 1)
 					{
@@ -542,7 +542,7 @@ namespace ProLandscapeCompanion.Droid
 			if (_pvf.housePoints != null && _pvf.housePoints.Count > 0)
 			{
 				// Labels show in draw mode 3 or 4, in pattern mode, or when ShowText is on.
-				if (_pvf.nDrawMode == 4 || _pvf.nDrawMode == 3 || _pvf.bPatternMode == true || ProPresenter.App.Settings.ShowText)
+				if (_pvf.nDrawMode == DrawModes.houseEdit || _pvf.nDrawMode == DrawModes.houseDraw || _pvf.bPatternMode == true || ProPresenter.App.Settings.ShowText)
 				{
 					paint.Color = Color.Argb(200, 0, 0, 0); // set color to black
 					paint.TextSize = 26;
@@ -777,14 +777,14 @@ namespace ProLandscapeCompanion.Droid
 			paint.SetShader(null);
 			paint.SetStyle(Paint.Style.Stroke);
 			paint.Color = Color.Argb(127, 0, 0, 0); // set color to standard line color
-			if (_pvf.nDrawMode == 10) // if drawing a line set line color to green
+			if (_pvf.nDrawMode == DrawModes.paverEdit) // if drawing a line set line color to green
 			{
 				paint.Color = Color.Argb(127, 0, 100, 0);
 			}
 
 			if (_pvf.bPatternMode) // if not editor mode only draw line without points or moving points
 			{
-				if (_pvf.nDrawMode == 9 || _pvf.nDrawMode == 10) // if not draw and not new draw mode don't draw points
+				if (_pvf.nDrawMode == DrawModes.paverDraw || _pvf.nDrawMode == DrawModes.paverEdit) // if not draw and not new draw mode don't draw points
 				{
 					for (int i = 0; i < Points.Count; i++)
 					{
@@ -807,7 +807,7 @@ namespace ProLandscapeCompanion.Droid
 			// Draw Midpoints
 			if (_pvf.paverMidPoints != null && _pvf.paverMidPoints.Count > 0)
 			{
-				if (_pvf.nDrawMode == 10 && _pvf.bPatternMode == true && _pvf.nDrawMode == 10)
+				if (_pvf.nDrawMode == DrawModes.paverEdit && _pvf.bPatternMode == true && _pvf.nDrawMode == DrawModes.paverEdit)
 				{
 					for (int i = 0; i < _pvf.paverMidPoints.Count; i++)
 					{
@@ -821,7 +821,7 @@ namespace ProLandscapeCompanion.Droid
 			// Draw Selected Index
 			if (_pvf.nSelectIndex >= 0 && _pvf.bPatternMode == true)
 			{
-				if (_pvf.nDrawMode == 9 || _pvf.nDrawMode == 10) // if not draw and not new draw mode don't draw points
+				if (_pvf.nDrawMode == DrawModes.paverDraw || _pvf.nDrawMode == DrawModes.paverEdit) // if not draw and not new draw mode don't draw points
 				{
 					if (_pvf.nSelectIndex >= 0 && _pvf.nSelectIndex <= Points.Count - 1)
 					{
@@ -839,7 +839,7 @@ namespace ProLandscapeCompanion.Droid
 			if (_pvf.paverPoints != null && _pvf.paverPoints.Count > 0)
 			{
 				// Labels show in draw mode 9 or 10, in pattern mode, or when ShowText is on.
-				if (_pvf.nDrawMode == 10 || _pvf.nDrawMode == 9 || _pvf.bPatternMode == true || ProPresenter.App.Settings.ShowText)
+				if (_pvf.nDrawMode == DrawModes.paverEdit || _pvf.nDrawMode == DrawModes.paverDraw || _pvf.bPatternMode == true || ProPresenter.App.Settings.ShowText)
 				{
 					paint.Color = Color.Argb(200, 0, 0, 0); // set color to black
 					paint.TextSize = 26;

@@ -503,7 +503,7 @@ namespace ProLandscapeCompanion.Droid
 							{
 								try
 								{
-									this.nDrawMode = 0;
+									this.nDrawMode = DrawModes.noOp;
 									this.bPatternMode = false;
 									this.nSelectIndex = -1;
 									this.bSelect = false;

@@ -11,12 +11,12 @@ namespace ProLandscapeCompanion.Droid
     public partial class PlanViewFragment : MXFragmentView<InteractivePlan>
     {
         /// <summary>
-        /// Plant layer modes, numbered as in dm.
+        /// Plant layer modes, numbered as in DrawModes.
         /// </summary>
         public enum DrawMode
         {
-            PatternDraw = dm.plantDraw,
-            EditPattern = dm.plantEdit
+            PatternDraw = DrawModes.plantDraw,
+            EditPattern = DrawModes.plantEdit
         }
 
         // The open price quote's state that the edging row's editor (tvPrice_Click) reads and

@@ -108,13 +108,13 @@ namespace ProLandscapeCompanion.Droid
                         // house 3/4, plant 5/6, edging 7/8, paver 9/10, and 0 means no layer.
                         // Other code keys on these exact numbers; the current-symbol button, for
                         // one, checks 5 and 6.
-                        nDrawMode = 1;
+                        nDrawMode = DrawModes.propDraw;
 
                         // A layer with points opens in edit mode and gives Undo and Clear their _g
                         // icons. An empty layer keeps the draw mode and the _r icons.
                         if (propertyPoints != null && propertyPoints.Count > 0)
                         {
-                            nDrawMode = 2;
+                            nDrawMode = DrawModes.propEdit;
                             MainActivity._legacybar.SetActionAtMenuIdIcon(Resource.Id.menu_PlanViewUndo, Resource.Drawable.ic_menu_undo_g);
                             MainActivity._legacybar.SetActionAtMenuIdIcon(Resource.Id.menu_PlanViewClear, Resource.Drawable.ic_menu_clear_playlist_g);
                         }
@@ -146,7 +146,7 @@ namespace ProLandscapeCompanion.Droid
                     {
                         ePropertyLine.IsSelected = false;
                         ePropertyLine.UnSelectButton();
-                        nDrawMode = 0;
+                        nDrawMode = DrawModes.noOp;
                         bPatternMode = false;
                         pop.Update();
 
@@ -244,11 +244,11 @@ namespace ProLandscapeCompanion.Droid
                             eEdgingLine.UnSelectButton();
                         }
 
-                        nDrawMode = 3;
+                        nDrawMode = DrawModes.houseDraw;
 
                         if (housePoints != null && housePoints.Count > 0)
                         {
-                            nDrawMode = 4;
+                            nDrawMode = DrawModes.houseEdit;
                             MainActivity._legacybar.SetActionAtMenuIdIcon(Resource.Id.menu_PlanViewUndo, Resource.Drawable.ic_menu_undo_g);
                             MainActivity._legacybar.SetActionAtMenuIdIcon(Resource.Id.menu_PlanViewClear, Resource.Drawable.ic_menu_clear_playlist_g);
                         }
@@ -277,7 +277,7 @@ namespace ProLandscapeCompanion.Droid
                     {
                         eHouseLine.IsSelected = false;
                         eHouseLine.UnSelectButton();
-                        nDrawMode = 0;
+                        nDrawMode = DrawModes.noOp;
                         bPatternMode = false;
                         pop.Update();
 
@@ -368,13 +368,13 @@ namespace ProLandscapeCompanion.Droid
                             eEdgingLine.UnSelectButton();
                         }
 
-                        nDrawMode = 5;
+                        nDrawMode = DrawModes.plantDraw;
 
                         // The plant layer counts as non-empty only when plantPolygon and
                         // plantArray both exist and plantArray has points.
                         if (plantPolygon != null && plantArray != null && plantArray.Points.Count > 0)
                         {
-                            nDrawMode = 6;
+                            nDrawMode = DrawModes.plantEdit;
                             MainActivity._legacybar.SetActionAtMenuIdIcon(Resource.Id.menu_PlanViewUndo, Resource.Drawable.ic_menu_undo_g);
                             MainActivity._legacybar.SetActionAtMenuIdIcon(Resource.Id.menu_PlanViewClear, Resource.Drawable.ic_menu_clear_playlist_g);
                         }
@@ -414,7 +414,7 @@ namespace ProLandscapeCompanion.Droid
                     {
                         ePlant.IsSelected = false;
                         ePlant.UnSelectButton();
-                        nDrawMode = 0;
+                        nDrawMode = DrawModes.noOp;
                         bPatternMode = false;
                         pop.Update();
 
@@ -506,10 +506,10 @@ namespace ProLandscapeCompanion.Droid
                             eEdgingLine.UnSelectButton();
                         }
 
-                        nDrawMode = 9;
+                        nDrawMode = DrawModes.paverDraw;
                         if (paverPoints != null && paverPoints.Count > 0)
                         {
-                            nDrawMode = 10;
+                            nDrawMode = DrawModes.paverEdit;
                             MainActivity._legacybar.SetActionAtMenuIdIcon(Resource.Id.menu_PlanViewUndo, Resource.Drawable.ic_menu_undo_g);
                             MainActivity._legacybar.SetActionAtMenuIdIcon(Resource.Id.menu_PlanViewClear, Resource.Drawable.ic_menu_clear_playlist_g);
                         }
@@ -538,7 +538,7 @@ namespace ProLandscapeCompanion.Droid
                     {
                         ePaverLine.IsSelected = false;
                         ePaverLine.UnSelectButton();
-                        nDrawMode = 0;
+                        nDrawMode = DrawModes.noOp;
                         bPatternMode = false;
                         pop.Update();
 
@@ -630,10 +630,10 @@ namespace ProLandscapeCompanion.Droid
                             ePaverLine.UnSelectButton();
                         }
 
-                        nDrawMode = 7;
+                        nDrawMode = DrawModes.edgeDraw;
                         if (edgingPoints != null && edgingPoints.Count > 0)
                         {
-                            nDrawMode = 8;
+                            nDrawMode = DrawModes.edgeEdit;
                             MainActivity._legacybar.SetActionAtMenuIdIcon(Resource.Id.menu_PlanViewUndo, Resource.Drawable.ic_menu_undo_g);
                             MainActivity._legacybar.SetActionAtMenuIdIcon(Resource.Id.menu_PlanViewClear, Resource.Drawable.ic_menu_clear_playlist_g);
                         }
@@ -662,7 +662,7 @@ namespace ProLandscapeCompanion.Droid
                     {
                         eEdgingLine.IsSelected = false;
                         eEdgingLine.UnSelectButton();
-                        nDrawMode = 0;
+                        nDrawMode = DrawModes.noOp;
                         bPatternMode = false;
                         pop.Update();
 
@@ -847,7 +847,7 @@ namespace ProLandscapeCompanion.Droid
                             HidePlantTools();
                         }
 
-                        nDrawMode = 0;
+                        nDrawMode = DrawModes.noOp;
                         bPatternMode = false;
                         pop.Update();
 
@@ -1108,7 +1108,7 @@ namespace ProLandscapeCompanion.Droid
                         // 6.
                         if (nSelectIndex >= 0 && bPatternMode)  // set in plant array select tool
                         {                                       // point selected within the Plant Polygon Array
-                            if (nDrawMode == 5 || nDrawMode == 6)  // in plant polygon array edit mode
+                            if (nDrawMode == DrawModes.plantDraw || nDrawMode == DrawModes.plantEdit)  // in plant polygon array edit mode
                             {
                                 // Bounds are checked against Points, and Name and Type are read
                                 // with the same index.
@@ -1286,7 +1286,7 @@ namespace ProLandscapeCompanion.Droid
             bSelect = false;
 
             // record mode
-            nDrawMode = 0;
+            nDrawMode = DrawModes.noOp;
             bPatternMode = false;
 
             // start timer to do db read

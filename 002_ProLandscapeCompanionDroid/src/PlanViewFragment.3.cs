@@ -631,7 +631,7 @@ namespace ProLandscapeCompanion.Droid
 									SetFlowerMode(pp);								                       
 								}
 
-								nDrawMode = 5;
+								nDrawMode = DrawModes.plantDraw;
 								bPatternMode = true;
 
 								Activity.RunOnUiThread(() => {
@@ -694,7 +694,7 @@ namespace ProLandscapeCompanion.Droid
 									SetFlowerMode(pp);								                       
 								}
 
-								nDrawMode = 5;
+								nDrawMode = DrawModes.plantDraw;
 								bPatternMode = true;
 
 								Activity.RunOnUiThread(() => {

@@ -742,7 +742,7 @@ namespace ProLandscapeCompanion.Droid
                 this.nSelectIndex = -1;
 
                 bSelect = false;
-                nDrawMode = 0;
+                nDrawMode = DrawModes.noOp;
                 bPatternMode = false;
 
                 pop.Update();

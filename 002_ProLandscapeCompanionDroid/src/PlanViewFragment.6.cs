@@ -144,9 +144,9 @@ namespace ProLandscapeCompanion.Droid
 						}
 						// The draw mode is set only around the build call and returned to 0, so
 						// loading leaves no drawing mode active.
-						this.nDrawMode = 1;
+						this.nDrawMode = DrawModes.propDraw;
 						this.BuildPropertyArray(true);
-						this.nDrawMode = 0;
+						this.nDrawMode = DrawModes.noOp;
 					}
 					else
 					{
@@ -200,9 +200,9 @@ namespace ProLandscapeCompanion.Droid
 								this.housePolygon.SetY(nViewYOffset);
 							}
 						}
-						this.nDrawMode = 3;
+						this.nDrawMode = DrawModes.houseDraw;
 						this.BuildHouseArray(true);
-						this.nDrawMode = 0;
+						this.nDrawMode = DrawModes.noOp;
 					}
 					else
 					{
@@ -256,9 +256,9 @@ namespace ProLandscapeCompanion.Droid
 								this.paverPolygon.SetY(nViewYOffset);
 							}
 						}
-						this.nDrawMode = 9;
+						this.nDrawMode = DrawModes.paverDraw;
 						this.BuildPaverArray(true);
-						this.nDrawMode = 0;
+						this.nDrawMode = DrawModes.noOp;
 					}
 					else
 					{
@@ -312,9 +312,9 @@ namespace ProLandscapeCompanion.Droid
 								this.edgingPolygon.SetY(nViewYOffset);
 							}
 						}
-						this.nDrawMode = 7;
+						this.nDrawMode = DrawModes.edgeDraw;
 						this.BuildEdgeArray();
-						this.nDrawMode = 0;
+						this.nDrawMode = DrawModes.noOp;
 					}
 					else
 					{
@@ -669,7 +669,7 @@ namespace ProLandscapeCompanion.Droid
 						}
 						// reset the states
 						this.bPatternMode = false;
-						this.nDrawMode = 0;
+						this.nDrawMode = DrawModes.noOp;
 						ClearSelectedButtons();
 
 						this.ResetZoom();

@@ -482,7 +482,7 @@ namespace ProLandscapeCompanion.Droid
             // build property midpoints and convert
 
 
-            if (nDrawMode == 1 || nDrawMode == 2)
+            if (nDrawMode == DrawModes.propDraw || nDrawMode == DrawModes.propEdit)
             {
                 if (propertyPoints != null && propertyPoints.Count > 0 && Ppa == null)
                 {
@@ -491,7 +491,7 @@ namespace ProLandscapeCompanion.Droid
             }
 
 
-            if (nDrawMode == 1 || nDrawMode == 2)
+            if (nDrawMode == DrawModes.propDraw || nDrawMode == DrawModes.propEdit)
             {
                 if (propertyPoints != null && propertyPoints.Count > 1 && Ppa != null)
                 {
@@ -535,7 +535,7 @@ namespace ProLandscapeCompanion.Droid
                 }
             }
 
-            if (nDrawMode == 1 || nDrawMode == 2)
+            if (nDrawMode == DrawModes.propDraw || nDrawMode == DrawModes.propEdit)
             {
                 if (propertyPoints != null && propertyPoints.Count > 1 && Ppa != null)
                 {
@@ -614,7 +614,7 @@ namespace ProLandscapeCompanion.Droid
                     } // if bBuildMidPoints
 
                 } // if propertyPoints, Ppa
-            } // if nDrawMode == 1 || nDrawMode == 2
+            } // if nDrawMode == DrawModes.propDraw || nDrawMode == DrawModes.propEdit
      
 
         } // BuildPropertyArray
@@ -625,7 +625,7 @@ namespace ProLandscapeCompanion.Droid
         {
             // House version of the property builder: only in draw modes 3 and 4, with the same
             // separator, dropping and midpoint rules, filling Hpa and houseMidPoints.
-            if (nDrawMode == 3 || nDrawMode == 4)
+            if (nDrawMode == DrawModes.houseDraw || nDrawMode == DrawModes.houseEdit)
             {
                 if (housePoints != null && housePoints.Count > 0 && Hpa == null)
                 {
@@ -633,7 +633,7 @@ namespace ProLandscapeCompanion.Droid
                 }
             }
 
-            if (nDrawMode == 3 || nDrawMode == 4)
+            if (nDrawMode == DrawModes.houseDraw || nDrawMode == DrawModes.houseEdit)
             {
                 if (housePoints != null && housePoints.Count > 1 && Hpa != null)
                 {
@@ -670,7 +670,7 @@ namespace ProLandscapeCompanion.Droid
             }
 
 
-            if (nDrawMode == 3 || nDrawMode == 4)
+            if (nDrawMode == DrawModes.houseDraw || nDrawMode == DrawModes.houseEdit)
             {
                 if (housePoints != null && housePoints.Count > 1 && Hpa != null)
                 {
@@ -745,7 +745,7 @@ namespace ProLandscapeCompanion.Droid
                     } // if bBuildMidPoints
 
                 } // if housePoints Hpa
-            } // if nDrawMode == 3 || 4
+            } // if nDrawMode == DrawModes.houseDraw || 4
         } // BuildHouseArray
 
 // ********************************************************************************************************
@@ -757,7 +757,7 @@ namespace ProLandscapeCompanion.Droid
             bBuildMidPoints = true;
 
             // Only draw modes 9 and 10 touch the paver lists.
-            if (nDrawMode == 9 || nDrawMode == 10)
+            if (nDrawMode == DrawModes.paverDraw || nDrawMode == DrawModes.paverEdit)
             {
                 if (paverPoints != null && paverPoints.Count > 0 && Vpa == null)
                 {
@@ -765,7 +765,7 @@ namespace ProLandscapeCompanion.Droid
                 }
             }
 
-            if (nDrawMode == 9 || nDrawMode == 10)
+            if (nDrawMode == DrawModes.paverDraw || nDrawMode == DrawModes.paverEdit)
             {
                 if (paverPoints != null && paverPoints.Count > 1 && Vpa != null)
                 {
@@ -799,7 +799,7 @@ namespace ProLandscapeCompanion.Droid
                 }
             }
 
-            if (nDrawMode == 9 || nDrawMode == 10)
+            if (nDrawMode == DrawModes.paverDraw || nDrawMode == DrawModes.paverEdit)
             {
                 if (paverPoints != null && paverPoints.Count > 1 && Vpa != null)
                 {
@@ -871,7 +871,7 @@ namespace ProLandscapeCompanion.Droid
                     } // if bBuildMidPoints
 
                 } // if paverPoints Vpa
-            } // if nDrawMode == 9 || 10
+            } // if nDrawMode == DrawModes.paverDraw || 10
         } // BuildPaverArray
 
 // ********************************************************************************************************
@@ -879,7 +879,7 @@ namespace ProLandscapeCompanion.Droid
         public void BuildEdgeArray()
         {
             // convert edgingPoints to Edge array
-            if (nDrawMode == 7 || nDrawMode == 8)
+            if (nDrawMode == DrawModes.edgeDraw || nDrawMode == DrawModes.edgeEdit)
             {
                 // Edging is only split in draw modes 7 and 8, with the same separator rules. No
                 // midpoints are built for edging.
@@ -889,7 +889,7 @@ namespace ProLandscapeCompanion.Droid
                 }
             }
 
-            if (nDrawMode == 7 || nDrawMode == 8)
+            if (nDrawMode == DrawModes.edgeDraw || nDrawMode == DrawModes.edgeEdit)
             {
                 if (edgingPoints != null && edgingPoints.Count > 1 && Epa != null)
                 {
@@ -934,7 +934,7 @@ namespace ProLandscapeCompanion.Droid
             // must index an existing plant, and only draw modes 5 and 6 act.
             if (plantPolygon != null && nSelectIndex >= 0 && plantArray != null && nSelectIndex < plantArray.Points.Count)
             {
-                if (nDrawMode == 5 || nDrawMode == 6)
+                if (nDrawMode == DrawModes.plantDraw || nDrawMode == DrawModes.plantEdit)
                 {
                     // For example, a plant at (120,80) is copied to (170,130), so it does not sit
                     // exactly on top of the original.
@@ -1026,7 +1026,7 @@ namespace ProLandscapeCompanion.Droid
             // nSelectIndex must index an existing plant, and only draw modes 5 and 6 act.
             if (plantPolygon != null && nSelectIndex >= 0 && plantArray != null && nSelectIndex < plantArray.Points.Count)
             {
-                if (nDrawMode == 5 || nDrawMode == 6)
+                if (nDrawMode == DrawModes.plantDraw || nDrawMode == DrawModes.plantEdit)
                 {
                     // Only Name and ObjectID change. Type, ColorID and SymbolID stay as they were,
                     // so the exported circle radius still follows the old type.

@@ -39,7 +39,7 @@ namespace ProLandscapeCompanion.Droid
                 // The mode pairs are 1-2 property, 3-4 house, 5-6 plant, 7-8 edging and 9-10
                 // paver, and at most one section acts. nSelectIndex is shared by all sections, so
                 // it must refer to the list for the current mode.
-                if (mode == 1 || mode == 2)
+                if (mode == DrawModes.propDraw || mode == DrawModes.propEdit)
                 {
                     // An index outside the list, including -1 after an earlier delete emptied it,
                     // counts as no selection.
@@ -115,7 +115,7 @@ namespace ProLandscapeCompanion.Droid
             }
             if (bFlag == false)
             {
-                if (mode == 1 || mode == 2)
+                if (mode == DrawModes.propDraw || mode == DrawModes.propEdit)
                 {
                     Toast.MakeText (View.Context, "No property line point selected to delete", ToastLength.Short).Show ();
                 }
@@ -127,7 +127,7 @@ namespace ProLandscapeCompanion.Droid
             bFlag = false;
             if (housePoints != null && housePoints.Count > 0 && housePolygon != null)
             {
-                if (mode == 3 || mode == 4)
+                if (mode == DrawModes.houseDraw || mode == DrawModes.houseEdit)
                 {
                     if (nSelectIndex >= 0 && nSelectIndex < housePoints.Count)
                     {
@@ -180,7 +180,7 @@ namespace ProLandscapeCompanion.Droid
             }
             if (bFlag == false)
             {
-                if (mode == 3 || mode == 4)
+                if (mode == DrawModes.houseDraw || mode == DrawModes.houseEdit)
                 {
                     Toast.MakeText (View.Context, "No house line point selected to delete", ToastLength.Short).Show ();
                 }
@@ -192,7 +192,7 @@ namespace ProLandscapeCompanion.Droid
             bFlag = false;
             if (plantArray != null && plantArray.Points != null && plantArray.Points.Count > 0 && plantPolygon != null)
             {
-                if (mode == 5 || mode == 6)
+                if (mode == DrawModes.plantDraw || mode == DrawModes.plantEdit)
                 {
                     if (nSelectIndex >= 0 && nSelectIndex < plantArray.Points.Count)
                     {
@@ -233,7 +233,7 @@ namespace ProLandscapeCompanion.Droid
             }
             if (bFlag == false)
             {
-                if (mode == 5 || mode == 6)
+                if (mode == DrawModes.plantDraw || mode == DrawModes.plantEdit)
                 {
                     Toast.MakeText (View.Context, "No plant symbol selected to delete", ToastLength.Short).Show ();
                 }
@@ -245,7 +245,7 @@ namespace ProLandscapeCompanion.Droid
             bFlag = false;
             if (paverPoints != null && paverPoints.Count > 0 && paverPolygon != null)
             {
-                if (mode == 9 || mode == 10)
+                if (mode == DrawModes.paverDraw || mode == DrawModes.paverEdit)
                 {
                     if (nSelectIndex >= 0 && nSelectIndex < paverPoints.Count)
                     {
@@ -298,7 +298,7 @@ namespace ProLandscapeCompanion.Droid
             }
             if (bFlag == false)
             {
-                if (mode == 9 || mode == 10)
+                if (mode == DrawModes.paverDraw || mode == DrawModes.paverEdit)
                 {
                     Toast.MakeText (View.Context, "No paver line point selected to delete", ToastLength.Short).Show ();
                 }
@@ -310,7 +310,7 @@ namespace ProLandscapeCompanion.Droid
             bFlag = false;
             if (edgingPoints != null && edgingPoints.Count > 0 && edgingPolygon != null)
             {
-                if (mode == 7 || mode == 8)
+                if (mode == DrawModes.edgeDraw || mode == DrawModes.edgeEdit)
                 {
                     if (nSelectIndex >= 0 && nSelectIndex < edgingPoints.Count)
                     {
@@ -335,7 +335,7 @@ namespace ProLandscapeCompanion.Droid
             }
             if (bFlag == false)
             {
-                if (mode == 7 || mode == 8)
+                if (mode == DrawModes.edgeDraw || mode == DrawModes.edgeEdit)
                 {
                     Toast.MakeText (View.Context, "No edging line point selected to delete", ToastLength.Short).Show ();
                 }
@@ -357,7 +357,7 @@ namespace ProLandscapeCompanion.Droid
         {
             if (propertyPoints != null && propertyPoints.Count > 0 && propertyPolygon != null)
             {
-                if (nDrawMode == 1 || nDrawMode == 2)
+                if (nDrawMode == DrawModes.propDraw || nDrawMode == DrawModes.propEdit)
                 {
                     if (nSelectIndex >= 0 && nSelectIndex < propertyPoints.Count)
                     {
@@ -451,7 +451,7 @@ namespace ProLandscapeCompanion.Droid
                                     // Draw mode goes back to 1, the first of the property pair.
                                     // The add and start-house actions get their flag and square
                                     // icons back.
-                                    nDrawMode = 1;
+                                    nDrawMode = DrawModes.propDraw;
                                     MainActivity._legacybar.SetActionAtMenuIdIcon (Resource.Id.action_add, Resource.Drawable.ic_flag_white_24dp);
                                     MainActivity._legacybar.SetActionAtMenuIdIcon (Resource.Id.action_starthouse, Resource.Drawable.ic_crop_square_white_24dp);
                                 }
@@ -494,7 +494,7 @@ namespace ProLandscapeCompanion.Droid
         {
             if (housePoints != null && housePoints.Count > 0 && housePolygon != null)
             {
-                if (nDrawMode == 3 || nDrawMode == 4)
+                if (nDrawMode == DrawModes.houseDraw || nDrawMode == DrawModes.houseEdit)
                 {
                     if (nSelectIndex >= 0 && nSelectIndex < housePoints.Count)
                     {
@@ -574,7 +574,7 @@ namespace ProLandscapeCompanion.Droid
                                     housePolygon = null;
                                     // Draw mode returns to 3, the first of the house pair, and the
                                     // same two action icons are reset.
-                                    nDrawMode = 3;
+                                    nDrawMode = DrawModes.houseDraw;
                                     MainActivity._legacybar.SetActionAtMenuIdIcon (Resource.Id.action_add, Resource.Drawable.ic_flag_white_24dp);
                                     MainActivity._legacybar.SetActionAtMenuIdIcon (Resource.Id.action_starthouse, Resource.Drawable.ic_crop_square_white_24dp);
                                 }
@@ -610,7 +610,7 @@ namespace ProLandscapeCompanion.Droid
         {
             if (paverPoints != null && paverPoints.Count > 0 && paverPolygon != null)
             {
-                if (nDrawMode == 9 || nDrawMode == 10)
+                if (nDrawMode == DrawModes.paverDraw || nDrawMode == DrawModes.paverEdit)
                 {
                     if (nSelectIndex >= 0 && nSelectIndex < paverPoints.Count)
                     {
@@ -690,7 +690,7 @@ namespace ProLandscapeCompanion.Droid
                                     paverPolygon = null;
                                     // Draw mode returns to 9, the first of the paver pair, and the
                                     // same two action icons are reset.
-                                    nDrawMode = 9;
+                                    nDrawMode = DrawModes.paverDraw;
                                     MainActivity._legacybar.SetActionAtMenuIdIcon (Resource.Id.action_add, Resource.Drawable.ic_flag_white_24dp);
                                     MainActivity._legacybar.SetActionAtMenuIdIcon (Resource.Id.action_starthouse, Resource.Drawable.ic_crop_square_white_24dp);
                                 }
@@ -727,7 +727,7 @@ namespace ProLandscapeCompanion.Droid
         {
             if (edgingPoints != null && edgingPoints.Count > 0 && edgingPolygon != null)
             {
-                if (nDrawMode == 7 || nDrawMode == 8)
+                if (nDrawMode == DrawModes.edgeDraw || nDrawMode == DrawModes.edgeEdit)
                 {
                     if (nSelectIndex >= 0 && nSelectIndex < edgingPoints.Count)
                     {
@@ -801,7 +801,7 @@ namespace ProLandscapeCompanion.Droid
                                     edgingPolygon = null;
                                     // Draw mode returns to 7, the first of the edging pair, and
                                     // the same two action icons are reset.
-                                    nDrawMode = 7;
+                                    nDrawMode = DrawModes.edgeDraw;
                                     MainActivity._legacybar.SetActionAtMenuIdIcon (Resource.Id.action_add, Resource.Drawable.ic_flag_white_24dp);
                                     MainActivity._legacybar.SetActionAtMenuIdIcon (Resource.Id.action_starthouse, Resource.Drawable.ic_crop_square_white_24dp);
                                 }
@@ -838,7 +838,7 @@ namespace ProLandscapeCompanion.Droid
         {
             if (plantArray != null && plantArray.Points != null && plantPolygon != null && plantArray.Points.Count > 0)
             {
-                if (nDrawMode == 5 || nDrawMode == 6)
+                if (nDrawMode == DrawModes.plantDraw || nDrawMode == DrawModes.plantEdit)
                 {
                     Android.App.AlertDialog.Builder builderInner = new Android.App.AlertDialog.Builder (View.Context);
                     builderInner.SetPositiveButton ("Yes", (sender, e) =>

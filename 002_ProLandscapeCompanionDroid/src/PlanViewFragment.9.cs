@@ -30,7 +30,7 @@ namespace ProLandscapeCompanion.Droid
             List<Point> aNewShapPoints = new List<Point>();
             if (propertyPoints != null && propertyPoints.Count > 1 && propertyPolygon != null)
             {
-                if (mode == 1 || mode == 2)
+                if (mode == DrawModes.propDraw || mode == DrawModes.propEdit)
                 {
                     // Reshaping only happens when the list does not already end on its first
                     // point. Otherwise only the midpoints below are rebuilt.
@@ -147,7 +147,7 @@ namespace ProLandscapeCompanion.Droid
             {
                 // The message appears only when the mode targets property lines, so a house close
                 // does not also report on property lines.
-                if (mode == 1 || mode == 2)
+                if (mode == DrawModes.propDraw || mode == DrawModes.propEdit)
                 {
                     Toast.MakeText(View.Context, "No property lines to close", ToastLength.Short).Show();
                 }
@@ -155,7 +155,7 @@ namespace ProLandscapeCompanion.Droid
 
             if (housePoints != null && housePoints.Count > 1 && housePolygon != null)
             {
-                if (mode == 3 || mode == 4)
+                if (mode == DrawModes.houseDraw || mode == DrawModes.houseEdit)
                 {
                     if (housePoints[0] != housePoints[housePoints.Count - 1])
                     {
@@ -250,7 +250,7 @@ namespace ProLandscapeCompanion.Droid
             }
             else
             {
-                if (mode == 3 || mode == 4)
+                if (mode == DrawModes.houseDraw || mode == DrawModes.houseEdit)
                 {
                     Toast.MakeText(View.Context, "No house lines to close", ToastLength.Short).Show();
                 }
@@ -265,9 +265,9 @@ namespace ProLandscapeCompanion.Droid
         {
             if (propertyPoints != null && propertyPoints.Count > 1 && propertyPolygon != null)
             {
-                if (mode == 1 || mode == 2)
+                if (mode == DrawModes.propDraw || mode == DrawModes.propEdit)
                 {
-                    nDrawMode = 1;
+                    nDrawMode = DrawModes.propDraw;
 
                     View.Invalidate();
 
@@ -287,9 +287,9 @@ namespace ProLandscapeCompanion.Droid
             {
                 // With fewer than two points there is nothing to separate; only the draw mode
                 // changes.
-                if (mode == 1 || mode == 2)
+                if (mode == DrawModes.propDraw || mode == DrawModes.propEdit)
                 {
-                    nDrawMode = 1;
+                    nDrawMode = DrawModes.propDraw;
 
                     View.Invalidate();
 
@@ -299,9 +299,9 @@ namespace ProLandscapeCompanion.Droid
 
             if (housePoints != null && housePoints.Count > 1 && housePolygon != null)
             {
-                if (mode == 3 || mode == 4)
+                if (mode == DrawModes.houseDraw || mode == DrawModes.houseEdit)
                 {
-                    nDrawMode = 3;
+                    nDrawMode = DrawModes.houseDraw;
 
                     View.Invalidate();
 
@@ -317,9 +317,9 @@ namespace ProLandscapeCompanion.Droid
             }
             else
             {
-                if (mode == 3 || mode == 4)
+                if (mode == DrawModes.houseDraw || mode == DrawModes.houseEdit)
                 {
-                    nDrawMode = 3;
+                    nDrawMode = DrawModes.houseDraw;
 
                     View.Invalidate();
 
@@ -329,9 +329,9 @@ namespace ProLandscapeCompanion.Droid
 
             if (paverPoints != null && paverPoints.Count > 1 && paverPolygon != null)
             {
-                if (mode == 9 || mode == 10)
+                if (mode == DrawModes.paverDraw || mode == DrawModes.paverEdit)
                 {
-                    nDrawMode = 9;
+                    nDrawMode = DrawModes.paverDraw;
 
                     View.Invalidate();
 
@@ -347,9 +347,9 @@ namespace ProLandscapeCompanion.Droid
             }
             else
             {
-                if (mode == 9 || mode == 10)
+                if (mode == DrawModes.paverDraw || mode == DrawModes.paverEdit)
                 {
-                    nDrawMode = 9;
+                    nDrawMode = DrawModes.paverDraw;
 
                     View.Invalidate();
 
@@ -359,9 +359,9 @@ namespace ProLandscapeCompanion.Droid
 
             if (edgingPoints != null && edgingPoints.Count > 1 && edgingPolygon != null)
             {
-                if (mode == 7 || mode == 8)
+                if (mode == DrawModes.edgeDraw || mode == DrawModes.edgeEdit)
                 {
-                    nDrawMode = 7;
+                    nDrawMode = DrawModes.edgeDraw;
 
                     View.Invalidate();
 
@@ -377,9 +377,9 @@ namespace ProLandscapeCompanion.Droid
             }
             else
             {
-                if (mode == 7 || mode == 8)
+                if (mode == DrawModes.edgeDraw || mode == DrawModes.edgeEdit)
                 {
-                    nDrawMode = 7;
+                    nDrawMode = DrawModes.edgeDraw;
 
                     View.Invalidate();
 

@@ -80,7 +80,7 @@ namespace ProLandscapeCompanion.Droid
         public bool bSelect = false;
         public bool bMove = false;
         public Android.Graphics.Point movePoint = null;
-        public System.Int32 nDrawMode = 0;
+        public System.Int32 nDrawMode = DrawModes.noOp;
         public bool bPatternMode = false;
         public bool bDidScale = false;
         public System.String Title = "untitled";

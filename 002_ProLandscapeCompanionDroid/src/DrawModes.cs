@@ -4,7 +4,7 @@ namespace ProLandscapeCompanion.Droid
     /// Modes are plain int constants, so any int compiles where a mode is expected. Each Edit
     /// equals its Draw plus one, e.g. plantDraw 5, plantEdit 6.
     /// </summary>
-    static class dm
+    static class DrawModes
     {
         /// <summary>
         /// Negative, so it never matches a real mode.
