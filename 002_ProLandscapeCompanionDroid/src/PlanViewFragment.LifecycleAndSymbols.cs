@@ -584,7 +584,7 @@ namespace ProLandscapeCompanion.Droid
 				popover.GetData(ppArray, (int) fGalleryBitmapSize);
 
 				nViewHeight = nHeight;
-				float fYOffset = ((Android.Views.View)MainActivity._legacybar).Height;
+				float fYOffset = MainActivity._legacybar.Height;
 
 				// The gallery takes 27.5% of the screen width; 2560 px gives 704 px.
 				fGalleryWidth = (float)(nWidth * 0.275);
@@ -734,7 +734,7 @@ namespace ProLandscapeCompanion.Droid
                         nNavigationBarHeight = nActionBarHeight - nStatusBarHeight;
                     }
 
-                    nPopupHeight = (int)((float)nNavigationBarHeight - (float)((Android.Views.View)MainActivity._legacybar).Height);
+                    nPopupHeight = (int)((float)nNavigationBarHeight - (float)MainActivity._legacybar.Height);
                 }
 
                 if (nCurrentHeight <= 0) {
@@ -754,7 +754,7 @@ namespace ProLandscapeCompanion.Droid
 				popover.Window.SetLayout ((int)fGalleryWidth, this.View.Height);
 				// Places the gallery below the action bar and the status bar. At this point
 				// nCurrentHeight holds the status bar height.
-				popover.Window.Attributes.Y = ((Android.Views.View)MainActivity._legacybar).Height + nCurrentHeight;
+				popover.Window.Attributes.Y = MainActivity._legacybar.Height + nCurrentHeight;
 				popover.Show ();
 			}
 		}

@@ -429,7 +429,7 @@ namespace ProLandscapeCompanion.Droid
 
 						if (this.plantPolygon == null)
 						{
-							this.plantPolygon = new PlantLayerPolygon(this.View.Context, this.plantArray, (PlantSymbolArray)null,
+							this.plantPolygon = new PlantLayerPolygon(this.View.Context, this.plantArray, null,
 								(LayerRelativePlanView)((HVScrollView)this.View).GetChildAt(0), this);
 						}
 						else

@@ -62,7 +62,7 @@ namespace ProLandscapeCompanion.Droid
 						{
 							if (((LayerRelativePlanView)w).ChildCount > 0)
 							{
-								Android.Views.View backView = (Android.Views.View)((LayerRelativePlanView)w).GetChildAt(0);
+								Android.Views.View backView = ((LayerRelativePlanView)w).GetChildAt(0);
 								if (backView.GetType() == typeof(BackImageView))
 								{
 									((BackImageView)backView).GridSize = 24;
@@ -87,7 +87,7 @@ namespace ProLandscapeCompanion.Droid
 
 							if (((LayerRelativePlanView)w).ChildCount > 0)
 							{
-								Android.Views.View backView = (Android.Views.View)((LayerRelativePlanView)w).GetChildAt(0);
+								Android.Views.View backView = ((LayerRelativePlanView)w).GetChildAt(0);
 								if (backView.GetType() == typeof(BackImageView))
 								{
 									((BackImageView)backView).GridSize = 12;
@@ -126,7 +126,7 @@ namespace ProLandscapeCompanion.Droid
 
 							if (((LayerRelativePlanView)w).ChildCount > 0)
 							{
-								Android.Views.View backView = (Android.Views.View)((LayerRelativePlanView)w).GetChildAt(0);
+								Android.Views.View backView = ((LayerRelativePlanView)w).GetChildAt(0);
 								if (backView.GetType() == typeof(BackImageView))
 								{
 									((BackImageView)backView).GridSize = 12;
@@ -154,7 +154,7 @@ namespace ProLandscapeCompanion.Droid
 
 							if (((LayerRelativePlanView)w).ChildCount > 0)
 							{
-								Android.Views.View backView = (Android.Views.View)((LayerRelativePlanView)w).GetChildAt(0);
+								Android.Views.View backView = ((LayerRelativePlanView)w).GetChildAt(0);
 								if (backView.GetType() == typeof(BackImageView))
 								{
 									((BackImageView)backView).GridSize = 6;
@@ -193,7 +193,7 @@ namespace ProLandscapeCompanion.Droid
 
 							if (((LayerRelativePlanView)w).ChildCount > 0)
 							{
-								Android.Views.View backView = (Android.Views.View)((LayerRelativePlanView)w).GetChildAt(0);
+								Android.Views.View backView = ((LayerRelativePlanView)w).GetChildAt(0);
 								if (backView.GetType() == typeof(BackImageView))
 								{
 									((BackImageView)backView).GridSize = 6;
@@ -222,7 +222,7 @@ namespace ProLandscapeCompanion.Droid
 
 							if (((LayerRelativePlanView)w).ChildCount > 0)
 							{
-								Android.Views.View backView = (Android.Views.View)((LayerRelativePlanView)w).GetChildAt(0);
+								Android.Views.View backView = ((LayerRelativePlanView)w).GetChildAt(0);
 								if (backView.GetType() == typeof(BackImageView))
 								{
 									((BackImageView)backView).GridSize = 3;
@@ -259,7 +259,7 @@ namespace ProLandscapeCompanion.Droid
 
 							if (((LayerRelativePlanView)w).ChildCount > 0)
 							{
-								Android.Views.View backView = (Android.Views.View)((LayerRelativePlanView)w).GetChildAt(0);
+								Android.Views.View backView = ((LayerRelativePlanView)w).GetChildAt(0);
 								if (backView.GetType() == typeof(BackImageView))
 								{
 									((BackImageView)backView).GridSize = 3;
@@ -285,7 +285,7 @@ namespace ProLandscapeCompanion.Droid
 
 							if (((LayerRelativePlanView)w).ChildCount > 0)
 							{
-								Android.Views.View backView = (Android.Views.View)((LayerRelativePlanView)w).GetChildAt(0);
+								Android.Views.View backView = ((LayerRelativePlanView)w).GetChildAt(0);
 								if (backView.GetType() == typeof(BackImageView))
 								{
 									((BackImageView)backView).GridSize = 24;

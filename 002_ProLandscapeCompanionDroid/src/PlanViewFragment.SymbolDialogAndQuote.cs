@@ -316,7 +316,7 @@ namespace ProLandscapeCompanion.Droid
 				int nDWidth = this.Resources.DisplayMetrics.WidthPixels;
 
 				var percentHeight = (int)Math.Max(400, Resources.DisplayMetrics.HeightPixels * 0.5);
-				var nDHeight = (int)(percentHeight);
+				var nDHeight = percentHeight;
 
 				var dlg = new Android.App.Dialog(this.View.Context, Android.Resource.Style.ThemeDeviceDefaultLightNoActionBar);
 				dlg.SetCanceledOnTouchOutside(true);
@@ -487,7 +487,7 @@ namespace ProLandscapeCompanion.Droid
 				MultilineEntryElement quotefor = new MultilineEntryElement("Quote For", sQuoteTitle);
 				quotefor.Changed += (sender, e) =>
 				{
-					sQuoteTitle = ((EntryElement)quotefor).Value;
+					sQuoteTitle = quotefor.Value;
 					string sTotal = string.Format("{0:C}", fQuoteTotal);
 					text2.Text = "Quote For:" + Environment.NewLine + sQuoteTitle +
 						Environment.NewLine + Environment.NewLine +
@@ -666,7 +666,7 @@ namespace ProLandscapeCompanion.Droid
 							}
 						}
 
-                        string sNotes = ((EntryElement)notes).Value;
+                        string sNotes = notes.Value;
                         if (!string.IsNullOrEmpty(sNotes))
                         {
                             sBody += Environment.NewLine + sNotes + Environment.NewLine;
@@ -788,7 +788,7 @@ namespace ProLandscapeCompanion.Droid
 							}
 						}
 
-                        string sNotes = ((EntryElement)notes).Value;
+                        string sNotes = notes.Value;
                         if(!string.IsNullOrEmpty(sNotes))
                         {
                             sBody += Environment.NewLine + sNotes + Environment.NewLine;
@@ -945,7 +945,7 @@ namespace ProLandscapeCompanion.Droid
 							}
 						}
 
-                        string sNotes = ((EntryElement)notes).Value;
+                        string sNotes = notes.Value;
                         if (!string.IsNullOrEmpty(sNotes))
                         {
                             sBody += Environment.NewLine + sNotes + Environment.NewLine;
